@@ -1,0 +1,135 @@
+using Microsoft.Win32;
+using System;
+using System.Linq;
+
+internal sealed class RegistrySettings
+{
+	public RegistrySettings()
+	{
+	}
+
+	private static string GetRootKeyPath()
+	{
+		return "Software\\EvraRen\\AutoCammer\\";
+	}
+
+	internal static string GetBasePath()
+	{
+		// Reads the key read-only; a missing key falls back to the default file.
+		RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "RegionFile"));
+		if (registryKey == null)
+		{
+			return ReportLauncher.GetDefaultFileName();
+		}
+		object value = registryKey.GetValue("RegionFile", ReportLauncher.GetDefaultFileName());
+		return value.ToString();
+	}
+
+	internal static void SetBasePath(string a)
+	{
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "RegionFile")).SetValue("RegionFile", a);
+	}
+
+	internal static string GetFallbackPath()
+	{
+		RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "RegionFile"));
+		if (registryKey == null)
+		{
+			// Falls back to the base path when the key is missing or no "OpenLoadFile" value is
+			// stored.
+			return RegistrySettings.GetBasePath();
+		}
+		object value = registryKey.GetValue("OpenLoadFile", RegistrySettings.GetBasePath());
+		return value.ToString();
+	}
+
+	internal static void SetFallbackPath(string a)
+	{
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "RegionFile")).SetValue("OpenLoadFile", a);
+	}
+
+	internal static string GetFileName()
+	{
+		RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "RegionFile"));
+		if (registryKey == null)
+		{
+			return string.Empty;
+		}
+		object value = registryKey.GetValue("BatchFilename", string.Empty);
+		return value.ToString();
+	}
+
+	internal static void SetFileName(string a)
+	{
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "RegionFile")).SetValue("BatchFilename", a);
+	}
+
+	public static string GetRegionName()
+	{
+		// Returns null when the key is missing but empty when only the value is missing; the
+		// callers treat both as nothing saved.
+		RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download..."));
+		if (registryKey == null)
+		{
+			return null;
+		}
+		object value = registryKey.GetValue("BatchRegion", string.Empty);
+		return value.ToString();
+	}
+
+	public static void SetRegionName(string a)
+	{
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("BatchRegion", a);
+	}
+
+	public static string GetCategoryName()
+	{
+		RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download..."));
+		if (registryKey == null)
+		{
+			return null;
+		}
+		object value = registryKey.GetValue("BatchRecipe", string.Empty);
+		return value.ToString();
+	}
+
+	public static void SetCategoryName(string a)
+	{
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("BatchRecipe", a);
+	}
+
+	public static string GetGroupName()
+	{
+		RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download..."));
+		if (registryKey == null)
+		{
+			return null;
+		}
+		object value = registryKey.GetValue("BatchResortCriteria", string.Empty);
+		return value.ToString();
+	}
+
+	public static void SetGroupName(string a)
+	{
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("BatchResortCriteria", a);
+	}
+
+	internal static bool GetShowOption()
+	{
+		RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download..."));
+		if (registryKey == null)
+		{
+			return false;
+		}
+		object value = registryKey.GetValue("Part3E", "false");
+		// The flag is stored as bool.ToString(), that is "True" or "False", and compared without
+		// case.
+		return value.ToString().ToLower() == "true";
+	}
+
+	internal static void SetShowOption(bool a)
+	{
+		// CreateSubKey opens the key or creates it, with write access.
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("Part3E", a.ToString());
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Windows.Forms;
+
+/// <summary>
+/// Lets a native window handle act as the owner for Windows Forms dialogs.
+/// </summary>
+internal sealed class WindowHandleWrapper : IWin32Window
+{
+    private IntPtr handle;
+
+    public WindowHandleWrapper(IntPtr a) { this.handle = a; }
+
+    public IntPtr Handle
+    {
+        get { return this.handle; }
+    }
+}
