@@ -1,4 +1,4 @@
-using MelteTia.Data.Product;
+using static MelteTia.Data.Product;
 using System;
 
 namespace MelteTia

@@ -52,6 +52,24 @@ namespace MelteTia.Data
       // Exact, case-sensitive match.
       return descriptions.Where( m => m.FieldName == fieldName ).ToList();
     }
+    internal static List<Description> GetDescriptionsByLanguage( IEnumerable<Description> descriptions, string language )
+    {
+      var result = new List<Description>();
+
+      if( descriptions == null )
+        return result;
+
+      return descriptions.Where( m => m.Language == language ).ToList();
+    }
+    // Orders by the product's translated fields (URL2, Comments, Description); other field
+    // names go last, in their own order.
+    internal static void SortByPriorityOrder( List<Description> descriptions )
+    {
+      var order = Enum.GetNames( typeof( Product.TranslatedFields ) ).ToList();
+      var sorted = descriptions.OrderBy( m => order.IndexOf( m.FieldName ) < 0 ? order.Count : order.IndexOf( m.FieldName ) ).ToList();
+      descriptions.Clear();
+      descriptions.AddRange( sorted );
+    }
   }
 
   [Serializable]

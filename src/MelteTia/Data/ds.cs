@@ -142,7 +142,7 @@ namespace MelteTia.Data {
                 str += "Descriptions:{";
 
                 // One group is written per language, with that language's texts in priority order.
-                foreach (string language in Description.GetLanguages(Descriptions))
+                foreach (string language in Description.DistinctLanguages(Descriptions))
                 {
                     str += "(" + language + ":";
 
