@@ -524,7 +524,7 @@ internal sealed class AutoFixForm : Form
                 string tsLabel2 = this.iTxtR3.Text;
                 // The row is written only when both line results are non-blank.
                 if (!string.IsNullOrWhiteSpace(tsLabel1) && !string.IsNullOrWhiteSpace(tsLabel2))
-                    CurrentRow[inputField] = ValueResolver.agx(tsLabel1, tsLabel2);
+                    CurrentRow[inputField] = ValueResolver.MaxDimensionValue(tsLabel1, tsLabel2);
             }
         }
         // When a rule already exists and its type matches, the old rule is removed and replaced

@@ -1,5 +1,5 @@
 using MelteTia;
-using MelteTia.Data.Product;
+using static MelteTia.Data.Product;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -43,9 +43,9 @@ internal sealed class AutoFixManager
 			// instead matches only rules with that exact ProductCode, and part type is ignored.
 			// Any exception leaves the result null.
 			result = ((filterValue == null) ? (from rule in Configuration.AutoFixRules
-			where rule.SystemType == systemType && (rule.SystemAbbreviation == systemAbbreviation || rule.SystemAbbreviation == "*") && (rule.PartType == partType || rule.PartType == "*")
+			where rule.System == systemType && (rule.Family == systemAbbreviation || rule.Family == "*") && (rule.PartType == partType || rule.PartType == "*")
 			select rule).ToList() : (from rule in Configuration.AutoFixRules
-			where rule.SystemType == systemType && (rule.SystemAbbreviation == systemAbbreviation || rule.SystemAbbreviation == "*") && rule.ProductCode == filterValue
+			where rule.System == systemType && (rule.Family == systemAbbreviation || rule.Family == "*") && rule.FieldName == filterValue
 			select rule).ToList());
 		}
 		catch (Exception)
@@ -57,14 +57,14 @@ internal sealed class AutoFixManager
 	internal AutoFixRule FindFirstRule(List<AutoFixRule> rules)
 	{
 		return (from rule in rules
-		where rule.UnitType == "Length"
+		where rule.Symbol == null
 		select rule).FirstOrDefault();
 	}
 
 	internal List<AutoFixRule> SelectActiveRules(List<AutoFixRule> rules)
 	{
 		return (from rule in rules
-		where rule.UnitType != "Length"
+		where rule.Symbol != null
 		select rule).ToList();
 	}
 
@@ -107,7 +107,7 @@ internal sealed class AutoFixManager
 			directory = Path.GetDirectoryName(typeof(App).Assembly.Location);
 		}
 		string text = Path.Combine(directory, "auto_fix.xml");
-		string value = XmlHelper.Serialize<AutoFixConfiguration>(configuration);
+		string value = Xml.Serialize<AutoFixConfiguration>(configuration);
 		StreamWriter streamWriter = new StreamWriter(text);
 		streamWriter.Write(value);
 		streamWriter.Flush();

@@ -1,3 +1,4 @@
+using DropDownControls;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,6 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using MelteTia.Data.Product;
+using static MelteTia.Data.Product;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -1237,15 +1237,15 @@ internal sealed partial class ColumnMapper
         List<ProductSelector> list;
         if (systemType == SystemType.Ducts)
         {
-            list = AppState.cdi().wi;
+            list = AppState.cdi().DuctSizes;
         }
         else if (systemType == SystemType.Pipes)
         {
-            list = AppState.cdi().wh;
+            list = AppState.cdi().PipeSizes;
         }
         else
         {
-            list = AppState.cdi().wg;
+            list = AppState.cdi().GeneralSizes;
         }
         foreach (ProductSelector product in list)
         {
@@ -1290,15 +1290,15 @@ internal sealed partial class ColumnMapper
         List<ProductSelector> list;
         if (systemType == SystemType.Ducts)
         {
-            list = AppState.cdi().wi;
+            list = AppState.cdi().DuctSizes;
         }
         else if (systemType == SystemType.Pipes)
         {
-            list = AppState.cdi().wh;
+            list = AppState.cdi().PipeSizes;
         }
         else
         {
-            list = AppState.cdi().wg;
+            list = AppState.cdi().GeneralSizes;
         }
         foreach (ProductSelector product in list)
         {
@@ -1339,15 +1339,15 @@ internal sealed partial class ColumnMapper
         List<ProductSelector> list;
         if (systemType == SystemType.Ducts)
         {
-            list = AppState.cdi().wi;
+            list = AppState.cdi().DuctSizes;
         }
         else if (systemType == SystemType.Pipes)
         {
-            list = AppState.cdi().wh;
+            list = AppState.cdi().PipeSizes;
         }
         else
         {
-            list = AppState.cdi().wg;
+            list = AppState.cdi().GeneralSizes;
         }
         foreach (ProductSelector product in list)
         {

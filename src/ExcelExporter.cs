@@ -256,7 +256,7 @@ internal sealed class ExcelExporter
     {
         Dictionary<string, ICellStyle> dictionary = new Dictionary<string, ICellStyle>();
         ICellStyle                     cellStyle  = excelWorkbook.CreateCellStyle();
-        cellStyle.BorderBottom = BorderStyle.Thin;
+        cellStyle.BorderBottom = NPOI.SS.UserModel.BorderStyle.Thin;
         IFont                font   = excelWorkbook.CreateFont();
         font.Boldweight = (short)700;
         cellStyle.SetFont(font);

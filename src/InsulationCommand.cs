@@ -127,7 +127,7 @@ internal sealed partial class InsulationCommand {
 			{ StringTable.Get(-1999506491), Type.GetType(StringTable.Get(-1999504288)) }
 		};
 
-		DataTable elementTable = ValueResolver.BuildTable(m_Document, elementIds, captions, columnTypes, StringTable.Get(-1999504353));
+		DataTable elementTable = ValueResolver.BuildElementTable(m_Document, elementIds, captions, columnTypes, StringTable.Get(-1999504353));
 		DataTable report = GroupReportRows(elementTable);
 		ComputeInsulationValues(report);
 		ShowReportDialog(report, captions, null);
@@ -174,12 +174,12 @@ internal sealed partial class InsulationCommand {
 		bool readOnly = false;
 		WindowHandleWrapper owner = new WindowHandleWrapper(Process.GetCurrentProcess().MainWindowHandle);
 		DataGridDialog form = new DataGridDialog(readOnly);
-		form.SetDocumentPath(m_Document.PathName);
-		form.SetColumnCaptions(targetParameters);
-		form.SetExtraCaptions(map);
-		form.SetTable(val);
-		form.SetSourceTable(InsulationHelper.BuildInsulationTable(m_Document));
-		form.SetAutoSizeMode(DataGridViewAutoSizeColumnsMode.AllCells);
+		form.SetFilePath(m_Document.PathName);
+		form.SetMainColumnLabels(targetParameters);
+		form.SetDetailColumnLabels(map);
+		form.SetMainTable(val);
+		form.SetExtraTable(InsulationHelper.BuildInsulationTable(m_Document));
+		form.SetColumnSizeMode(DataGridViewAutoSizeColumnsMode.AllCells);
 		form.Width = 1200;
 		form.Height = 600;
 		form.ShowDialog(owner);
@@ -641,8 +641,8 @@ internal sealed partial class InsulationCommand {
 			{ StringTable.Get(-1999531499), Type.GetType(StringTable.Get(-1999504288)) }
 		};
 
-		DataTable table = ValueResolver.BuildTable(m_Document, elementIds, captions, columnTypes, StringTable.Get(-1999504353));
-		ColumnMapper.ApplyMappings(table);
+		DataTable table = ValueResolver.BuildElementTable(m_Document, elementIds, captions, columnTypes, StringTable.Get(-1999504353));
+		ColumnMapper.FillDataTableHeaders(table);
 		ShowEditorForm(elementIds, table, captions);
 	}
 
@@ -655,7 +655,7 @@ internal sealed partial class InsulationCommand {
 			elementIds = InsulationHelper.CollectInsulatableElementIds(m_Document);
 		}
 		List<ElementId> insulatableIds = InsulationHelper.FilterInsulatableIds(m_Document, elementIds);
-		ValueResolver.RegisterElements(m_Document, insulatableIds);
+		ValueResolver.PopulatePipingSystemCache(m_Document, insulatableIds);
 
 		// With nothing selected, every collected element is used.
 		if (selectedIds.Count == 0) {
@@ -701,7 +701,7 @@ internal sealed partial class InsulationCommand {
 			form.Height = 600;
 			form.ShowDialog(owner);
 		} else if (AppState.GetRegionConfiguration().RegionGUIMode == StringTable.Get(-1999532033)) {
-			var form = new DataEditorForm();
+			var form = new MelteTia.DataEditorForm();
 			form.SetColumnTitles(targetParameters);
 			form.SetMainTable(data);
 			form.SetSourceTable(InsulationHelper.BuildInsulationTable(m_Document));
@@ -792,7 +792,7 @@ internal sealed partial class InsulationCommand {
 									BuiltInCategory.OST_DuctInsulations,
 									BuiltInCategory.OST_PipeInsulations
 								};
-								AppState.GetColumnMapper().SetSharedParameter(insulation, StringTable.Get(-1999505116), strDescription, builtInCategoryArray, t);
+								AppState.GetColumnMapper().SetElementParameter(insulation, StringTable.Get(-1999505116), strDescription, builtInCategoryArray, t);
 							}
 						}
 					}
@@ -880,7 +880,7 @@ internal sealed partial class InsulationCommand {
 		var dictionary = GetDescriptionMap(materials[materialName].Descriptions);
 
 		SetParameter(material, dictionary, CommentsParameter, StringTable.Get(-1999505195), null);
-		SetParameter(material, dictionary, CommentsParameter, StringTable.Get(-1999505158), null);
+		SetParameter(material, dictionary, UrlParameter, StringTable.Get(-1999505158), null);
 		SetParameter(material, dictionary, ManufacturerParameter, null, producerText);
 	}
 
@@ -1018,7 +1018,7 @@ internal sealed partial class InsulationCommand {
 	}
 
 	private bool HasRequiredParameter(ElementId id) {
-		return ValueResolver.GetParameterString(m_Document.GetElement(id), RequiredParameter) != string.Empty;
+		return ValueResolver.GetBuiltInParameterValue(m_Document.GetElement(id), RequiredParameter) != string.Empty;
 	}
 
 	private sealed partial class SourceTableHolder {

@@ -63,7 +63,7 @@ internal sealed class InsulationHelper
 		// True for Pipe instances and for the two category ids tested here; only the ids are
 		// checked, so any element in those categories counts, whatever its class. Throws if the
 		// element has no category.
-		if (element is Pipe || ElementIdHelper.GetValue(element.Category.Id) == -2008044 || ElementIdHelper.GetValue(element.Category.Id) == -2008049)
+		if (element is Pipe || CategoryIds.GetValue(element.Category.Id) == -2008044 || CategoryIds.GetValue(element.Category.Id) == -2008049)
 		{
 			return true;
 		}
@@ -87,7 +87,7 @@ internal sealed class InsulationHelper
 	{
 		// Same pattern as the pipe test: a Duct instance or one of three category ids. An element
 		// can pass both this and the pipe test only if its category matches both lists.
-		if (element is Duct || ElementIdHelper.GetValue(element.Category.Id) == -2008000 || ElementIdHelper.GetValue(element.Category.Id) == -2008010 || ElementIdHelper.GetValue(element.Category.Id) == -2008020)
+		if (element is Duct || CategoryIds.GetValue(element.Category.Id) == -2008000 || CategoryIds.GetValue(element.Category.Id) == -2008010 || CategoryIds.GetValue(element.Category.Id) == -2008020)
 		{
 			return true;
 		}
@@ -411,27 +411,27 @@ internal sealed class InsulationHelper
 		Dictionary<string, string> dictionary = new Dictionary<string, string>
 		{
 			{
-				"Category",
+				StringTable.Get(-1999535666),
 				null
 			},
 			{
-				"PartType",
+				StringTable.Get(-1999535274),
 				null
 			},
 			{
-				"Description",
+				StringTable.Get(-1999536117),
 				null
 			},
 			{
-				"PartMaterial",
+				StringTable.Get(-1999536084),
 				null
 			},
 			{
-				"Length",
+				StringTable.Get(-1999536098),
 				null
 			}
 		};
-		DataTable dataTable = ValueResolver.BuildParameterTable(document, list3, dictionary, "Length > 0");
+		DataTable dataTable = ValueResolver.BuildSystemTable(document, list3, dictionary, null);
 		// Distinct over all columns collapses identical rows, such as repeated part types with
 		// equal length.
 		return dataTable.DefaultView.ToTable(distinct: true, new string[0]);

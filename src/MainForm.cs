@@ -1,3 +1,4 @@
+using DropDownControls;
 internal sealed partial class MainForm : System.Windows.Forms.Form {
     private System.Data.DataTable mainTable;
     private System.Data.DataTable filteredTable;
@@ -213,7 +214,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     private string GetCalcMethodToolTip(object item) {
         ConductivityMaterial material = item as ConductivityMaterial;
         if (material != null) {
-            return material.__nfacefc3b4c9d14077c90f5b6(System.Drawing.Graphics.FromHwnd(base.Handle));
+            return material.GenerateCalcGUI(System.Drawing.Graphics.FromHwnd(base.Handle));
         }
         string text = item.ToString();
         if (text.StartsWith(Localizer.vc(StringTable.ra(-1999527690), null))) {
@@ -311,7 +312,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                                 // size was accepted.
                                 if (isSelected && sizeRow[StringTable.ra(-1999510694)].ToString() != string.Empty && sizeRow[StringTable.ra(-1999505853)].ToString() != sizeRow[StringTable.ra(-1999510694)].ToString()) {
                                     string originalSize = sizeRow[StringTable.ra(-1999510694)].ToString();
-                                    if (originalSize == ValueResolver.agx(originalSize, size)) {
+                                    if (originalSize == ValueResolver.MaxDimensionValue(originalSize, size)) {
                                         e.CellStyle.ForeColor = System.Drawing.Color.Red;
                                     } else {
                                         e.CellStyle.ForeColor = System.Drawing.Color.Navy;
@@ -443,7 +444,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         }
         // The resolver picks between the baseline and the new size. If it returns the new size the
         // edit stands (1); any other result is treated as rejected (-1).
-        if (ValueResolver.agx(originalSize, size) == size) {
+        if (ValueResolver.MaxDimensionValue(originalSize, size) == size) {
             return 1;
         }
         return -1;
@@ -689,7 +690,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
             // The error is recorded when the resolver returns the baseline size unchanged, meaning
             // the baseline wins. The same comparison makes GetSizeCheckState return -1, so the red
             // cell and the status text agree.
-            if (!string.IsNullOrEmpty(text) && text == ValueResolver.agx(text, value)) {
+            if (!string.IsNullOrEmpty(text) && text == ValueResolver.MaxDimensionValue(text, value)) {
                 ErrorMessageBuilder errorMessage = new ErrorMessageBuilder(150, new object[] {
                     text
                 });
@@ -1367,7 +1368,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     private void OnEditConfigClick(object sender, System.EventArgs e) {
         string text = this.configComboBox.SelectedItem.ToString();
         RegionEditorForm editor = new RegionEditorForm(AppState.cdk(), text);
-        editor.ProductTable = this.GetEditTable();
+        editor.ProductTable(this.GetEditTable());
         editor.Width = 1120;
         editor.Height = 700;
         editor.ShowDialog();
@@ -1396,7 +1397,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         string value = this.configComboBox.SelectedItem.ToString();
         // The chosen name must be a key in the dictionary of sheets, or the indexer throws
         // KeyNotFoundException.
-        AppState.akb(QueryHelpers.LambdaSheetsByName(AppState.cdh().aeh(AppState.cdk()))[value]);
+        AppState.akb(QueryHelpers.RegionsByName(AppState.cdh().aeh(AppState.cdk()))[value]);
         AppState.cdi().RegionConfig = AppState.cdl();
         AppState.cdi().ReloadConfigurations(false);
         // selectedRegionPath is set only by UpdateSelectedRegionPath, which runs first in
@@ -1455,8 +1456,8 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         object selectedItem = this.calcMethodComboBox.SelectedItem;
         this.lastCalcMethodIndex = this.calcMethodComboBox.SelectedIndex;
         dialog.SetEnabled(selectedItem as ConductivityMaterial);
-        if (dialogForm.ShowDialog(this) == System.Windows.Forms.DialogResult.OK && dialog.__n902ca40544f003dab9fe7817() != null) {
-            ConductivityMaterial overrideFixture = dialog.__n902ca40544f003dab9fe7817();
+        if (dialogForm.ShowDialog(this) == System.Windows.Forms.DialogResult.OK && dialog.GetResult() != null) {
+            ConductivityMaterial overrideFixture = dialog.GetResult();
             int index = this.FindItemIndex(overrideFixture, this.calcMethodComboBox);
             // The edited method replaces the item it was opened from. A duplicate with the same
             // text elsewhere is removed so each method is listed once.
@@ -1480,8 +1481,8 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
             IToggleable dialog = ProductDialogFactory.bpd(RegionModel.cbx(this.selectedRegionPath));
             System.Windows.Forms.Form dialogForm = (System.Windows.Forms.Form)dialog;
             this.PositionDialog(dialogForm, this.calcMethodComboBox);
-            if (dialogForm.ShowDialog(this) == System.Windows.Forms.DialogResult.OK && dialog.__n902ca40544f003dab9fe7817() != null) {
-                ConductivityMaterial material = dialog.__n902ca40544f003dab9fe7817();
+            if (dialogForm.ShowDialog(this) == System.Windows.Forms.DialogResult.OK && dialog.GetResult() != null) {
+                ConductivityMaterial material = dialog.GetResult();
                 // Events are muted before the index changes so this handler does not reopen the
                 // dialog. The flag is cleared at the end of this method.
                 this.suppressCalcMethodEvents = true;

@@ -56,7 +56,7 @@ internal sealed partial class ProductSelector
 	internal static ProductSelector CreateById(string productName, object[] productParameters)
 	{
 		ProductSelector mfrParameter;
-		Dictionary<string, ProductSelector> dictMfrParameters = AppState.cdi().wg.ToDictionary(o => o.SelectionId, o => o);
+		Dictionary<string, ProductSelector> dictMfrParameters = AppState.cdi().GeneralSizes.ToDictionary(o => o.SelectionId, o => o);
 		if (!dictMfrParameters.TryGetValue(productName, out mfrParameter))
 		{
 			mfrParameter = null;
@@ -524,7 +524,7 @@ internal sealed partial class ProductSelector
 
 	internal List<string> FilterAvailableIds(List<string> pList)
 	{
-		List<string> tmpPChanges = AppState.cdi().wb[SelectionId];
+		List<string> tmpPChanges = AppState.cdi().ThicknessTablesByBase[SelectionId];
 
 		bool bIsConditionTrue;
 		List<string> possibleChanges = new List<string>();
@@ -540,7 +540,7 @@ internal sealed partial class ProductSelector
 			// the key passes unchecked.
 			if (CountMatches(dictionary.Keys, SelectionId) > 1)
 			{
-				foreach (string key in AppState.cdi().wc[tablekey])
+				foreach (string key in AppState.cdi().ThicknessTablesByFamily[tablekey])
 				{
 					if (key.StartsWith(SelectionId) && key.Length != SelectionId.Length)
 					{
@@ -570,7 +570,7 @@ internal sealed partial class ProductSelector
 			}
 			else if (CountMatches(dictionaryT.Keys, SelectionId) > 1)
 			{
-				foreach (string key in AppState.cdi().wc[tablekey])
+				foreach (string key in AppState.cdi().ThicknessTablesByFamily[tablekey])
 				{
 					if (key.StartsWith(SelectionId) && key.Length != SelectionId.Length)
 					{

@@ -38,12 +38,12 @@ internal sealed partial class QueryHelpers
     }
 
     /// <summary>
-    /// Throws if two configurations have the same RegionName. The same rule holds for the other
+    /// Throws if two configurations have the same Name. The same rule holds for the other
     /// ByName lookups that follow.
     /// </summary>
     internal static Dictionary<string, RegionConfiguration> RegionsByName(List<RegionConfiguration> configurations)
     {
-        return configurations.ToDictionary(configuration => configuration.RegionName);
+        return configurations.ToDictionary(configuration => configuration.Name);
     }
 
     /// <summary>
@@ -51,12 +51,12 @@ internal sealed partial class QueryHelpers
     /// </summary>
     internal static List<KeyValuePair<string, string>> LabelEntries(Dictionary<string, ValueEntry> entries)
     {
-        return (from entry in entries.Values select new KeyValuePair<string, string>(entry.XLSFileSection, entry.Description)).ToList();
+        return (from entry in entries.Values select new KeyValuePair<string, string>(entry.TemplateName, entry.Caption)).ToList();
     }
 
     internal static Dictionary<string, ThicknessTableEx> ThicknessTablesByName()
     {
-        return AppState.cdk().ThicknessSelectionTablesEx.ToDictionary(table => table.Name);
+        return AppState.cdk().ThicknessSelectionTablesEx.ToDictionary(table => table.Id);
     }
 
     internal static List<string> LabelEntries(Dictionary<string, RegionEntry> entries)
@@ -84,7 +84,7 @@ internal sealed partial class QueryHelpers
 
     internal static Dictionary<string, Product> ProductsByName(string name)
     {
-        return AppState.cdi().cbz(name).ToDictionary(product => product.Name);
+        return AppState.cdi().GetProductsByFamily(name).ToDictionary(product => product.ProductName);
     }
 
     /// <summary>

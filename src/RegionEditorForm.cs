@@ -634,7 +634,7 @@ internal sealed class RegionEditorForm : Form
 				continue;
 			}
 			ITextRenderer material2 = ConductivityMaterial.che(materialKey);
-			dataGridViewCell.ToolTipText = material2.__nfacefc3b4c9d14077c90f5b6((Graphics)null);
+			dataGridViewCell.ToolTipText = material2.GenerateCalcGUI((Graphics)null);
 		}
 		foreach (DataGridViewRow row2 in dataGridViewModel.Rows)
 		{
@@ -772,7 +772,7 @@ internal sealed class RegionEditorForm : Form
 	{
 		if (item is ConductivityMaterial material)
 		{
-			return material.__nfacefc3b4c9d14077c90f5b6(Graphics.FromHwnd(Handle));
+			return material.GenerateCalcGUI(Graphics.FromHwnd(Handle));
 		}
 		string text = item.ToString();
 		// The two prefix tests pick out the fixed entries of the list, which have no material of
@@ -847,9 +847,9 @@ internal sealed class RegionEditorForm : Form
 		object selectedItem = comboBox.SelectedItem;
 		lastSelectedIndex = comboBox.SelectedIndex;
 		dialog.SetEnabled(selectedItem as ConductivityMaterial);
-		if (((Form)dialog).ShowDialog(this) == DialogResult.OK && dialog.__n902ca40544f003dab9fe7817() != null)
+		if (((Form)dialog).ShowDialog(this) == DialogResult.OK && dialog.GetResult() != null)
 		{
-			ConductivityMaterial material = dialog.__n902ca40544f003dab9fe7817();
+			ConductivityMaterial material = dialog.GetResult();
 			int num = IndexOfMaterial(material, comboBox);
 			// Read before overwriting, so it is the material being replaced.
 			ConductivityMaterial previous = comboBox.Items[lastSelectedIndex] as ConductivityMaterial;
@@ -885,9 +885,9 @@ internal sealed class RegionEditorForm : Form
 			string value = ((DataRowView)dataGridViewModel.CurrentCell.OwningRow.DataBoundItem).Row[StringTable.ra(-1999536055)].ToString();
 			IToggleable dialog = ProductDialogFactory.bpd(RegionModel.cbx(value));
 			PositionDropDownForm((Form)dialog, comboBox);
-			if (((Form)dialog).ShowDialog(this) == DialogResult.OK && dialog.__n902ca40544f003dab9fe7817() != null)
+			if (((Form)dialog).ShowDialog(this) == DialogResult.OK && dialog.GetResult() != null)
 			{
-				ConductivityMaterial material = dialog.__n902ca40544f003dab9fe7817();
+				ConductivityMaterial material = dialog.GetResult();
 				material.ToString();
 				suppressSelectionChange = true;
 				int num = IndexOfMaterial(material, comboBox);
@@ -1094,7 +1094,7 @@ internal sealed class RegionEditorForm : Form
 					else
 					{
 						row[8] = material.GetText();
-						dataGridViewCell.ToolTipText = ((ITextRenderer)cellComboBox.SelectedItem).__nfacefc3b4c9d14077c90f5b6((Graphics)null);
+						dataGridViewCell.ToolTipText = ((ITextRenderer)cellComboBox.SelectedItem).GenerateCalcGUI((Graphics)null);
 					}
 				}
 			}
@@ -1283,7 +1283,7 @@ internal sealed class RegionEditorForm : Form
 			ITextRenderer material = ConductivityMaterial.che(dataRow[StringTable.ra(-1999532688)].ToString());
 			if (material != null)
 			{
-				foreach (ProductSelector selector in material.__nfacefc3b4c9d14077c90f5b6())
+				foreach (ProductSelector selector in material.GetMethodItems())
 				{
 					num |= selector.IndexMode;
 				}
@@ -1427,7 +1427,7 @@ internal sealed class RegionEditorForm : Form
 		productConfiguration.SystemPath = currentSystemPath;
 		productConfiguration.ProductName = currentProductName;
 		productConfiguration.DefaultThickness = 0;
-		productConfiguration.SetThicknessRows(RegionModel.wl(product, dictionary));
+		productConfiguration.SetThicknessRows(RegionModel.BuildThicknessRows(product, dictionary));
 		productConfiguration.SetRowStack(new Stack<Dictionary<int, string>>());
 		productConfiguration.GetRowStack().Push(productConfiguration.GetThicknessRows());
 		return productConfiguration;
@@ -1732,15 +1732,15 @@ internal sealed class RegionEditorForm : Form
 			MessageBox.Show(Localizer.vc(StringTable.ra(-1999514704)) + StringTable.ra(-1999514757) + text4);
 			return;
 		}
-		ProductRowDialog dialog = new ProductRowDialog();
-		dialog.bup(dataTable);
+		CategoryPathDialog dialog = new CategoryPathDialog();
+		dialog.SetSourceTable(dataTable);
 		// The row passed to the dialog is the one whose path equals this row's path; the filter
 		// throws if none matches.
-		dialog.bup(modelTable.Select(StringTable.ra(-1999514874) + text + StringTable.ra(-1999510862))[0]);
-		dialog.buq(modelTable);
+		dialog.SetCurrentRow(modelTable.Select(StringTable.ra(-1999514874) + text + StringTable.ra(-1999510862))[0]);
+		dialog.SetTargetTable(modelTable);
 		if (dialog.ShowDialog() == DialogResult.OK)
 		{
-			DataRow dataRow = dialog.ckg();
+			DataRow dataRow = dialog.GetNewRow();
 			modelTable.Rows.Add(dataRow);
 			currentConfig.isLoaded = true;
 			buttonSave.Enabled = currentConfig.isLoaded;
@@ -1965,7 +1965,7 @@ internal sealed class RegionEditorForm : Form
 			else
 			{
 				string productName2 = prodThicknessConfig.ProductName;
-				Dictionary<int, string> items = RegionModel.wl(dictionary2[productName2], dictionary3);
+				Dictionary<int, string> items = RegionModel.BuildThicknessRows(dictionary2[productName2], dictionary3);
 				Dictionary<int, string> dictionary4 = prodThicknessConfig.GetThicknessRows();
 				if (!AreEqual(dictionary4, items))
 				{

@@ -510,12 +510,12 @@ internal sealed partial class RegionModel
         {
             var key = args[0] as string;
 
-            var localizedName = AppState.cdm().chu(key);
+            var localizedName = AppState.cdm().ResolveRegionValue(key);
 
             if (string.IsNullOrEmpty(localizedName))
             {
-                var mappedKey = ColumnMapper.bkc(key);
-                var names = AppState.cdm().bkc();
+                var mappedKey = ColumnMapper.MapParameterKey(key);
+                var names = AppState.cdm().CreateParameterDefaults();
                 if (names.ContainsKey(mappedKey))
                 {
                     localizedName = names[mappedKey];
@@ -536,7 +536,7 @@ internal sealed partial class RegionModel
                     var maxValue = (int)args[3];
                     var range = string.Format(StringTable.ra(-1999533403), minValue, maxValue);
                     errorCode = 111;
-                    error = new ErrorMessageBuilder(errorCode, localizedName, range);
+                    error = new ErrorMessageBuilder(errorCode, localizedName, minValue, maxValue);
                 }
                 else if (filterValue == StringTable.ra(-1999513587))
                 {
@@ -628,7 +628,7 @@ internal sealed partial class RegionModel
         SetRegionVersion(region.Version);
         pipeProducts = region.Products.Where(s => s.System == Product.SystemType.Pipes).ToDictionary(y => y.ProductName);
         ductProducts = region.Products.Where(s => s.System == Product.SystemType.Ducts).ToDictionary(y => y.ProductName);
-        materials = region.Materials.ToDictionary(y => y.Name);
+        materials = region.Materials.ToDictionary(y => y.MaterialName);
         lambdaSheets = region.LambdaSheets == null ? null : region.LambdaSheets.ToDictionary(y => y.Name);
         RegionConfig = RegionConfiguration.FromRegion(region);
 
@@ -647,11 +647,11 @@ internal sealed partial class RegionModel
                 // Descriptions are indexed both ways, by language and by method name, so a
                 // language fallback can be picked per method.
                 foreach (var text in list
-                    .Select(y => y.Language)
+                    .Select(y => y.Lang)
                     .Distinct()
                     .ToList())
                 {
-                    dictionary.Add(text, list.Where(y => y.Language == text)
+                    dictionary.Add(text, list.Where(y => y.Lang == text)
                         .ToDictionary(y => y.Name));
                 }
 
@@ -661,7 +661,7 @@ internal sealed partial class RegionModel
                     .ToList())
                 {
                     dictionary2.Add(text, list.Where(y => y.Name == text)
-                        .ToDictionary(y => y.Language));
+                        .ToDictionary(y => y.Lang));
                 }
 
                 var text2 = Localizer.uz.jm();
@@ -830,7 +830,7 @@ internal sealed partial class RegionModel
     internal List<string> GetProductNames(string systemPath, Product.Shape shape)
     {
         var systemType = cbx(systemPath);
-        if (systemType == Product.SystemType.Undefined) return new List<string>();
+        if (systemType == Product.SystemType.None) return new List<string>();
 
         var dict = systemType == Product.SystemType.Pipes ? this.pipeProducts : this.ductProducts;
 
@@ -860,7 +860,7 @@ internal sealed partial class RegionModel
 
     internal List<string> GetCalcMethodNames(ITextRenderer method)
     {
-        return method.__nfacefc3b4c9d14077c90f5b6();
+        return method.GetProductNames();
     }
 
     /// <summary>
@@ -885,7 +885,7 @@ internal sealed partial class RegionModel
             var productList = new List<ProductSelector>();
             var list2 = new List<ProductSelector>();
 
-            foreach (ProductSelector english in method.__nfacefc3b4c9d14077c90f5b6())
+            foreach (ProductSelector english in method.GetMethodItems())
             {
                 // A product is unusable when it lists no ids and no path is given, or when it does
                 // not list the given path.
@@ -1055,10 +1055,10 @@ internal sealed partial class RegionModel
         text = text + StringTable.ra(-1999507986) + pC.ProductName + StringTable.ra(-1999559779);
         try
         {
-            var descDict = pC.Descriptions.Where(y => y.Language == Localizer.uz.jm()).ToDictionary(y => y.LangId);
+            var descDict = pC.Descriptions.Where(y => y.Language == Localizer.uz.jm()).ToDictionary(y => y.FieldName);
             if (descDict.Count == 0)
             {
-                descDict = pC.Descriptions.Where(y => y.Language == StringTable.ra(-1999506439)).ToDictionary(y => y.LangId);
+                descDict = pC.Descriptions.Where(y => y.Language == StringTable.ra(-1999506439)).ToDictionary(y => y.FieldName);
             }
 
             var des = descDict[StringTable.ra(-1999505195)].Text;
@@ -1167,7 +1167,7 @@ internal sealed partial class RegionModel
     /// </summary>
     internal void ApplyProductRow(DataRow row, string family, ITextRenderer method)
     {
-        var systemType = cbu(row);
+        var systemType = GetSystemType(row);
         var unitPrefix = ExtractUnitPrefix(row[StringTable.ra(-1999505853)].ToString());
 
         string configKey = string.Empty;
@@ -1586,7 +1586,7 @@ internal sealed partial class RegionModel
         var location = columnValue == StringTable.ra(-1999531488) ? 0 : Convert.ToInt32(columnValue);
 
         object[] which = null;
-        return method.__nfacefc3b4c9d14077c90f5b6(new object[] { product.ProductName, location }, ref which);
+        return method.GetCalcResult(new object[] { product.ProductName, location }, ref which);
     }
 
     /// <summary>
@@ -1617,7 +1617,7 @@ internal sealed partial class RegionModel
             var value = text == StringTable.ra(-1999531488) ? 0 : Convert.ToInt32(text);
 
             object[] obj10 = null;
-            return (method as ConductivityMaterial).__nfacefc3b4c9d14077c90f5b6(new object[] { product.ProductName, value, location }, ref obj10);
+            return (method as ConductivityMaterial).GetCalcResult(new object[] { product.ProductName, value, location }, ref obj10);
         }
 
         if (column != StringTable.ra(-1999527449))
@@ -1643,7 +1643,7 @@ internal sealed partial class RegionModel
 
             object[] obj13 = null;
 
-            var result = (method as ConductivityMaterial).__nfacefc3b4c9d14077c90f5b6(new object[] { product.ProductName, value2, value2 }, ref obj13);
+            var result = (method as ConductivityMaterial).GetCalcResult(new object[] { product.ProductName, value2, value2 }, ref obj13);
 
             if (num < result)
             {
@@ -1889,7 +1889,7 @@ internal sealed partial class RegionModel
 
         if (text.Length > 1)
         {
-            text[1] = space == null ? ValueResolver.agy(text[1]) : space;
+            text[1] = space == null ? ValueResolver.LookupParameterName(text[1]) : space;
         }
 
         var result = string.Empty;
@@ -1914,7 +1914,7 @@ internal sealed partial class RegionModel
 
         if (text.Length > 1)
         {
-            text[1] = ValueResolver.agx(text[1]);
+            text[1] = ValueResolver.LookupUnitName(text[1]);
         }
 
         var result = string.Empty;
@@ -1988,7 +1988,7 @@ internal sealed partial class RegionModel
     internal List<int> GetSizeList(DataRow row)
     {
         var productName = row[StringTable.ra(-1999554373)].ToString();
-        var partType = cbu(row);
+        var partType = GetSystemType(row);
         switch (partType)
         {
             case Product.SystemType.Pipes:
@@ -2034,7 +2034,7 @@ internal sealed partial class RegionModel
 
             if (list.Count == 0) return new List<int>();
 
-            return (from y in list orderby y.Thickness select y.Thickness).ToList();
+            return (from y in list orderby y.Size select y.Size).ToList();
         }
 
         return new List<int>();
@@ -2153,7 +2153,7 @@ internal sealed partial class RegionModel
     /// </summary>
     internal string ResolveProductName(DataRow row, string family, ref int errorCode, ref ErrorSink errorSink)
     {
-        var systemType = cbu(row);
+        var systemType = GetSystemType(row);
         var shapes = cbt(row);
         var partType = cbs(row);
         string fString = string.Empty;
@@ -2190,7 +2190,7 @@ internal sealed partial class RegionModel
             return errorPrefix + fString;
         }
 
-        if (partType != Product.PartType.Undefined)
+        if (partType != Product.PartType.None)
         {
             products = products.Where(y => y.PartTypes == null || y.PartTypes.Contains(partType)).ToList();
 

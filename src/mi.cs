@@ -139,8 +139,8 @@ internal sealed class RegionParameterForm : Form
         }
         else if (m.RegionGUIMode == "Old")
         {
-            RegionConfigForm bb = new RegionConfigForm(m, i);
-            bb.SetSourceTable(this.GetParameterTable());
+            RegionEditorForm bb = new RegionEditorForm(m, i);
+            bb.ProductTable(this.GetParameterTable());
             bb.Width = 1120;
             bb.Height = 700;
             bb.ShowDialog();

@@ -7,7 +7,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using System.Windows.Media.Media3D;
+
 using Autodesk.Revit.DB.Visual;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB.Structure;
@@ -21,6 +21,19 @@ using Autodesk.Revit.UI;
 
 namespace BuildingCoder
 {
+  public static class JtElementParameterExtensionMethods
+  {
+    /// <summary>
+    /// The element's parameter of that name, or null when it has none.
+    /// </summary>
+    public static Parameter GetParameter2(
+      this Element e,
+      string name )
+    {
+      return e.LookupParameter( name );
+    }
+  }
+
   public static class JtBuiltInCategoryExtensionMethods
   {
     public static string Description(

@@ -199,6 +199,20 @@ namespace MelteTia
             sw.Close();
             c.SetSavePath(path);
         }
+
+        /// <summary>
+        /// Reads a configuration written by Save and records path as its save location.
+        /// </summary>
+        internal static RegionConfiguration ckp(string path)
+        {
+            RegionConfiguration c;
+            using (var sr = new System.IO.StreamReader(path))
+            {
+                c = (RegionConfiguration)new System.Xml.Serialization.XmlSerializer(typeof(RegionConfiguration)).Deserialize(sr);
+            }
+            c.SetSavePath(path);
+            return c;
+        }
     }
 
     [Autodesk.Revit.Attributes.Transaction(Autodesk.Revit.Attributes.TransactionMode.Manual)]
@@ -211,7 +225,7 @@ namespace MelteTia
             try
             {
                 var doc = commandData.Application.ActiveUIDocument.Document;
-                ValueResolver.SetLanguage(doc);
+                ValueResolver.SetDocument(doc);
                 LocalizationSetup.SetCultureInfo(commandData.Application.Application.Language.ToString());
 
                 // Order matters: the configuration file is loaded, then a region configuration is

@@ -1,6 +1,5 @@
 using DropDownControls;
 using MelteTia.Data;
-using MelteTia.Forms;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -374,7 +373,7 @@ namespace MelteTia
 					string calculated = sizeRow[StringTable.ra(-1999510694)].ToString();
 					// The same resolver test as `GetSizeChangeState`. Red means the calculated
 					// size wins over the edited one; navy means the edit stands.
-					if (calculated == ValueResolver.agx(calculated, size))
+					if (calculated == ValueResolver.MaxDimensionValue(calculated, size))
 					{
 						e.CellStyle.ForeColor = Color.Red;
 					}
@@ -515,7 +514,7 @@ namespace MelteTia
 			}
 			// For example, if `agx(calculated, size)` hands back `size`, the edited size stands
 			// (1). If it hands back anything else, the edit is reported as a conflict (-1).
-			if (ValueResolver.agx(calculated, size) == size)
+			if (ValueResolver.MaxDimensionValue(calculated, size) == size)
 			{
 				return 1;
 			}
@@ -786,7 +785,7 @@ namespace MelteTia
 			{
 				string size = row[StringTable.ra(-1999505853)].ToString();
 				string calculated = row[StringTable.ra(-1999510694)].ToString();
-				if (!string.IsNullOrEmpty(calculated) && calculated == ValueResolver.agx(calculated, size))
+				if (!string.IsNullOrEmpty(calculated) && calculated == ValueResolver.MaxDimensionValue(calculated, size))
 				{
 					ErrorMessageBuilder message = new ErrorMessageBuilder(150, new object[] { calculated });
 					row[StringTable.ra(-1999510972)] = message.GetDetail();
@@ -1578,8 +1577,8 @@ namespace MelteTia
 		private void OnRegionConfigClick(object sender, EventArgs e)
 		{
 			string value = this.regionConfigCombo.SelectedItem.ToString();
-			RegionConfigForm form = new RegionConfigForm(AppState.cdk(), value);
-			form.SetSourceTable(this.GetSourceTable());
+			RegionEditorForm form = new RegionEditorForm(AppState.cdk(), value);
+			form.ProductTable(this.GetSourceTable());
 			form.Width = 1120;
 			form.Height = 700;
 			form.ShowDialog();

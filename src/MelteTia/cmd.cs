@@ -76,7 +76,7 @@ namespace MelteTia
     {
         public Result Execute(ExternalCommandData commandData, ref string message, Autodesk.Revit.DB.ElementSet elements)
         {
-            return (new OutputParams()).GetAllInsulationFromProject(commandData, ref message, elements);
+            return (new InsulationCommand()).ExecuteWithRowAction(commandData, ref message, elements);
         }
     }
 }

@@ -360,6 +360,17 @@ namespace MelteTia.Data {
         public MethodItemDescription[] CalcMethodsDescriptions;
 
         public string[][] BIPtemplates;
+
+        internal static Region Deserialize(string path)
+        {
+            Region region;
+            using (var reader = new System.IO.StreamReader(path))
+            {
+                region = (Region)new XmlSerializer(typeof(Region)).Deserialize(reader);
+            }
+            region.Filename = path;
+            return region;
+        }
     }
 
 

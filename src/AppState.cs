@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using System.IO;
+using MelteTia;
+using Region = MelteTia.Data.Region;
+
+/// <summary>
+/// Process-wide state of the add-in: its folders, the duct size separators of the document, the
+/// result sentinels of the thickness calculation, the per-field flag bits, and the region model,
+/// region, configuration, repository, column mapper and group of the current run. The short
+/// names are the same members under the names some callers use.
+/// </summary>
+internal static class AppState
+{
+	/// <summary>
+	/// The bit of each editable field in a row's two flag words.
+	/// </summary>
+	internal static Dictionary<string, int> FieldFlags = new Dictionary<string, int>();
+
+	internal static Dictionary<string, int> ajl { get { return FieldFlags; } }
+
+	private static RegionModel regionModel;
+	private static Region region;
+	private static RegionConfiguration regionConfiguration;
+	private static ConfigurationList regionRepository;
+	private static ColumnMapper columnMapper;
+	private static string groupName;
+
+	/// <summary>
+	/// The add-in folder: help files, region data, templates, icons and the update files are
+	/// kept beside MelteTia.dll.
+	/// </summary>
+	internal static string ApplicationPath
+	{
+		get { return Path.GetDirectoryName(typeof(App).Assembly.Location); }
+	}
+
+	internal static string ConfigDirectory { get { return ApplicationPath; } }
+
+	internal static string ajb { get { return ApplicationPath; } }
+
+	internal static string ajc { get { return ApplicationPath; } }
+
+	internal static string ConnectorSeparator { get; set; }
+	internal static string RoundDuctSizePrefix { get; set; }
+	internal static string RoundDuctSizeSuffix { get; set; }
+	internal static string RectangularDuctSizeSeparator { get; set; }
+	internal static string RectangularDuctSizeSuffix { get; set; }
+	internal static string OvalDuctSizeSeparator { get; set; }
+	internal static string OvalDuctSizeSuffix { get; set; }
+
+	internal static string ajm { get { return ConnectorSeparator; } set { ConnectorSeparator = value; } }
+	internal static string ajn { get { return RoundDuctSizePrefix; } set { RoundDuctSizePrefix = value; } }
+	internal static string ajo { get { return RoundDuctSizeSuffix; } set { RoundDuctSizeSuffix = value; } }
+	internal static string ajp { get { return RectangularDuctSizeSeparator; } set { RectangularDuctSizeSeparator = value; } }
+	internal static string ajq { get { return RectangularDuctSizeSuffix; } set { RectangularDuctSizeSuffix = value; } }
+	internal static string ajr { get { return OvalDuctSizeSeparator; } set { OvalDuctSizeSeparator = value; } }
+	internal static string ajs { get { return OvalDuctSizeSuffix; } set { OvalDuctSizeSuffix = value; } }
+
+	// Calculation results below zero: no formula, no table row found, data outside the
+	// table (the caller names the column), and no value. Region messages use the ids between
+	// IncompleteData and NoValue.
+	internal const int ajw = -1;
+	internal const int ajx = -2;
+	internal const int aka = -4;
+	internal const int ajz = -100;
+
+	internal static RegionModel GetRegionModel()
+	{
+		// RunCommand clears the model when it ends, so the next run starts with a new one.
+		if (regionModel == null)
+		{
+			regionModel = new RegionModel();
+		}
+		return regionModel;
+	}
+
+	internal static void SetRegionModel(RegionModel model)
+	{
+		regionModel = model;
+	}
+
+	internal static RegionModel cdi() { return GetRegionModel(); }
+
+	internal static Region GetRegionConfiguration()
+	{
+		return region;
+	}
+
+	internal static void akb(Region value)
+	{
+		region = value;
+	}
+
+	internal static Region cdk() { return GetRegionConfiguration(); }
+
+	internal static RegionConfiguration GetActiveRegionConfig()
+	{
+		return regionConfiguration;
+	}
+
+	internal static void SetRegionConfiguration(RegionConfiguration value)
+	{
+		regionConfiguration = value;
+	}
+
+	internal static RegionConfiguration cdl() { return GetActiveRegionConfig(); }
+
+	internal static void akb(RegionConfiguration value) { SetRegionConfiguration(value); }
+
+	internal static ConfigurationList GetRegionRepository()
+	{
+		if (regionRepository == null)
+		{
+			regionRepository = new ConfigurationList();
+		}
+		return regionRepository;
+	}
+
+	internal static ConfigurationList cdh() { return GetRegionRepository(); }
+
+	internal static ColumnMapper GetColumnMapper()
+	{
+		return columnMapper;
+	}
+
+	internal static void SetColumnMapper(ColumnMapper value)
+	{
+		columnMapper = value;
+	}
+
+	internal static ColumnMapper cdm() { return GetColumnMapper(); }
+
+	internal static string GetGroupName()
+	{
+		return groupName;
+	}
+
+	internal static void SetGroupName(string value)
+	{
+		groupName = value;
+	}
+
+	internal static string akb() { return GetGroupName(); }
+
+	internal static void akb(string value) { SetGroupName(value); }
+}

@@ -1,0 +1,7 @@
+using System;
+using Autodesk.Revit.DB;
+
+internal static class CategoryIds
+{
+	internal static long GetValue(ElementId id) { throw new NotImplementedException("FILL"); }
+}

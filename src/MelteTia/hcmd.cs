@@ -1,0 +1,38 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.Resources;
+
+namespace MelteTia
+{
+    /// <summary>
+    /// Names of the help files and the message shown when none is found (hcmd.resx).
+    /// </summary>
+    [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
+    [DebuggerNonUserCode]
+    internal sealed class hcmd
+    {
+        private static ResourceManager resourceMan;
+
+        internal static ResourceManager ResourceManager
+        {
+            get
+            {
+                if (resourceMan == null)
+                {
+                    resourceMan = new ResourceManager("MelteTia.hcmd", typeof(hcmd).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+
+        internal static string File_HelpButton { get { return ResourceManager.GetString("File_HelpButton"); } }
+
+        internal static string File_ext { get { return ResourceManager.GetString("File_ext"); } }
+
+        internal static string File_HELP { get { return ResourceManager.GetString("File_HELP"); } }
+
+        internal static string File_Help { get { return ResourceManager.GetString("File_Help"); } }
+
+        internal static string Excep_FileNotFound { get { return ResourceManager.GetString("Excep_FileNotFound"); } }
+    }
+}
