@@ -1,8 +1,16 @@
-using System;
+using System.Linq;
 using System.Windows.Forms;
 using Region = MelteTia.Data.Region;
 
 internal static class ComboBoxFiller
 {
-	internal static void ms(ComboBox comboBox, Region region, string selected) { throw new NotImplementedException("FILL"); }
+	/// <summary>
+	/// Lists the region's configurations by name and selects the given one (else the first).
+	/// </summary>
+	internal static void ms(ComboBox comboBox, Region region, string selected)
+	{
+		comboBox.Items.Clear();
+		comboBox.Items.AddRange(AppState.GetRegionRepository().GetRegionConfigurations(region).Select(configuration => configuration.Name).ToArray<object>());
+		ComboBoxHelper.SelectComboItem(comboBox, selected, null);
+	}
 }

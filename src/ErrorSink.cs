@@ -1,8 +1,22 @@
-using System;
-
+/// <summary>
+/// Holds the error found while a row's product was resolved, until the row is written.
+/// </summary>
 internal sealed class ErrorSink
 {
-	internal ErrorSink(ErrorMessageBuilder message) { throw new NotImplementedException("FILL"); }
-	internal string qf() { throw new NotImplementedException("FILL"); }
-	internal string qg() { throw new NotImplementedException("FILL"); }
+	private readonly ErrorMessageBuilder message;
+
+	internal ErrorSink(ErrorMessageBuilder message)
+	{
+		this.message = message;
+	}
+
+	internal string qf()
+	{
+		return message.GetDetail();
+	}
+
+	internal string qg()
+	{
+		return message.GetHint();
+	}
 }

@@ -91,9 +91,9 @@ internal sealed partial class QueryHelpers
     /// The filtering is done by ProductConfigMatch.IsMatch using these three criteria, and the list
     /// order follows ProdThicknessConfigs.
     /// </summary>
-    internal static List<ProductConfiguration> ProductConfigsFiltered(RegionConfiguration configuration, string productName, Product.Shape? shape, string thickness)
+    internal static List<ProductConfiguration> ProductConfigsFiltered(RegionConfiguration configuration, string systemPath, Product.Shape? shape, string productName)
     {
-        ProductConfigMatch match = new ProductConfigMatch { ProductName = productName, Shape = shape, Thickness = thickness };
+        ProductConfigMatch match = new ProductConfigMatch { SystemPath = systemPath, Shape = shape, ProductName = productName };
         return configuration.ProdThicknessConfigs.Where(match.IsMatch).ToList();
     }
 
@@ -108,11 +108,11 @@ internal sealed partial class QueryHelpers
 
     private sealed partial class ProductConfigMatch
     {
-        public string ProductName;
+        public string SystemPath;
 
         public Product.Shape? Shape;
 
-        public string Thickness;
+        public string ProductName;
     }
 
     private sealed partial class ParameterMatch

@@ -1,10 +1,28 @@
-using System;
 using System.Collections.Generic;
 
+/// <summary>
+/// The calculation methods used per system path, most recent first. A method is one entry per
+/// path whatever object holds it: entries are told apart by their text.
+/// </summary>
 internal sealed class RecentItemStore
 {
-	internal void MoveToFront(string key, ITextRenderer item) { throw new NotImplementedException("FILL"); }
-	internal List<ITextRenderer> GetItems(string key) { throw new NotImplementedException("FILL"); }
-	internal List<ITextRenderer> agt(string key) { throw new NotImplementedException("FILL"); }
-	internal void agt(string key, ConductivityMaterial item) { throw new NotImplementedException("FILL"); }
+	private readonly Dictionary<string, List<ITextRenderer>> items = new Dictionary<string, List<ITextRenderer>>();
+
+	internal void MoveToFront(string key, ITextRenderer item)
+	{
+		List<ITextRenderer> list = GetItems(key);
+		list.RemoveAll(existing => existing.GetText() == item.GetText());
+		list.Insert(0, item);
+		items[key] = list;
+	}
+
+	internal List<ITextRenderer> GetItems(string key)
+	{
+		List<ITextRenderer> list;
+		return items.TryGetValue(key, out list) ? list : new List<ITextRenderer>();
+	}
+
+	internal List<ITextRenderer> agt(string key) { return GetItems(key); }
+
+	internal void agt(string key, ConductivityMaterial item) { MoveToFront(key, item); }
 }

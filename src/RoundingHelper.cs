@@ -1,7 +1,15 @@
-using System;
-
+/// <summary>
+/// Conversions between the model's internal length unit (feet) and millimetres.
+/// </summary>
 internal static class RoundingHelper
 {
-	internal static double MillimetersToFeet(int millimeters) { throw new NotImplementedException("FILL"); }
-	internal static double ciq(double feet) { throw new NotImplementedException("FILL"); }
+	internal static double MillimetersToFeet(int millimeters)
+	{
+		return millimeters / 304.8;
+	}
+
+	internal static double ciq(double feet)
+	{
+		return feet * 304.8;
+	}
 }
