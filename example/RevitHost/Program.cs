@@ -58,7 +58,16 @@ internal static class Program
 		Type commandType = Assembly.LoadFrom(addInPath).GetType("MelteTia." + args[1], true);
 		IExternalCommand command = (IExternalCommand)Activator.CreateInstance(commandType);
 		string message = string.Empty;
-		Result result = command.Execute(commandData, ref message, new ElementSet());
+		// The add-in's own error log goes to the trace; an exception out of Execute fails the
+		// command, as Revit reports it.
+		System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.ConsoleTraceListener());
+		Result result;
+		try {
+			result = command.Execute(commandData, ref message, new ElementSet());
+		} catch (Exception e) {
+			Console.WriteLine("Exception: " + e);
+			result = Result.Failed;
+		}
 
 		Console.WriteLine("Result: " + result);
 		Console.WriteLine("Message: " + message);

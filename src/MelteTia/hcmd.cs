@@ -31,7 +31,8 @@ namespace MelteTia
 
         internal static string File_HELP { get { return ResourceManager.GetString("File_HELP"); } }
 
-        internal static string File_Help { get { return ResourceManager.GetString("File_Help"); } }
+        // Resource names may not differ by case alone, so this one carries a suffix.
+        internal static string File_Help { get { return ResourceManager.GetString("File_HelpTitleCase"); } }
 
         internal static string Excep_FileNotFound { get { return ResourceManager.GetString("Excep_FileNotFound"); } }
     }

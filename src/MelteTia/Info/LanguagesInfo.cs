@@ -1,12 +1,9 @@
 using DropDownControls;
 using MelteTia.Data;
-using MelteTia.ProductConfigure;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using System.Xml.Schema;
 using System.Media;
-using MelteTia.Db.Command;
-using MelteTia.Relations;
 using System.Xml.Serialization;
 
 namespace MelteTia.Info
