@@ -39,8 +39,9 @@ internal sealed class AutoFixManager
 		List<AutoFixRule> result = null;
 		try
 		{
-			// A null productCode matches by part type, with "*" as a wildcard. A given code
-			// instead matches only rules with that exact ProductCode, and part type is ignored.
+			// A null productCode matches by part type, with "*" as a wildcard. A given code (the
+			// edited column, from AutoFixForm) instead matches only rules with that FieldName, and
+			// part type is ignored.
 			// Any exception leaves the result null.
 			result = ((filterValue == null) ? (from rule in Configuration.AutoFixRules
 			where rule.System == systemType && (rule.Family == systemAbbreviation || rule.Family == "*") && (rule.PartType == partType || rule.PartType == "*")
@@ -71,7 +72,7 @@ internal sealed class AutoFixManager
 	internal AutoFixRule FindRuleByName(List<AutoFixRule> rules, string name)
 	{
 		return (from rule in rules
-		where rule.FieldName == name
+		where rule.Symbol == name
 		select rule).FirstOrDefault();
 	}
 
@@ -133,9 +134,8 @@ internal sealed class AutoFixManager
 				List<AutoFixRule> list = (from rule in source
 				where rule.FieldName == current
 				select rule).ToList();
-				// The lookup compares rule FieldName to the row's product code, so within a group
-				// of one field name it matches only when the field name equals that code.
-				// Otherwise the first "Length" rule is used.
+				// A value rule made for the row's product code wins; otherwise the first rule
+				// without a symbol (a property rule) is used.
 				AutoFixRule autoFixRule = FindRuleByName(list, value);
 				if (autoFixRule == null)
 				{
