@@ -114,6 +114,19 @@ internal sealed class RegistrySettings
 		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("BatchResortCriteria", a);
 	}
 
+	internal static string GetUpdateSource(string name, string defaultValue)
+	{
+		// Points the update check at another server: "ManifestUrl" and "UpdaterPath" under
+		// "Update"; the add-in's own addresses are the defaults.
+		RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Update"));
+		if (registryKey == null)
+		{
+			return defaultValue;
+		}
+		object value = registryKey.GetValue(name, defaultValue);
+		return value.ToString();
+	}
+
 	internal static bool GetShowOption()
 	{
 		RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download..."));

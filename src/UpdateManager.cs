@@ -50,6 +50,9 @@ internal sealed class UpdateManager
         string temp = System.IO.Path.GetTempPath() + @"BelvezaUpdater\";
 
         UpdateManifest getResult = updateWith(temp, true);
+        // A manifest naming no build could not be fetched (PageDownloader has shown why): stop, or every
+        // local table would count as extra and be deleted.
+        if (string.IsNullOrEmpty(getResult.Header.Version)) return;
         Version localBuild = VersionHelper.ParseVersion(RegistrySettings.GetBasePath());
         VersionHelper.ParseVersion(getResult.Header.BuildDate);
         Version webBuild = VersionHelper.ParseVersion(getResult.Header.Version);
@@ -65,7 +68,7 @@ internal sealed class UpdateManager
 
                 // ShowDialog blocks until the updater dialog closes, and the return skips the file
                 // summary so nothing is downloaded when an install was chosen.
-                UpdaterDialog updaterDialog = new UpdaterDialog(ReportLauncher.GetReportName(), @"\\updates.example\Versions\General\BelvezaOfficeUpdater.exe");
+                UpdaterDialog updaterDialog = new UpdaterDialog(ReportLauncher.GetReportName(), RegistrySettings.GetUpdateSource("UpdaterPath", @"\\updates.example\Versions\General\BelvezaOfficeUpdater.exe"));
                 updaterDialog.ShowDialog();
                 return;
             }
@@ -117,12 +120,14 @@ internal sealed class UpdateManager
     internal void ShowUpdateSummary(UpdateManifest getResult, string directory)
     {
         string famdir = System.IO.Path.Combine(directory, "Families");
+        System.IO.Directory.CreateDirectory(famdir);
 
         // false keeps stale family files on disk and returns them instead, so RemoveStaleFiles can
         // ask before deleting.
         _extFiles = updateCollection(getResult.Families, famdir, false);
 
         string sharedparamfilepath = System.IO.Path.Combine(directory, "SharedParameters");
+        System.IO.Directory.CreateDirectory(sharedparamfilepath);
         updateInfoTable(getResult.Tables, sharedparamfilepath);
 
         string updatedExl = string.Empty;
@@ -164,7 +169,7 @@ internal sealed class UpdateManager
         }
 
         doConsole("Downloading XML File...");
-        string getResult = PageDownloader.Download(@"https://updates.example/Files/xmlfile/BelvezaToolOFFICEfiles.xml", true);
+        string getResult = PageDownloader.Download(RegistrySettings.GetUpdateSource("ManifestUrl", @"https://updates.example/Files/xmlfile/BelvezaToolOFFICEfiles.xml"), true);
         string xmlFile = Path.Combine(tempPath, "PCOOfficeFiles.xml");
 
         if (File.Exists(xmlFile)) File.Delete(xmlFile);

@@ -1,0 +1,22 @@
+/// <summary>
+/// One shared-parameter table: in the update manifest FileName is the address it is downloaded
+/// from, and cfc the name it is kept under locally.
+/// </summary>
+internal sealed class CustomDictionaryEntry
+{
+    internal string Name, Code, Version, FileName;
+
+    internal string Url { get { return FileName; } }
+
+    internal string cfc { get { return Name + "~" + Version + ".pcotool"; } }
+
+    internal string GetKey()
+    {
+        return Name;
+    }
+
+    public override string ToString()
+    {
+        return Name + "," + Code + "," + Version + "," + FileName;
+    }
+}
