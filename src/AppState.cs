@@ -14,7 +14,7 @@ internal static class AppState
 	/// <summary>
 	/// The bit of each editable field in a row's two flag words.
 	/// </summary>
-	internal static Dictionary<string, int> FieldFlags = new Dictionary<string, int>();
+	internal static Dictionary<string, int> FieldFlags = new Dictionary<string, int> { { StringTable.Get(-1999505853), 1 }, { StringTable.Get(-1999528722), 2 }, { StringTable.Get(-1999528712), 4 } };
 
 	internal static Dictionary<string, int> ajl { get { return FieldFlags; } }
 

@@ -501,7 +501,7 @@ internal sealed partial class RegionModel
 
     /// <summary>
     /// The message depends on the argument shape. args[1] selects range (111, with args[2] and
-    /// args[3] read as int bounds), 113, 114, or a general value (112). A missing value gives 112
+    /// args[3] the bounds, rounded to int), 113, 114, or a general value (112). A missing value gives 112
     /// with null. The localized column name falls back to the raw key.
     /// </summary>
     private static void BuildFilterError(int value, object[] args, ref int errorCode, ref ErrorMessageBuilder error)
@@ -516,7 +516,7 @@ internal sealed partial class RegionModel
             {
                 var mappedKey = ColumnMapper.MapParameterKey(key);
                 var names = AppState.cdm().CreateParameterDefaults();
-                if (names.ContainsKey(mappedKey))
+                if (mappedKey != null && names.ContainsKey(mappedKey))
                 {
                     localizedName = names[mappedKey];
                 }
@@ -532,8 +532,8 @@ internal sealed partial class RegionModel
                 var filterValue = args[1] as string;
                 if (filterValue == StringTable.ra(-1999513493))
                 {
-                    var minValue = (int)args[2];
-                    var maxValue = (int)args[3];
+                    var minValue = Convert.ToInt32(args[2]);
+                    var maxValue = Convert.ToInt32(args[3]);
                     var range = string.Format(StringTable.ra(-1999533403), minValue, maxValue);
                     errorCode = 111;
                     error = new ErrorMessageBuilder(errorCode, localizedName, minValue, maxValue);
@@ -792,7 +792,7 @@ internal sealed partial class RegionModel
         }
 
         var configurations = AppState.cdh().aeh(AppState.cdk())
-                    .ToDictionary(y => y.RegionName);
+                    .ToDictionary(y => y.Name);
 
         foreach (var key in configurations.Keys)
         {
