@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using MelteTia.Data;
+using Xunit;
+
+// The region rules on the shipped example region (src/S1999532737/Example.xml). Rows carry the
+// token columns ValueResolver.FillElementRow writes, with the values it writes for the pipes and
+// ducts of example/model.txt.
+public class RegionRulesTests
+{
+    private const string Pipes = "S1999527546", Ducts = "S1999527449", Straight = "S1999515172";
+    private const string DomesticHotWater = "S1999527546S1999535166DomesticHotWater";
+
+    private static readonly string[] Columns = {
+        "S1999535666", "S1999535274", "S1999536117", "S1999536098", "S1999536084", "S1999507353", "S1999531333",
+        "S1999528712", "S1999505853", "S1999531435", "S1999504297", "S1999507547", "S1999554395", "S1999554373", "S1999507440", "S1999507344",
+        "S1999510779", "S1999510972", "S1999510674" };
+
+    public RegionRulesTests()
+    {
+        AppState.SetRegionModel(null);
+        InsulationCommand.LoadConfigurationFile();
+        AppState.SetColumnMapper(new ColumnMapper(null));
+    }
+
+    private static DataRow Row(string kind, string classification, string classificationText, string size, string system, string shape, string partType, string diameter)
+    {
+        var table = new DataTable();
+        foreach (string column in Columns) table.Columns.Add(column);
+        DataRow row = table.NewRow();
+        row.ItemArray = new object[] { kind, classification, classificationText, size, system, shape, partType, diameter, string.Empty, size, 0 };
+        table.Rows.Add(row);
+        return row;
+    }
+
+    private static DataRow RoundDuct() => Row(Ducts, "SupplyAir", "Supply Air", "250ø", "Mechanical Supply Air 1", "Round", Straight, "S1999531488");
+
+    private static ErrorMessageBuilder CalcError(int value, ConductivityMaterial method, object[] args)
+    {
+        var parameters = new object[] { value, method, args, null };
+        bool isError = (bool)typeof(RegionModel).GetMethod("TryBuildCalcError", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(AppState.GetRegionModel(), parameters);
+        Assert.True(isError);
+        return (ErrorMessageBuilder)parameters[3];
+    }
+
+    // In this region mode a row with a method stops at the hidden format version (RegionModel
+    // ApplyProductRow, new Version(S1999559880)), so the row here is a duct without a method.
+    [Fact]
+    public void ProductAndThicknessAreWrittenOnTheRowOfAChosenFamily()
+    {
+        Assert.Equal("Example Region", AppState.GetRegionModel().GetRegionName());
+        var configurations = AppState.GetRegionRepository().GetRegionConfigurations(AppState.GetRegionConfiguration());
+        Assert.Equal(new[] { "Economy", "Standard" }, configurations.Select(c => c.Name));
+        Assert.Equal("PIPE-CLASS;50", configurations[0].GetCalculationMethods()[DomesticHotWater]);
+        DataRow row = RoundDuct();
+
+        AppState.GetRegionModel().ApplyProductRow(row, "Duct Wrap", null);
+
+        Assert.Equal("0", row["S1999504297"].ToString());
+        Assert.Equal("Duct Wrap", row["S1999554395"]);
+        Assert.Equal("Duct Wrap Mat", row["S1999554373"]);
+        Assert.Equal("40", row["S1999505853"]);
+    }
+
+    [Fact]
+    public void StraightPiecesAndFittingsGetTheProductOfTheirPartType()
+    {
+        RegionModel model = AppState.GetRegionModel();
+        int code = 0;
+        ErrorSink sink = null;
+        Assert.Equal("Foam Tube Straight", model.ResolveProductName(Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", Straight, "18"), "Foam Tube", ref code, ref sink));
+        Assert.Equal("Foam Tube Elbow", model.ResolveProductName(Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", "Elbow", "18"), "Foam Tube", ref code, ref sink));
+        Assert.Equal(0, code);
+
+        model.ResolveProductName(Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", "Tee", "18"), "Foam Tube", ref code, ref sink);
+        Assert.Equal(108, code);
+        code = 0;
+        model.ResolveProductName(Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", "Wye", "18"), "Foam Tube", ref code, ref sink);
+        Assert.Equal(106, code);
+    }
+
+    [Fact]
+    public void ThicknessIsTheTableRowOfTheDiameterInTheChosenClass()
+    {
+        ConductivityMaterial method = ConductivityMaterial.che(AppState.GetRegionModel().RegionConfig.GetCalculationMethods()[DomesticHotWater]);
+        object[] errorArgs = null;
+        Func<ConductivityMaterial, int, int> thickness = (m, diameter) => m.GetCalcResult(new object[] { "Foam Tube Straight", diameter, 0 }, ref errorArgs);
+
+        Assert.Equal(20, thickness(method, 18));
+        Assert.Equal(20, thickness(method, 22));
+        Assert.Equal(30, thickness(method, 25));
+        Assert.Equal(40, thickness(method, 46));
+        Assert.Equal(AppState.ajx, thickness(method, 150));
+        Assert.Equal(AppState.ajx, thickness(method, 8));
+
+        Assert.Equal(15, thickness(ConductivityMaterial.che("PIPE-CLASS;50"), 32));
+    }
+
+    [Fact]
+    public void FailuresGiveTheirCodesAndTexts()
+    {
+        DataRow row = RoundDuct();
+        AppState.GetRegionModel().ApplyProductRow(row, "Foam Tube", null);
+        Assert.Equal("107", row["S1999504297"].ToString());
+        Assert.Equal("S1999529070", row["S1999505853"]);
+        Assert.EndsWith("S1999524796", row["S1999507344"].ToString());
+        Assert.Equal("S1999506364", row["S1999510779"]);
+        Assert.Equal("S1999533068", row["S1999510674"]);
+
+        ConductivityMaterial method = ConductivityMaterial.che("PIPE-CLASS;50");
+        ErrorMessageBuilder range = CalcError(AppState.aka, method, new object[] { "DN", "S1999513493", 9.99, 114.01 });
+        Assert.Equal(111, range.GetCode());
+        Assert.Equal("S1999533387", range.GetTitle());
+
+        object[] errorArgs = null;
+        int noValue = method.GetCalcResult(new object[] { "Foam Tube Straight", 12, 0 }, ref errorArgs);
+        Assert.Equal(116, CalcError(noValue, method, null).GetCode());
+        Assert.Equal("No insulation is needed for this size.", CalcError(noValue, method, null).GetTitle());
+
+        method = ConductivityMaterial.che("PIPE-CLASS;100");
+        Assert.Equal(AppState.ajx, method.GetCalcResult(new object[] { "Foam Tube Straight", 150, 0 }, ref errorArgs));
+        Assert.Equal(196, CalcError(AppState.ajx, method, null).GetCode());
+        Assert.Equal(199, CalcError(AppState.ajz, method, null).GetCode());
+        Assert.Equal(104, CalcError(AppState.ajw, method, null).GetCode());
+    }
+
+    [Fact]
+    public void MethodTextReadsBackAsTheSameMethod()
+    {
+        ConductivityMaterial method = ConductivityMaterial.che("PIPE-CLASS;50|DUCT-AIR");
+        Assert.Equal("PIPE-CLASS;50|DUCT-AIR", ConductivityMaterial.che(method.GetText()).GetText());
+        Assert.Equal(new[] { "Foam Tube", "Wool Shell", "Duct Wrap", "Duct Board" }, method.GetProductNames());
+        Assert.Null(ConductivityMaterial.che("S1999531488"));
+        Assert.Null(ConductivityMaterial.che(" "));
+    }
+
+    [Fact]
+    public void TemplateTokensAreFilledOnlyWhenTheirValuesExist()
+    {
+        var values = new Dictionary<string, object> { { "a", 40 }, { "b", 60 } };
+        Assert.Equal("x 25 mm", TextTemplate.pu("x #t mm", 25, "#t"));
+        Assert.Equal("40 #c", TextTemplate.pu("#a #c", values, "#a", "a"));
+        Assert.Equal("#c", TextTemplate.pu("#c", values, "#c", "c"));
+        Assert.Equal("#ab", TextTemplate.pu("#ab", values, "#ab", new[] { "a", "c" }));
+        Assert.Equal("40/60", TextTemplate.pu("#ab", values, "#ab", new[] { "a", "b" }));
+    }
+
+    [Fact]
+    public void RowsSortByValueThenResult()
+    {
+        Type type = typeof(ProductSelector).GetNestedType("SortIndexes", BindingFlags.NonPublic);
+        object indexes = Activator.CreateInstance(type, true);
+        type.GetField("ValueColumn").SetValue(indexes, 0);
+        type.GetField("ResultColumn").SetValue(indexes, 2);
+        var compare = (Comparison<double[]>)Delegate.CreateDelegate(typeof(Comparison<double[]>), indexes, type.GetMethod("Compare", BindingFlags.NonPublic | BindingFlags.Instance));
+        var rows = new List<double[]> { new double[] { 80, 1, 40 }, new double[] { 60, 2, 30 }, new double[] { 60, 3, 25 }, new double[] { 100, 4, 50 } };
+
+        rows.Sort(compare);
+
+        Assert.Equal(new double[] { 3, 2, 1, 4 }, rows.Select(r => r[1]));
+    }
+}
