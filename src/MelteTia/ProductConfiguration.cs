@@ -37,8 +37,7 @@ namespace MelteTia
         }
 
         /// <summary>
-        /// The property has a getter only, so the shape is written to XML but never read back, and
-        /// it stays null after loading. A null shape is written as an empty string.
+        /// A null shape is written as an empty string and read back as null.
         /// </summary>
         [XmlAttribute("shape")]
         public string XmlProxy2
@@ -46,6 +45,10 @@ namespace MelteTia
             get
             {
                 return GetShape().ToString();
+            }
+            set
+            {
+                SetShape(string.IsNullOrEmpty(value) ? (Product.Shape?)null : (Product.Shape)System.Enum.Parse(typeof(Product.Shape), value));
             }
         }
 
