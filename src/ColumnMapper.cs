@@ -1080,12 +1080,12 @@ internal sealed partial class ColumnMapper
     }
 
     /// <summary>
-    /// Only the PI_SE, PI_IT, PI_UK and PI_DE modes get past this gate. Every other mode, PI_NAM
-    /// included, leaves the table unchanged.
+    /// Only the five region modes get past this gate. Every other mode leaves the table
+    /// unchanged.
     /// </summary>
     internal static void FillDataTableHeaders(DataTable table)
     {
-        if (AppState.cdk().RegionGUIMode != "PI_SE" && AppState.cdk().RegionGUIMode != "PI_IT" && AppState.cdk().RegionGUIMode != "PI_UK" && AppState.cdk().RegionGUIMode != "PI_DE" && AppState.cdk().RegionGUIMode != "PI_UK")
+        if (AppState.cdk().RegionGUIMode != "PI_SE" && AppState.cdk().RegionGUIMode != "PI_IT" && AppState.cdk().RegionGUIMode != "PI_UK" && AppState.cdk().RegionGUIMode != "PI_DE" && AppState.cdk().RegionGUIMode != "PI_NAM")
         {
             return;
         }

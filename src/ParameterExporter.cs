@@ -234,8 +234,7 @@ internal sealed partial class ParameterExporter
 					case StorageType.ElementId:
 						{
 							// This branch writes two fields without a tab after the name, so
-							// ValueDouble lands in the last field and the row still splits into
-							// seven parts.
+							// ValueDouble lands in the same field as for the other storage types.
 							as1.Append("Element ID\t");
 							ElementId elementId = new ElementId(parameter.AsElementId().IntegerValue);
 							Element element = e.Document.GetElement(elementId);
@@ -262,6 +261,7 @@ internal sealed partial class ParameterExporter
 						}
 				}
 				as1.AppendFormat("{0}\t", parameter.Definition.ParameterGroup);
+				as1.AppendFormat("{0}\t", parameter.StorageType);
 				as1.AppendFormat("{0}\t", parameter.Definition.GetDataType().TypeId);
 				as1.AppendFormat("{0}\t", asinteger);
 				strs.Add(as1.ToString());

@@ -144,13 +144,13 @@ internal sealed partial class ValueResolver
                 else if (columnName == StringTable.Get(-1999514037)) row[columnName] = element.GetType().Name;
                 else if (columnName == StringTable.Get(-1999531445)) row[columnName] = GetTypeDisplayName(element);
                 else if (columnName == StringTable.Get(-1999507849)) row[columnName] = GetHostLevelName(element);
-                else if (columnName == StringTable.Get(-1999531435)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.RBS_PIPE_SLOPE);
+                else if (columnName == StringTable.Get(-1999531435)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.RBS_CALCULATED_SIZE);
                 else if (columnName == StringTable.Get(-1999507922)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS);
                 else if (columnName == StringTable.Get(-1999531517)) row[columnName] = GetDiameter(element);
                 else if (columnName == StringTable.Get(-1999528722)) row[columnName] = GetPipingSystemType(element);
                 else if (columnName == StringTable.Get(-1999528712)) row[columnName] = GetOuterDiameter(element);
-                else if (columnName == StringTable.Get(-1999507344)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.RBS_INSULATION_THICKNESS_FOR_PIPE);
-                else if (columnName == StringTable.Get(-1999505853)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.RBS_INSULATION_THICKNESS_FOR_DUCT);
+                else if (columnName == StringTable.Get(-1999507344)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.RBS_REFERENCE_INSULATION_TYPE);
+                else if (columnName == StringTable.Get(-1999505853)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS);
                 else if (columnName == StringTable.Get(-1999507934)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.ALL_MODEL_MARK);
                 else if (columnName == StringTable.Get(-1999513985)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.RBS_PIPE_SEGMENT_PARAM);
                 else if (columnName == StringTable.Get(-1999535274)) row[columnName] = GetSystemClassification(element);
@@ -161,8 +161,8 @@ internal sealed partial class ValueResolver
                 else if (columnName == StringTable.Get(-1999535666)) row[columnName] = GetCategoryKind(element);
                 else if (columnName == StringTable.Get(-1999531333)) row[columnName] = GetPartType(element);
                 else if (columnName == StringTable.Get(-1999507952)) row[columnName] = element.GetType().Name;
-                else if (columnName == StringTable.Get(-1999507581)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.RBS_INSULATION_THICKNESS_FOR_PIPE);
-                else if (columnName == StringTable.Get(-1999507562)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.RBS_INSULATION_THICKNESS_FOR_DUCT);
+                else if (columnName == StringTable.Get(-1999507581)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.RBS_REFERENCE_INSULATION_TYPE);
+                else if (columnName == StringTable.Get(-1999507562)) row[columnName] = GetBuiltInParameterValue(element, BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS);
                 else if (columnName == StringTable.Get(-1999507353)) row[columnName] = GetConnectorShape(element);
                 else if (columnName == StringTable.Get(-1999504952)) row[columnName] = false;
                 else if (columnName == StringTable.Get(-1999504297)) row[columnName] = 0;
