@@ -73,4 +73,19 @@ public class ApplyTests
 			Assert.Equal(string.Empty, Text(wool, BuiltInParameter.ALL_MODEL_TYPE_COMMENTS));
 		}
 	}
+
+	// The size parameters the editor's auto-fix reads: one row per parameter, with its storage type
+	// and its internal value.
+	[Fact]
+	public void SizeParameterTableHoldsTheStorageTypeAndTheInternalValue() {
+		Element pipe = StandInModel.Build(false).GetElement(new ElementId(100));
+		DataTable table = ParameterExporter.BuildParameterTable(pipe, "S1999505265", false,
+			new[] { SpecTypeId.PipeSize.TypeId, SpecTypeId.PipeDimension.TypeId, SpecTypeId.DuctSize.TypeId }.ToList(),
+			new[] { ((BuiltInParameterGroup)(-5000101)).ToString() }.ToList(), "Diameter");
+		DataRow row = table.Rows.Cast<DataRow>().Single();
+		Assert.Equal("28", row["Value"]);
+		Assert.Equal("Double", row["StorageType"]);
+		Assert.Equal(SpecTypeId.PipeSize.TypeId, row["Type"]);
+		Assert.Equal(28 / 304.8, (double)row["ValueDouble"], 9);
+	}
 }

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Autodesk.Revit.DB;
@@ -18,6 +19,7 @@ using Xunit;
 using Description = MelteTia.Data.Description;
 using Material = MelteTia.Data.Material;
 using Application = Autodesk.Revit.ApplicationServices.Application;
+using LanguageType = Autodesk.Revit.ApplicationServices.LanguageType;
 
 // The insulation report (InsulationReportCmd). Column names are the StringTable tokens the code
 // uses; the pipe type code carries the size marker S1999529001 and the band marker S1999503687.
@@ -33,7 +35,8 @@ public class ReportTests
 		try {
 			return type.GetMethod(name, Any).Invoke(target is Type ? null : target, args);
 		} catch (TargetInvocationException e) {
-			throw e.InnerException;
+			ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+			throw;
 		}
 	}
 
@@ -113,7 +116,7 @@ public class ReportTests
 			var command = new InsulationCommand();
 			DataTable report = (DataTable)Invoke(command, "GroupReportRows", elements);
 			command.ComputeInsulationValues(report);
-			Assert.Equal(2, report.Rows.Count);
+			Assert.Equal(new object[] { 2, 1 }, report.AsEnumerable().Select(r => r["S1999506491"]));
 
 			// ShowReportDialog; loading the dialog stops where MergeAllSchedules filters with hidden
 			// strings, after the summary captions are set.
@@ -229,7 +232,7 @@ internal sealed class RegionFile : IDisposable
 			new Material { MaterialName = "Foam Mat", ColorStr = "S1999505279 10 20 30", Descriptions = Texts("German", "Foam Mat") },
 			new Material { MaterialName = "Wool Mat", ColorStr = "none", Descriptions = Texts("English_USA", "Wool Mat") } };
 		var data = new Region { Name = "Report Region", Version = "1", RegionGUIMode = "S1999532033", DefaultConfigName = "Standard",
-			BomTemplateName = "S1999514508", Products = products, Materials = materials,
+			BomTemplateName = "S1999514382", Products = products, Materials = materials,
 			ProdFamiliesBySystemPath = new Dictionary<string, string>(), CalculationMethodBySystemPath = new Dictionary<string, string>() };
 		path = Path.Combine(AppState.ConfigDirectory, "S1999532737", "ReportTests.xml");
 		Directory.CreateDirectory(Path.GetDirectoryName(path));
