@@ -1169,7 +1169,7 @@ internal sealed class RegionEditorForm : Form
 		string name = dataGridViewModel.Columns[columnIndex].Name;
 		// Sets currentShape and, for shape columns, currentSystemPath; the product and thickness
 		// code reads these fields later.
-		currentShape = ((name == StringTable.ra(-1999536033)) ? new Data.Product.Shape?(Data.Product.Shape.Round) : ((name == StringTable.ra(-1999536024)) ? new Data.Product.Shape?(Data.Product.Shape.Rectangular) : ((name == StringTable.ra(-1999536001)) ? new Data.Product.Shape?(Data.Product.Shape.Round) : ((Data.Product.Shape?)null))));
+		currentShape = ((name == StringTable.ra(-1999536033)) ? new Data.Product.Shape?(Data.Product.Shape.Round) : ((name == StringTable.ra(-1999536024)) ? new Data.Product.Shape?(Data.Product.Shape.Rectangular) : ((name == StringTable.ra(-1999536001)) ? new Data.Product.Shape?(Data.Product.Shape.Oval) : ((Data.Product.Shape?)null))));
 		text += name;
 		if (currentShape.HasValue)
 		{

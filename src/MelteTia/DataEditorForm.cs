@@ -1822,7 +1822,6 @@ namespace MelteTia
 			this.productCombo.Name = StringTable.ra(-1999509070);
 			this.productCombo.Size = new Size(193, 21);
 			this.productCombo.TabIndex = 4;
-			this.productCombo.SelectedIndexChanged += this.OnProductChanged;
 			this.showAllCheckBox.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
 			this.showAllCheckBox.AutoSize = true;
 			this.showAllCheckBox.Location = new Point(19, 280);
