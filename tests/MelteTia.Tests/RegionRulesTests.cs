@@ -7,8 +7,8 @@ using MelteTia.Data;
 using Xunit;
 
 // The region rules on the shipped example region (src/S1999532737/Example.xml). Rows carry the
-// token columns ValueResolver.FillElementRow writes, with the values it writes for the pipes and
-// ducts of example/model.txt.
+// token columns the rules read and write, with the values of the pipes and ducts of
+// example/model.txt.
 public class RegionRulesTests
 {
     private const string Pipes = "S1999527546", Ducts = "S1999527449", Straight = "S1999515172";
@@ -17,7 +17,7 @@ public class RegionRulesTests
     private static readonly string[] Columns = {
         "S1999535666", "S1999535274", "S1999536117", "S1999536098", "S1999536084", "S1999507353", "S1999531333",
         "S1999528712", "S1999505853", "S1999531435", "S1999504297", "S1999507547", "S1999554395", "S1999554373", "S1999507440", "S1999507344",
-        "S1999510779", "S1999510972", "S1999510674" };
+        "S1999510779", "S1999510972", "S1999510674", "S1999535678" };
 
     public RegionRulesTests()
     {
@@ -36,6 +36,11 @@ public class RegionRulesTests
         return row;
     }
 
+    private static string DefaultFamily => Localizer.vc(StringTable.ra(-1999527690), null);
+
+    // Family, product, method, inner diameter and thickness as ApplyProductRow writes them.
+    private static object[] Result(DataRow row) => new[] { row["S1999554395"], row["S1999554373"], row["S1999507547"], row["S1999507440"], row["S1999505853"] };
+
     private static DataRow RoundDuct() => Row(Ducts, "SupplyAir", "Supply Air", "250ø", "Mechanical Supply Air 1", "Round", Straight, "S1999531488");
 
     private static ErrorMessageBuilder CalcError(int value, ConductivityMaterial method, object[] args)
@@ -46,23 +51,41 @@ public class RegionRulesTests
         return (ErrorMessageBuilder)parameters[3];
     }
 
-    // In this region mode a row with a method stops at the hidden format version (RegionModel
-    // ApplyProductRow, new Version(S1999559880)), so the row here is a duct without a method.
+    // The editor's path: the default family entry takes family and method from the configuration
+    // of the row's system path, and the method's extended table reads the row's columns.
     [Fact]
-    public void ProductAndThicknessAreWrittenOnTheRowOfAChosenFamily()
+    public void PipesAndDuctsOfTheExampleModelGetProductAndThicknessWithTheDefaultFamily()
     {
         Assert.Equal("Example Region", AppState.GetRegionModel().GetRegionName());
         var configurations = AppState.GetRegionRepository().GetRegionConfigurations(AppState.GetRegionConfiguration());
         Assert.Equal(new[] { "Economy", "Standard" }, configurations.Select(c => c.Name));
         Assert.Equal("PIPE-CLASS;50", configurations[0].GetCalculationMethods()[DomesticHotWater]);
-        DataRow row = RoundDuct();
+        DataRow pipe = Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", Straight, "18");
+        DataRow roundDuct = RoundDuct();
+        DataRow rectangularDuct = Row(Ducts, "SupplyAir", "Supply Air", "400x200", "Mechanical Supply Air 1", "Rectangular", Straight, "S1999531488");
 
-        AppState.GetRegionModel().ApplyProductRow(row, "Duct Wrap", null);
+        foreach (DataRow row in new[] { pipe, roundDuct, rectangularDuct })
+        {
+            AppState.GetRegionModel().ApplyProductRow(row, DefaultFamily, null);
+            Assert.Equal("0", row["S1999504297"].ToString());
+        }
 
-        Assert.Equal("0", row["S1999504297"].ToString());
-        Assert.Equal("Duct Wrap", row["S1999554395"]);
-        Assert.Equal("Duct Wrap Mat", row["S1999554373"]);
-        Assert.Equal("40", row["S1999505853"]);
+        Assert.Equal(new object[] { "Foam Tube", "Foam Tube Straight", "PIPE-CLASS;100", "18", "20" }, Result(pipe));
+        Assert.Equal(new object[] { "Duct Wrap", "Duct Wrap Mat", "DUCT-AIR", "S1999531488", "25" }, Result(roundDuct));
+        Assert.Equal(new object[] { "Duct Board", "Duct Board", "DUCT-AIR", "S1999531488", "50" }, Result(rectangularDuct));
+    }
+
+    [Fact]
+    public void AChosenFamilyAndMethodReplaceTheDefaultsAndADuctWithoutMethodGetsTheProductDefault()
+    {
+        DataRow pipe = Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", Straight, "46");
+        AppState.GetRegionModel().ApplyProductRow(pipe, "Wool Shell", ConductivityMaterial.che("PIPE-CLASS;50"));
+        Assert.Equal(new object[] { "Wool Shell", "Wool Shell", "PIPE-CLASS;50", "46", "20" }, Result(pipe));
+
+        DataRow duct = RoundDuct();
+        AppState.GetRegionModel().ApplyProductRow(duct, "Duct Wrap", null);
+        Assert.Equal("0", duct["S1999504297"].ToString());
+        Assert.Equal(new object[] { "Duct Wrap", "Duct Wrap Mat", string.Empty, "S1999531488", "40" }, Result(duct));
     }
 
     [Fact]
@@ -82,21 +105,21 @@ public class RegionRulesTests
         Assert.Equal(106, code);
     }
 
+    // The row's diameter falls in the table row of the nearest bound at or above it, within the
+    // class the method names.
     [Fact]
     public void ThicknessIsTheTableRowOfTheDiameterInTheChosenClass()
     {
         ConductivityMaterial method = ConductivityMaterial.che(AppState.GetRegionModel().RegionConfig.GetCalculationMethods()[DomesticHotWater]);
         object[] errorArgs = null;
-        Func<ConductivityMaterial, int, int> thickness = (m, diameter) => m.GetCalcResult(new object[] { "Foam Tube Straight", diameter, 0 }, ref errorArgs);
+        Func<ConductivityMaterial, string, int> thickness = (m, diameter) =>
+            m.bgd(Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", Straight, diameter), new object[] { "Foam Tube Straight", string.Empty }, ref errorArgs);
 
-        Assert.Equal(20, thickness(method, 18));
-        Assert.Equal(20, thickness(method, 22));
-        Assert.Equal(30, thickness(method, 25));
-        Assert.Equal(40, thickness(method, 46));
-        Assert.Equal(AppState.ajx, thickness(method, 150));
-        Assert.Equal(AppState.ajx, thickness(method, 8));
-
-        Assert.Equal(15, thickness(ConductivityMaterial.che("PIPE-CLASS;50"), 32));
+        Assert.Equal(20, thickness(method, "18"));
+        Assert.Equal(20, thickness(method, "22"));
+        Assert.Equal(30, thickness(method, "25"));
+        Assert.Equal(40, thickness(method, "46"));
+        Assert.Equal(15, thickness(ConductivityMaterial.che("PIPE-CLASS;50"), "32"));
     }
 
     [Fact]
@@ -111,17 +134,18 @@ public class RegionRulesTests
         Assert.Equal("S1999533068", row["S1999510674"]);
 
         ConductivityMaterial method = ConductivityMaterial.che("PIPE-CLASS;50");
-        ErrorMessageBuilder range = CalcError(AppState.aka, method, new object[] { "DN", "S1999513493", 9.99, 114.01 });
-        Assert.Equal(111, range.GetCode());
-        Assert.Equal("S1999533387", range.GetTitle());
+        row = Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", Straight, "150");
+        AppState.GetRegionModel().ApplyProductRow(row, "Foam Tube", method);
+        Assert.Equal("111", row["S1999504297"].ToString());
+        Assert.Equal("0", row["S1999505853"]);
+        Assert.EndsWith("S1999533387", row["S1999507344"].ToString());
 
-        object[] errorArgs = null;
-        int noValue = method.GetCalcResult(new object[] { "Foam Tube Straight", 12, 0 }, ref errorArgs);
-        Assert.Equal(116, CalcError(noValue, method, null).GetCode());
-        Assert.Equal("No insulation is needed for this size.", CalcError(noValue, method, null).GetTitle());
+        row = Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", Straight, "12");
+        AppState.GetRegionModel().ApplyProductRow(row, "Foam Tube", method);
+        Assert.Equal("116", row["S1999504297"].ToString());
+        Assert.EndsWith("No insulation is needed for this size.", row["S1999507344"].ToString());
 
         method = ConductivityMaterial.che("PIPE-CLASS;100");
-        Assert.Equal(AppState.ajx, method.GetCalcResult(new object[] { "Foam Tube Straight", 150, 0 }, ref errorArgs));
         Assert.Equal(196, CalcError(AppState.ajx, method, null).GetCode());
         Assert.Equal(199, CalcError(AppState.ajz, method, null).GetCode());
         Assert.Equal(104, CalcError(AppState.ajw, method, null).GetCode());
