@@ -45,14 +45,6 @@ public class EditorFormsTests : IDisposable
         File.WriteAllText(regionFile, Xml.Serialize(data));
         region = Region.Deserialize(regionFile);
         AppState.GetRegionModel().ApplyRegion(region);
-        // The flag bit of each editable column in the row flag words; nothing fills this map yet.
-        foreach (int id in new[] { -1999505853, -1999528712, -1999528722 })
-        {
-            if (!AppState.FieldFlags.ContainsKey(T(id)))
-            {
-                AppState.FieldFlags[T(id)] = 1 << AppState.FieldFlags.Count;
-            }
-        }
     }
 
     public void Dispose()

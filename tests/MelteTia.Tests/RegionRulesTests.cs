@@ -161,6 +161,27 @@ public class RegionRulesTests
         Assert.Null(ConductivityMaterial.che(" "));
     }
 
+    // The calculation-method dialog the editors open: the method given is checked with its
+    // class, and OK gives back a method with the class picked in the dialog.
+    [Fact]
+    public void TheMethodDialogShowsTheGivenMethodAndReturnsThePickedOne()
+    {
+        IToggleable dialog = ProductDialogFactory.bpd(Product.SystemType.Pipes);
+        var form = (System.Windows.Forms.Form)dialog;
+        dialog.SetEnabled2(true);
+        dialog.SetEnabled(ConductivityMaterial.che("PIPE-CLASS;50"));
+        form.Show();
+        var selector = (ThicknessSelectorControl)form.Controls.OfType<System.Windows.Forms.FlowLayoutPanel>().Single().Controls[0];
+        Assert.True(selector.IsSelected());
+        Assert.Equal("50", selector.LevelComboBoxes[0].SelectedItem);
+
+        selector.LevelComboBoxes[0].SelectedItem = "100";
+        ((System.Windows.Forms.IButtonControl)form.AcceptButton).PerformClick();
+        form.Close();
+
+        Assert.Equal("PIPE-CLASS;100", dialog.GetResult().GetText());
+    }
+
     [Fact]
     public void TemplateTokensAreFilledOnlyWhenTheirValuesExist()
     {
