@@ -61,6 +61,9 @@ internal sealed class ConfigurationList
 		RegionConfiguration defaultConfiguration = RegionConfiguration.FromRegion(region);
 		if (!configurations.Any(configuration => configuration.Name == defaultConfiguration.Name))
 		{
+			// The region's own defaults have no file: the editor keeps them as they are (no edit,
+			// save, export or delete) until they are added under a name of their own.
+			defaultConfiguration.SetHasPendingChanges(true);
 			configurations.Insert(0, defaultConfiguration);
 		}
 		return configurations;

@@ -141,4 +141,23 @@ public class SettingsTests : IDisposable
             File.Delete(copy.GetSavePath());
         }
     }
+
+    [Fact]
+    public void ARegionWithoutSavedConfigurationsOffersItsDefaultsLocked()
+    {
+        string folder = Path.Combine(AppState.ConfigDirectory, StringTable.Get(-1999532737));
+        string bare = Path.Combine(folder, "Bare.xml");
+        File.Copy(Path.Combine(folder, "Example.xml"), bare, true);
+        try
+        {
+            RegionConfiguration defaults = AppState.GetRegionRepository().GetRegionConfigurations(Region.Deserialize(bare)).Single();
+            Assert.Equal("Standard", defaults.Name);
+            Assert.True(defaults.GetHasPendingChanges());
+            Assert.Null(defaults.GetSavePath());
+        }
+        finally
+        {
+            File.Delete(bare);
+        }
+    }
 }
