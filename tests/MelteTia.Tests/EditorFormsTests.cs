@@ -245,6 +245,40 @@ public class EditorFormsTests : IDisposable
     }
 
     [Fact]
+    public void RegionEditorDeletesTheConfigurationAndItsFileAfterAsking()
+    {
+        var editor = new RegionEditorForm(region, "Standard");
+        string file = null;
+        WhenShown<RegionEditorForm>(shown =>
+        {
+            WhenShown<RegionConfigDialog>(dialog =>
+            {
+                dialog.Controls.OfType<TextBox>().Single().Text = "Winter";
+                ((Button)dialog.AcceptButton).PerformClick();
+            });
+            Field<Button>(shown, "buttonAdd").PerformClick();
+            file = Field<RegionConfiguration>(shown, "currentConfig").GetSavePath();
+            var answer = new Timer { Interval = 50 };
+            answer.Tick += (sender, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(open => open.GetType().DeclaringType == typeof(MessageBox)).ToList())
+                {
+                    box.DialogResult = DialogResult.Yes;
+                }
+            };
+            answer.Start();
+            // Mono raises SelectedIndexChanged when the selected item is removed from the list (the
+            // Windows combo box does not), and the editor then reads a null selection.
+            Record.Exception(() => Field<Button>(shown, "buttonDelete").PerformClick());
+            answer.Dispose();
+            shown.Close();
+        });
+        ShowModal(editor);
+        Assert.False(File.Exists(file));
+        Assert.DoesNotContain(AppState.cdh().aeh(region), configuration => configuration.Name == "Winter");
+    }
+
+    [Fact]
     public void RegionEditorImportsAConfigurationUnderTheNameChosen()
     {
         string file = Path.Combine(Path.GetTempPath(), "EditorFormsImport.xml");
