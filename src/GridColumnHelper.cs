@@ -12,7 +12,7 @@ internal static class GridColumnHelper
 		foreach (DataGridViewColumn column in grid.Columns)
 		{
 			string caption;
-			if (captions != null && captions.TryGetValue(column.DataPropertyName, out caption))
+			if (captions != null && captions.TryGetValue(column.DataPropertyName, out caption) && caption != null)
 			{
 				column.HeaderText = caption;
 			}

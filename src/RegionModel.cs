@@ -810,7 +810,7 @@ internal sealed partial class RegionModel
 
             if (method != null)
             {
-                ConfigRegistry.MoveToFront(key, method);
+                ConfigRegistry.MoveToFront(NormalizeKeyFamily(key, null), method);
             }
         }
     }

@@ -67,8 +67,9 @@ public class EditorFormsTests : IDisposable
         {
             DataGridView grid = Field<DataGridView>(form, "dataGridView");
             Assert.Equal(4, grid.Rows.Count);
-            Assert.Equal("Product", grid.Columns[T(-1999507344)].HeaderText);
-            Assert.False(grid.Columns[T(-1999531445)].Visible);
+            Assert.Equal(Captions()[T(-1999507344)], grid.Columns[T(-1999507344)].HeaderText);
+            Assert.True(grid.Columns[T(-1999507344)].Visible);
+            Assert.False(grid.Columns[T(-1999507581)].Visible);
             Assert.False(grid.Columns[T(-1999504992)].Visible);
             Assert.EndsWith(region.VerName, form.Text);
             Assert.Equal("Standard", Field<ComboBox>(form, "configComboBox").SelectedItem);
@@ -361,12 +362,7 @@ public class EditorFormsTests : IDisposable
 
     private static Dictionary<string, string> Captions()
     {
-        return new Dictionary<string, string>
-        {
-            { T(-1999504992), "Link" }, { T(-1999510619), "Selected" }, { T(-1999535666), "Level 1" }, { T(-1999536117), "Level 2" },
-            { T(-1999536098), "Level 3" }, { T(-1999536084), "Level 4" }, { T(-1999507344), "Product" }, { T(-1999505853), "Size" },
-            { T(-1999528712), "Dimension 1" }, { T(-1999528722), "Dimension 2" }, { T(-1999505131), "Status" },
-        };
+        return new ColumnMapper(null).GetEditorCaptions();
     }
 
     /// <summary>

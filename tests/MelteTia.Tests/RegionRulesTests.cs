@@ -207,4 +207,19 @@ public class RegionRulesTests
 
         Assert.Equal(new double[] { 3, 2, 1, 4 }, rows.Select(r => r[1]));
     }
+
+    // The editors list a system's recent methods by its shown path: the localized category and
+    // the classification text of the document. The method the configuration names is listed there.
+    [Fact]
+    public void TheMethodAConfigurationNamesIsListedUnderTheSystemsShownPath()
+    {
+        var document = new Autodesk.Revit.DB.Document("Rules.rvt", new Autodesk.Revit.ApplicationServices.Application(Autodesk.Revit.ApplicationServices.LanguageType.English_USA));
+        document.AddElement(new Autodesk.Revit.DB.Plumbing.PipingSystemType("Domestic Hot Water", Autodesk.Revit.DB.MEPSystemClassification.DomesticHotWater));
+        ValueResolver.SetDocument(document);
+        AppState.GetRegionModel().ReloadConfigurations(false);
+
+        string path = RegionModel.NormalizeKeyFamily(DomesticHotWater, null);
+        Assert.StartsWith(Localizer.vc(Pipes, null) + "S1999535166Domestic Hot Water", path);
+        Assert.Contains(AppState.GetRegionModel().ConfigRegistry.GetItems(path), method => method.GetText() == "PIPE-CLASS;100");
+    }
 }
