@@ -105,8 +105,9 @@ internal static class SizeRegistry
 	}
 
 	/// <summary>
-	/// One parameter per axis: its name, its '|'-joined values, its default (else the first value)
-	/// and whether it is numeric.
+	/// One parameter per axis: its name, its values joined by the quote-comma-quote separator that
+	/// ThicknessSelectorControl splits them on, its default (else the first value) and whether it
+	/// is numeric.
 	/// </summary>
 	private static ProductSelector Create(string id, List<Tuple<string, string[], string, bool>> axes)
 	{
@@ -117,7 +118,7 @@ internal static class SizeRegistry
 			Prefix = id,
 			ParameterNames = axes.Select(a => a.Item1).ToArray(),
 			Tags = axes.Select(a => a.Item1).ToArray(),
-			ColumnValues = axes.Select(a => (object)string.Join("|", a.Item2 ?? new string[0])).ToArray(),
+			ColumnValues = axes.Select(a => (object)string.Join("\",\"", a.Item2 ?? new string[0])).ToArray(),
 			Values = axes.Select(a => a.Item3 ?? (a.Item2 != null && a.Item2.Length > 0 ? a.Item2[0] : string.Empty)).ToArray(),
 			NumericFlags = axes.Select(a => a.Item4).ToArray(),
 			Formats = axes.Select(a => "{0}").ToArray()

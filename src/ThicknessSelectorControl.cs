@@ -295,11 +295,11 @@ internal sealed class ThicknessSelectorControl : UserControl
     #region Methods: Static
 
     /// <summary>
-    /// Items are split on the separator of the selectors' value lists; "a|b" gives items "a" and
-    /// "b". Split always returns at least one element, so an empty string gives one empty
+    /// Items are split on the three-character separator quote-comma-quote; "a\",\"b" gives items
+    /// "a" and "b". Split always returns at least one element, so an empty string gives one empty
     /// item, and the first item is always selected, which fires SelectedIndexChanged.
     /// </summary>
-    private static void SetComboBoxStringData(string data, ComboBox comboBox, string delimiter = "|")
+    private static void SetComboBoxStringData(string data, ComboBox comboBox, string delimiter = "\",\"")
     {
         var itesm = data.Split(new string[] { delimiter }, StringSplitOptions.None);
         comboBox.Items.Clear();
@@ -393,7 +393,7 @@ internal sealed class ThicknessSelectorControl : UserControl
 
     /// <summary>
     /// Inverse of SetComboBoxStringData: items joined by the delimiter with the trailing one
-    /// trimmed, e.g. items a and b give a|b. With no items the result is empty.
+    /// trimmed, e.g. "a","b" gives a","b. With no items the result is empty.
     /// </summary>
     private static string GetComboBoxCollectionData(ComboBox comboBox, string delimiter)
     {
@@ -415,52 +415,52 @@ internal sealed class ThicknessSelectorControl : UserControl
 
     public string GetLevel1Value()
     {
-        return GetComboBoxCollectionData(comboBoxMiddle_1, "|");
+        return GetComboBoxCollectionData(comboBoxMiddle_1, @""",""");
     }
 
     public void SetLevel1Value(string value)
     {
-        SetComboBoxStringData(value, comboBoxMiddle_1, "|");
+        SetComboBoxStringData(value, comboBoxMiddle_1, @""",""");
     }
 
     public string GetLevel2Value()
     {
-        return GetComboBoxCollectionData(comboBoxMiddle_2, "|");
+        return GetComboBoxCollectionData(comboBoxMiddle_2, @""",""");
     }
 
     public void SetLevel2Value(string value)
     {
-        SetComboBoxStringData(value, comboBoxMiddle_2, "|");
+        SetComboBoxStringData(value, comboBoxMiddle_2, @""",""");
     }
 
     public string GetLevel3Value()
     {
-        return GetComboBoxCollectionData(comboBoxMiddle_3, "|");
+        return GetComboBoxCollectionData(comboBoxMiddle_3, @""",""");
     }
 
     public void SetLevel3Value(string value)
     {
-        SetComboBoxStringData(value, comboBoxMiddle_3, "|");
+        SetComboBoxStringData(value, comboBoxMiddle_3, @""",""");
     }
 
     public string GetLevel4Value()
     {
-        return GetComboBoxCollectionData(comboBoxMiddle_4, "|");
+        return GetComboBoxCollectionData(comboBoxMiddle_4, @""",""");
     }
 
     public void SetLevel4Value(string value)
     {
-        SetComboBoxStringData(value, comboBoxMiddle_4, "|");
+        SetComboBoxStringData(value, comboBoxMiddle_4, @""",""");
     }
 
     public string GetLevel5Value()
     {
-        return GetComboBoxCollectionData(comboBoxMiddle_5, "|");
+        return GetComboBoxCollectionData(comboBoxMiddle_5, @""",""");
     }
 
     public void SetLevel5Value(string value)
     {
-        SetComboBoxStringData(value, comboBoxMiddle_5, "|");
+        SetComboBoxStringData(value, comboBoxMiddle_5, @""",""");
     }
 
     #endregion
