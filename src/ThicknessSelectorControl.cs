@@ -594,8 +594,7 @@ internal sealed class ThicknessSelectorControl : UserControl
         {
             return;
         }
-        // A method with no table column headers has no table to narrow its values by.
-        if (ThicknessSource == null || ThicknessSource.ColumnHeaders == null)
+        if (ThicknessSource == null)
         {
             return;
         }
