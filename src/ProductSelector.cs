@@ -382,9 +382,10 @@ internal sealed partial class ProductSelector
 
 	internal int CalculateIndex(object[] productParameters, ref object[] errorMsg)
 	{
-		// IndexMode 1 reads parameter 1 and mode 2 reads parameter 2, and both must already be
-		// boxed ints.
-		int column = TableEx == null && productParameters != null ? IndexMode == 1 ? (int)productParameters[1] : IndexMode == 2 ? (int)productParameters[2] : 0 : 0;
+		// The column selector is computed before the null check, so a null productParameters with
+		// no TableEx and IndexMode 1 or 2 throws here rather than returning -1. IndexMode 1 reads
+		// parameter 1 and mode 2 reads parameter 2, and both must already be boxed ints.
+		int column = TableEx == null ? IndexMode == 1 ? (int)productParameters[1] : IndexMode == 2 ? (int)productParameters[2] : 0 : 0;
 		errorMsg = null;
 		if (productParameters == null)
 		{
