@@ -916,7 +916,7 @@ internal sealed class DataGridDialog : Form
         string templateName = AppState.cdk().BomTemplateName;
         // Lookup order is the configured template name in the template folder, then a default
         // picked by region mode, otherwise null.
-        string templatePath = Path.Combine(AppState.ajb, templateName ?? string.Empty);
+        string templatePath = Path.Combine(AppState.ajb, templateName);
         if (!string.IsNullOrEmpty(templateName) && File.Exists(templatePath))
         {
             return templatePath;
