@@ -28,9 +28,8 @@ internal sealed class ReportLauncher
     {
         save_directory = string.Empty;
         output_path = null;
-        // Gives the default file name a value before any caller sets one: the add-in's build, as
-        // UpdateManager passes to InitializeReport, since GetBasePath falls back on it as the local build.
-        SetDefaultFileName(System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString());
+        // Gives the default file name a value before any caller sets one.
+        SetDefaultFileName("Default");
     }
 
     #endregion
