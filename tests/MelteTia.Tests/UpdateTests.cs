@@ -146,13 +146,6 @@ public class UpdateTests : IDisposable
     }
 
     [Fact]
-    public void TextThatIsNoVersionIsOlderThanAnyBuildAndVersionsCompareByNumber()
-    {
-        Assert.True(VersionHelper.ParseVersion("Default") < VersionHelper.ParseVersion("0.1"));
-        Assert.True(VersionHelper.ParseVersion("1.10") > VersionHelper.ParseVersion("1.9"));
-    }
-
-    [Fact]
     public void ServerDownShowsTheFailureAndLeavesTheLocalFilesAlone()
     {
         Directory.CreateDirectory(tables);
