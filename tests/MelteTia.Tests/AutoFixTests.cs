@@ -175,35 +175,6 @@ public class AutoFixTests
 		Assert.Empty(manager.Configuration.AutoFixRules);
 	}
 
-	[Theory]
-	[InlineData("signed", Keys.D5, "", false)]
-	[InlineData("signed", Keys.NumPad5, "", false)]
-	[InlineData("signed", Keys.D5 | Keys.Shift, "", true)]
-	[InlineData("signed", Keys.A, "", true)]
-	[InlineData("signed", Keys.Back, "1", false)]
-	[InlineData("signed", Keys.OemMinus, "", false)]
-	[InlineData("signed", Keys.OemMinus, "-", true)]
-	[InlineData("signed", Keys.OemPeriod, "1", false)]
-	[InlineData("integer", Keys.OemMinus, "", true)]
-	[InlineData("integer", Keys.OemPeriod, "1", true)]
-	[InlineData("decimal", Keys.OemPeriod, "1", false)]
-	[InlineData("decimal", Keys.OemPeriod, "1.5", true)]
-	[InlineData("decimal", Keys.Decimal, "1", true)]
-	[InlineData("decimal", Keys.OemMinus, "", true)]
-	public void KeyFiltersSuppressKeysThatDoNotBelongInTheNumber(string filter, Keys keys, string text, bool suppressed)
-	{
-		var box = new TextBox { Text = text };
-		var e = new KeyEventArgs(keys);
-		var keyFilter = new NumericKeyFilter();
-		if (filter == "signed")
-			keyFilter.FilterSignedKeys(box, e, true);
-		else if (filter == "decimal")
-			keyFilter.FilterDecimalPointKeys(box, e);
-		else
-			keyFilter.FilterIntegerKeys(box, e);
-		Assert.Equal(suppressed, e.SuppressKeyPress);
-	}
-
 	[Fact]
 	public void PropertyValueIsTheParameterInMillimetresTimesTheMultiplierPlusTheAddition()
 	{

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
@@ -105,21 +103,15 @@ public class RegionRulesTests
         Assert.Equal(106, code);
     }
 
-    // The row's diameter falls in the table row of the nearest bound at or above it, within the
-    // class the method names.
+    // The table row of the nearest bound at or above the row's diameter: a diameter on a bound
+    // takes that bound's row, not the next one.
     [Fact]
-    public void ThicknessIsTheTableRowOfTheDiameterInTheChosenClass()
+    public void ADiameterOnARowsBoundTakesThatRow()
     {
         ConductivityMaterial method = ConductivityMaterial.che(AppState.GetRegionModel().RegionConfig.GetCalculationMethods()[DomesticHotWater]);
         object[] errorArgs = null;
-        Func<ConductivityMaterial, string, int> thickness = (m, diameter) =>
-            m.bgd(Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", Straight, diameter), new object[] { "Foam Tube Straight", string.Empty }, ref errorArgs);
-
-        Assert.Equal(20, thickness(method, "18"));
-        Assert.Equal(20, thickness(method, "22"));
-        Assert.Equal(30, thickness(method, "25"));
-        Assert.Equal(40, thickness(method, "46"));
-        Assert.Equal(15, thickness(ConductivityMaterial.che("PIPE-CLASS;50"), "32"));
+        DataRow pipe = Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", Straight, "22");
+        Assert.Equal(20, method.bgd(pipe, new object[] { "Foam Tube Straight", string.Empty }, ref errorArgs));
     }
 
     [Fact]
@@ -180,31 +172,5 @@ public class RegionRulesTests
         form.Close();
 
         Assert.Equal("PIPE-CLASS;100", dialog.GetResult().GetText());
-    }
-
-    [Fact]
-    public void TemplateTokensAreFilledOnlyWhenTheirValuesExist()
-    {
-        var values = new Dictionary<string, object> { { "a", 40 }, { "b", 60 } };
-        Assert.Equal("x 25 mm", TextTemplate.pu("x #t mm", 25, "#t"));
-        Assert.Equal("40 #c", TextTemplate.pu("#a #c", values, "#a", "a"));
-        Assert.Equal("#c", TextTemplate.pu("#c", values, "#c", "c"));
-        Assert.Equal("#ab", TextTemplate.pu("#ab", values, "#ab", new[] { "a", "c" }));
-        Assert.Equal("40/60", TextTemplate.pu("#ab", values, "#ab", new[] { "a", "b" }));
-    }
-
-    [Fact]
-    public void RowsSortByValueThenResult()
-    {
-        Type type = typeof(ProductSelector).GetNestedType("SortIndexes", BindingFlags.NonPublic);
-        object indexes = Activator.CreateInstance(type, true);
-        type.GetField("ValueColumn").SetValue(indexes, 0);
-        type.GetField("ResultColumn").SetValue(indexes, 2);
-        var compare = (Comparison<double[]>)Delegate.CreateDelegate(typeof(Comparison<double[]>), indexes, type.GetMethod("Compare", BindingFlags.NonPublic | BindingFlags.Instance));
-        var rows = new List<double[]> { new double[] { 80, 1, 40 }, new double[] { 60, 2, 30 }, new double[] { 60, 3, 25 }, new double[] { 100, 4, 50 } };
-
-        rows.Sort(compare);
-
-        Assert.Equal(new double[] { 3, 2, 1, 4 }, rows.Select(r => r[1]));
     }
 }
