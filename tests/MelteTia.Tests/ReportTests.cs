@@ -184,7 +184,7 @@ public class ReportTests
 	}
 
 	[Fact]
-	public void PipeGirthCountsTheThicknessFourTimesAndAddsATwentiethPart() {
+	public void PipeGirthCountsTheThicknessFourTimesAndAddsAFifth() {
 		// N=28, O=20: (28 + 4·20)π = 339.3, ·1.2 = 407.2; 2500 mm is 2.5 m² · 0.4072 = 1.018 m²,
 		// bought as 3 whole metres: 1.22 m²; 1.018 · 9 = 9.16 gives 9 bands.
 		DataRow row = Report(Pipes, "28 mmø", PipeCode, "20", 2500);
