@@ -129,7 +129,7 @@ internal sealed partial class ProductSelector
 						break;
 					}
 
-					string[] db_par_valuesAsArray = mfrParameter.ColumnValues[j].ToString().Split('|');
+					string[] db_par_valuesAsArray = mfrParameter.ColumnValues[j].ToString().Split(new string[] { "\",\"" }, StringSplitOptions.None);
 					bool isNumericalProperty = false;
 
 					double num;
@@ -151,8 +151,8 @@ internal sealed partial class ProductSelector
 					}
 					else
 					{
-						// For list properties the parameter is a position in the '|' list, not the
-						// value itself. For example "2" with "A|B|C" gives "C". A position outside
+						// For list properties the parameter is a position in the list, not the
+						// value itself. For example "2" with "A","B","C" gives "C". A position outside
 						// the list throws.
 						int index = Convert.ToInt16((string)productParameters[j]);
 						mfrParameter.Values[j] = db_par_valuesAsArray[index];
@@ -200,7 +200,7 @@ internal sealed partial class ProductSelector
 						break;
 					}
 
-					string[] db_par_valuesAsArray = mfrParameter.ColumnValues[j].ToString().Split('|');
+					string[] db_par_valuesAsArray = mfrParameter.ColumnValues[j].ToString().Split(new string[] { "\",\"" }, StringSplitOptions.None);
 					bool isNumericalProperty = false;
 
 					double num;
@@ -267,7 +267,7 @@ internal sealed partial class ProductSelector
 				}
 				else
 				{
-					string[] allValues = ColumnValues[i].ToString().Split('|');
+					string[] allValues = ColumnValues[i].ToString().Split(new string[] { "\",\"" }, StringSplitOptions.None);
 					bool isNumericalProperty = false;
 
 					double trash;

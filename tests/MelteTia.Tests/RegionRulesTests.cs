@@ -153,6 +153,17 @@ public class RegionRulesTests
         Assert.Null(ConductivityMaterial.che(" "));
     }
 
+    // A listed, non-numeric parameter is written as its position among the values the dialog
+    // offers and read back as the value at that position.
+    [Fact]
+    public void AListedParameterIsKeptAsItsPositionInTheOfferedValues()
+    {
+        AppState.GetRegionModel().GeneralSizes.Single(s => s.SelectionId == "PIPE-CLASS").NumericFlags[0] = false;
+        ConductivityMaterial method = ConductivityMaterial.che("PIPE-CLASS;1");
+        Assert.Equal("PIPE-CLASS;1", method.GetText());
+        Assert.Contains("S1999513228100", method.ToString());
+    }
+
     // The calculation-method dialog the editors open: the method given is checked with its
     // class, and OK gives back a method with the class picked in the dialog.
     [Fact]
