@@ -34,6 +34,10 @@ internal sealed class AutoFixForm : Form
 
     private AutoFixRule iCurrentRule;
 
+    // True when the one-parameter panel is the active one. Set in Load, where Visible still reads
+    // false because the form is not shown yet.
+    private bool iUseVarPanel = true;
+
     private System.ComponentModel.IContainer components;
     private Label ibLblEquip;
     private Label iTxtFamily;
@@ -217,6 +221,7 @@ internal sealed class AutoFixForm : Form
     StringTable.ra(-1999528822)
   }.Contains(name1))
         {
+            this.iUseVarPanel = true;
             this.iPanUseVar.Visible = true;
             this.iPanUseProp.Visible = false;
             this.FillComboBox(this.iComboProp, this.iParamTable);
@@ -227,6 +232,7 @@ internal sealed class AutoFixForm : Form
         }
         else
         {
+            this.iUseVarPanel = false;
             this.iPanUseVar.Visible = false;
             this.iPanUseProp.Visible = true;
             this.FillComboBox(this.iComboProp2, this.iParamTable);
@@ -250,14 +256,14 @@ internal sealed class AutoFixForm : Form
     {
         if (aValueRule != null)
         {
-            if (iPanUseVar.Visible)
+            if (this.iUseVarPanel)
                 this.iTxtValue.Text = aValueRule.Value;
             else
                 this.iTxtValue1.Text = aValueRule.Value;
         }
         if (aPropertyRule != null)
         {
-            if (iPanUseVar.Visible)
+            if (this.iUseVarPanel)
             {
                 ComboBoxHelper.SelectComboItem(this.iComboProp, aPropertyRule.Properties[0], null);
                 this.iTxtMult.Text = aPropertyRule.Multipliers[0];
@@ -275,12 +281,12 @@ internal sealed class AutoFixForm : Form
         }
         if (aPropertyRule != null && aValueRule == null)
         {
-            if (iPanUseVar.Visible)
+            if (this.iUseVarPanel)
                 this.iRadProp.Checked = true;
             else
                 this.iRadProp2.Checked = true;
         }
-        else if (iPanUseVar.Visible)
+        else if (this.iUseVarPanel)
             this.iRadUse.Checked = true;
         else
             this.iRadUse2.Checked = true;
@@ -293,7 +299,7 @@ internal sealed class AutoFixForm : Form
     /// </summary>
     private void CalcUserRule()
     {
-        if (iPanUseVar.Visible)
+        if (this.iUseVarPanel)
         {
             string text1 = this.iTxtValue.Text.Trim();
             if (this.iRadUse.Checked)
@@ -351,7 +357,7 @@ internal sealed class AutoFixForm : Form
                 this.iButtonOK.Enabled = this.iComboProp2.SelectedIndex > 0 && this.iComboProp3.SelectedIndex > 0 && (this.iTxtR2.Text != StringTable.ra(-1999528805) && this.iTxtR3.Text != StringTable.ra(-1999528805));
             }
         }
-        if (this.iPanUseVar.Visible)
+        if (this.iUseVarPanel)
             this.iCheckNeverAsk.Visible = !this.iRadUse.Checked;
         else
             this.iCheckNeverAsk.Visible = !this.iRadUse2.Checked;
