@@ -147,7 +147,7 @@ internal sealed class AutoFixManager
 					{
 						// Strips any existing unit prefix and " mm" before appending, so "40 mm"
 						// stays "40 mm" and is not doubled.
-						row[current] = autoFixRule.Value.Replace(text, string.Empty).Replace(" " + "mm", string.Empty).Trim() + " " + "mm" + text;
+						row[current] = (text.Length > 0 ? autoFixRule.Value.Replace(text, string.Empty) : autoFixRule.Value).Replace(" " + "mm", string.Empty).Trim() + " " + "mm" + text;
 						int product_MetaBits = Convert.ToUInt16(row["MetaBits"].ToString());
 						// Sets this field's bit in MetaBits and clears it in MetaBits2. The
 						// Convert.ToUInt16 reads assume both values fit in 0..65535.

@@ -109,6 +109,10 @@ public class AutoFixTests
 			Assert.Equal(0, Convert.ToInt32(same["MetaBits2"]));
 			Assert.Equal(0, manager.ApplyRulesToRow(other));
 			Assert.Equal("20 " + Unit, other[Field]);
+			DataRow noUnit = EditorRow("Fam", "Pipe", "DN50");
+			noUnit[StringTable.ra(-1999531517)] = "50";
+			Assert.Equal(1, manager.ApplyRulesToRow(noUnit));
+			Assert.Equal("40 mm", noUnit[Field]);
 		}
 		finally
 		{
