@@ -443,7 +443,8 @@ internal sealed class DataGridDialog : Form
 
     private void CreateProjectSettingsSource()
     {
-        this.bindingSource_SettingsSource_Raw.DataSource = InsulationCommand.MergeAllSchedules(this.GetFilteredTable()).DefaultView;
+        this.SetSummaryTable(InsulationCommand.MergeAllSchedules(this.GetFilteredTable()));
+        this.bindingSource_SettingsSource_Raw.DataSource = this.GetSummaryTable().DefaultView;
         this.dataGridView_ProjectSettings.DataSource = this.bindingSource_SettingsSource_Raw;
         this.dataGridView_ProjectSettings.Refresh();
     }
@@ -682,9 +683,10 @@ internal sealed class DataGridDialog : Form
         }
 
         string sortOrder = StringTable.ra(-1999508233);
-        // CopyToDataTable throws InvalidOperationException when no row matches the filter.
+        // CopyToDataTable throws InvalidOperationException when no row matches the filter, so an
+        // empty copy of the main table's schema is used then.
         DataRow[] rows = this.GetMainTable().Select(filter, sortOrder);
-        this.SetFilteredTable(rows.CopyToDataTable());
+        this.SetFilteredTable(rows.Length > 0 ? rows.CopyToDataTable() : this.GetMainTable().Clone());
         hiddenColumns = new List<string>();
         hiddenColumns.AddRange(this.GetBaseHiddenColumns().ToArray());
         hiddenColumns.AddRange(treeColumns);
@@ -702,8 +704,8 @@ internal sealed class DataGridDialog : Form
 
     private void dataGridView_CellClick(object sender, DataGridViewCellEventArgs e)
     {
-        // Toggling cells only happens in online mode.
-        if (!this.isOnline)
+        // Toggling cells only happens in online mode, in the details grid.
+        if (!this.isOnline || sender != this.dataGridView_PaperSheets)
         {
             return;
         }
@@ -809,7 +811,7 @@ internal sealed class DataGridDialog : Form
             }
             if (flag2)
             {
-                if (this.isOnline && Convert.ToBoolean(dataRow[StringTable.ra(-1999510619)]))
+                if (this.isOnline && !(dataRow[StringTable.ra(-1999510619)] is System.DBNull) && Convert.ToBoolean(dataRow[StringTable.ra(-1999510619)]))
                 {
                     if (flag)
                     {
