@@ -72,7 +72,7 @@ internal sealed class ExcelExporter
         if (IsNullOrEmpty(table.TableName))
         {
             int i;
-            for (i = 0; wb.Workbook.ContainsSheetName(Format(StringTable.ra(-1999541937), i), 0); i++)
+            for (i = 0; wb.Workbook.ContainsSheetName(Format(StringTable.ra(-1999541937), i), -1); i++)
             {
             }
 
