@@ -63,6 +63,7 @@ internal sealed class FamilyTypeNames
         if (File.Exists(mappngs)) LoadFromFile(mappngs, dtable);
 
         //Mapping
+        if (dtable.Rows.Count == 0) return null;
         if (dtable.Rows.Count <= 1) return dtable.Rows[0][0].ToString();
         return SelectionDialog.SelectRows(dtable, false)[0];
     }
@@ -150,6 +151,7 @@ internal sealed class FamilyTypeNames
         if (File.Exists(mappngs)) LoadFromFile(mappngs, dtable);
 
         //Mapping
+        if (dtable.Rows.Count == 0) return new string[0];
         if (dtable.Rows.Count > 1) return SelectionDialog.SelectRows(dtable, true);
         return new string[1] { dtable.Rows[0][0].ToString() };
     }
@@ -164,6 +166,7 @@ internal sealed class FamilyTypeNames
         if (File.Exists(mappngs)) LoadFromFile(mappngs, dtable);
 
         //Mapping
+        if (dtable.Rows.Count == 0) return defaults;
         if (dtable.Rows.Count > 1) return SelectionDialog.SelectRows(dtable, true);
         return new string[1] { dtable.Rows[0][0].ToString() };
     }
