@@ -703,7 +703,7 @@ internal sealed class ForgeTypeTables
             { StringTable.ra(-1999542606), StringTable.ra(-1999542620) },
             { StringTable.ra(-1999542710), StringTable.ra(-1999542596) },
             { StringTable.ra(-1999542679), StringTable.ra(-1999542685) },
-            { StringTable.ra(-1999544042), StringTable.ra(-1999542777) },
+            { StringTable.ra(-1999542771), StringTable.ra(-1999542777) },
             { StringTable.ra(-1999542730), StringTable.ra(-1999542744) },
             { StringTable.ra(-1999543858), StringTable.ra(-1999543872) },
             { StringTable.ra(-1999543840), StringTable.ra(-1999543846) },
