@@ -837,6 +837,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
             this.LoadCalcMethods(regionPath);
             this.SetCalcMethodControlsEnabled(true);
             this.calcMethodComboBox.SelectedIndex = 0;
+            this.OnCalcMethodChanged(this.calcMethodComboBox, System.EventArgs.Empty);
         }
         this.bindingSource.DataSource = this.GetFilteredTable().DefaultView;
         this.dataGridView.DataSource = this.bindingSource;
@@ -1038,9 +1039,9 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         }
         string sort = StringTable.ra(-1999508233);
         System.Data.DataRow[] dataRows = this.GetMainTable().Select(filterExpression, sort);
-        // CopyToDataTable throws InvalidOperationException when no rows match, so a selected path
-        // must always come from rows that exist.
-        this.SetFilteredTable(System.Data.DataTableExtensions.CopyToDataTable<System.Data.DataRow>(dataRows));
+        // CopyToDataTable throws InvalidOperationException when no rows match, so an empty copy of
+        // the main table's schema is used then.
+        this.SetFilteredTable(dataRows.Length > 0 ? System.Data.DataTableExtensions.CopyToDataTable<System.Data.DataRow>(dataRows) : this.GetMainTable().Clone());
         System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
         list.AddRange(this.GetBaseHiddenColumns().ToArray());
         list.AddRange(array2);
