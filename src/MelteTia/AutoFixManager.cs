@@ -198,9 +198,9 @@ namespace MelteTia
             var pn = dr[ParaMgr.PRO_NAME].ToString();
 
 
-            // Only rules without a Symbol take part here, so the lookup by product name below only
-            // finds a rule if its FieldName equals that name.
-            var afRules = this.GetAutoFixRules(dr, null);
+            // Both general rules (no Symbol) and product-specific rules (with a Symbol) take part
+            // here; the lookup below matches a rule's Symbol against the product name.
+            var afRules = this.GetAutoFixRules(dr, null).Concat(this.GetAutoFixRules(dr, string.Empty)).ToList();
             var fixedPros = afRules.Select(ar => ar.FieldName).Distinct();
 
             foreach (var fp in fixedPros)
@@ -209,7 +209,7 @@ namespace MelteTia
                 var fieldRules = afRules.Where(ar => ar.FieldName == fp).ToList();
                 // A rule keyed to this product name wins; otherwise the first general rule for the
                 // field is used.
-                var fixRule = this.GetAutoFixRule(fieldRules, pn);
+                var fixRule = fieldRules.Where(cr => cr.Symbol == pn).FirstOrDefault();
                 if (fixRule == null)
                 {
                     fixRule = this.GetAutoFixRule(fieldRules);
@@ -221,7 +221,7 @@ namespace MelteTia
                         // Strips any existing material mark and connector from the rule value,
                         // then appends one connector and the mark. Example: value "DN50-X" with
                         // mark "X" gives "DN50" + connector + "X".
-                        dr[fp] = fixRule.Value.Replace(mat, string.Empty).Replace(ParaMgr.MATERIAL_CONNECTOR, string.Empty).Trim() + ParaMgr.MATERIAL_CONNECTOR + mat;
+                        dr[fp] = (mat.Length > 0 ? fixRule.Value.Replace(mat, string.Empty) : fixRule.Value).Replace(ParaMgr.MATERIAL_CONNECTOR, string.Empty).Trim() + ParaMgr.MATERIAL_CONNECTOR + mat;
 
                         var existedCount = Convert.ToUInt16(dr[ParaMgr.ROW_FIX_PROPERTIES].ToString());
                         // Sets this field's bit in the fixed-properties mask and clears it in the
