@@ -226,7 +226,7 @@ namespace MelteTia
                     sb.Append(source.Substring(lastWriteIndex, lastIndex - lastWriteIndex) + Environment.NewLine);
                     lastWriteIndex = lastIndex;
                 }
-                lastIndex = m.Index + 1;
+                lastIndex = m.Index + m.Length;
             }
 
             sb.Append(source.Substring(lastWriteIndex, source.Length - lastWriteIndex));
