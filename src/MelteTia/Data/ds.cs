@@ -176,15 +176,16 @@ namespace MelteTia.Data {
             else
             {
                 // Without a default size, the sizes are grouped by inner diameter, which only
-                // works if every item is a PipeInsulationSize. A duct item gives a null cast and
-                // throws, and equal diameters print as one group only when they are adjacent.
+                // applies to PipeInsulationSize items. A duct item is listed in the current group,
+                // and equal diameters print as one group only when they are adjacent.
                 int prev_pipe_inner_diameter = 0;
 
                 if (Items != null)
                 {
                     foreach (ProductSize ps in Items)
                     {
-                        int id = (ps as PipeInsulationSize).InnerDiameter;
+                        PipeInsulationSize pis = ps as PipeInsulationSize;
+                        int id = pis != null ? pis.InnerDiameter : prev_pipe_inner_diameter;
                         if (id != prev_pipe_inner_diameter)
                         {
                             prev_pipe_inner_diameter = id;
