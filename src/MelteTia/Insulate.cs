@@ -326,7 +326,7 @@ namespace MelteTia
             // Rows with 0 bands are left out before grouping, so products with no bands produce no
             // band row.
             DataRow[] groupedRows = filtered.AsEnumerable()
-                .Where(row => Convert.ToInt16(row[StringTable.Get(279882196)].ToString()) != 0)
+                .Where(row => Convert.ToInt32(row[StringTable.Get(279882196)].ToString()) != 0)
                 .GroupBy(row => new { Product = row[StringTable.Get(279894648)] })
                 .Select(group => CreateBandSummaryRow(group, summaryTemplate))
                 .ToArray();
@@ -379,17 +379,16 @@ namespace MelteTia
                 return;
             }
 
-            // Quantities are scaled by the row's count. Because Convert.ToInt16 is used, a count,
-            // length or band value above 32767 throws OverflowException. Length and bands are also
-            // truncated to whole numbers on this read.
+            // Quantities are scaled by the row's count. Length is truncated to a whole number on
+            // this read.
             for (int r = 0; r < table.Rows.Count; r++)
             {
                 DataRow row = table.Rows[r];
-                int count = Convert.ToInt16(row[StringTable.Get(279882144)].ToString());
+                int count = Convert.ToInt32(row[StringTable.Get(279882144)].ToString());
                 double area = Convert.ToDouble(row[StringTable.Get(279882163)].ToString());
-                int length = Convert.ToInt16(row[StringTable.Get(279882064)].ToString());
+                int length = (int)Convert.ToDouble(row[StringTable.Get(279882064)].ToString());
                 double pieceArea = Convert.ToDouble(row[StringTable.Get(279882178)].ToString());
-                int bands = Convert.ToInt16(row[StringTable.Get(279882196)].ToString());
+                int bands = Convert.ToInt32(row[StringTable.Get(279882196)].ToString());
 
                 row[StringTable.Get(279882163)] = area * count;
                 row[StringTable.Get(279882064)] = length * count;
@@ -979,6 +978,8 @@ namespace MelteTia
                 }
                 catch (Exception)
                 {
+                    _static_pipeInsulationTypes = null;
+                    _static_ductInsulationTypes = null;
                     transaction.RollBack();
                     throw;
                 }
