@@ -663,7 +663,7 @@ namespace MelteTia {
                     // Bounds are widened by 0.01 so that a height exactly on the first or last
                     // table value is still accepted under the strict comparisons below.
                     double num5 = flag3 ? (array[0][1] - 0.01) : (array[array.Length - 1][1] - 0.01);
-                    double num6 = flag3 ? (array[array.Length - 1][1] + 0.01) : (array[0][1] + 1.01);
+                    double num6 = flag3 ? (array[array.Length - 1][1] + 0.01) : (array[0][1] + 0.01);
                     // Once minX/maxX are set, the configured limits replace the limits taken from
                     // the rows. Positive maxX turns this on at the top of the method.
                     if (parTable.useMinMax) {
