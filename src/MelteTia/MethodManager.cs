@@ -101,9 +101,9 @@ namespace MelteTia
                 create_calculation_methods_lists("plumbingMethod2", 0, "plumbingMethod2Name", string.Empty, "plumbingMethod2Summary", "parameterLabelD", "parameterFormatD", "parameterDefaultD", "parameterEnumD");
                 create_calculation_methods_lists("plumbingMethod3", 0, "plumbingMethod3Name", string.Empty, "plumbingMethod3Summary", "parameterLabelD", "parameterFormatD", "parameterDefaultD", "parameterEnumD");
                 create_calculation_methods_lists("plumbingMethod4", 0, "plumbingMethod4Name", string.Empty, "plumbingMethod4Summary", "parameterLabelD", "parameterFormatD", "parameterDefaultD", "parameterEnumD");
-                // This call gives a second parameter, so its item has two parameters, unlike its
+                // This call gives one parameter, so its item has one parameter, like its
                 // neighbours.
-                create_calculation_methods_lists("plumbingMethod5", 0, "plumbingMethod5Name", string.Empty, "plumbingMethod5Summary", string.Empty, "sysNumber", "parameterLabelD", "parameterFormatD", "parameterDefaultD", "parameterEnumD");
+                create_calculation_methods_lists("plumbingMethod5", 0, "plumbingMethod5Name", string.Empty, "plumbingMethod5Summary", "parameterLabelD", "parameterFormatD", "parameterDefaultD", "parameterEnumD");
                 create_calculation_methods_lists("plumbingMethod6", 0, "plumbingMethod6Name", string.Empty, "plumbingMethod6Summary", "parameterLabelD", "parameterFormatD", "parameterDefaultD", "parameterEnumD");
                 create_calculation_methods_lists("plumbingMethod7", 0, "plumbingMethod7Name", string.Empty, "plumbingMethod7Summary", "parameterLabelD", "parameterFormatD", "parameterDefaultD", "parameterEnumD");
             }
@@ -390,9 +390,9 @@ namespace MelteTia
                 {
                     string tableCharSet = "BCDEFGHIJKLMNOPQRSTUVWXYZ";   // Разрешить до 25 таблиц на метод, пока что достаточно
 
-                    // j starts at 1, so the first letter read here is "C"; the "B" table is found
-                    // by the check above but not merged by this loop.
-                    for (int j = 1; j < tableCharSet.Length; j++)
+                    // j starts at 0, so the first letter read here is "B", the table found by the
+                    // check above.
+                    for (int j = 0; j < tableCharSet.Length; j++)
                     {
                         char tableId = tableCharSet[j];
                         string methodIdExtended = methodId + tableId;
