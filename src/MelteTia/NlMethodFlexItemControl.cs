@@ -812,7 +812,7 @@ namespace MelteTia
                     // first pass it comes from the previous clone; step 1 does not use it.
                     param_index = tableRowsClone[0].vArrayIndexMapByColumnHeader[current_param_name];
                 }
-                string prev_param_value = _getCTRLDispTxt(i).ToString();
+                string prev_param_value = _getCTRLDispTxt(i)?.ToString();
 
                 //------------step1: first parameter--------------
                 if (i == 0)
@@ -874,7 +874,7 @@ namespace MelteTia
             // its own selection change starts this method again for the next index and the refill
             // cascades to the end.
             int idx_next = idx_ctrl + 1;
-            if (idx_next < _para_count)
+            if (idx_next < _para_count && tableRowsClone.Count > 0)
             {
                 //--------------step4: next parameter--------------------
                 string next_param_name = methodItem.parameterValTxtList[idx_next];
@@ -961,9 +961,8 @@ namespace MelteTia
 
         private int _get_parControlList_index_from_contorol_name(Control X)
         {
-            // Turns a control name into a list index by stripping the prefix and subtracting one,
-            // e.g. "cmb3" gives 2.
-            return (Convert.ToInt32(X.Name.Replace("cmb", string.Empty).Replace("prm", string.Empty)) - 1);
+            // Returns the slot index that the constructor stored in the control's Tag.
+            return (int)X.Tag;
         }
 
         protected override void Dispose(bool disposing)
