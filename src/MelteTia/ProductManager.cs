@@ -1200,13 +1200,18 @@ namespace MelteTia
                     productRow[UIController.UIDataCols.ProdMsgId] = msgId;
                     return;
                 }
-                // When isDefaultUsed is set here the configuration comes from Export mode only.
-                // Outside Export it is null.
-                int thickness = isDefaultUsed ? productConfiguration.DefaultThickness : ductProduct.DefaultItem.Size;
+                // Outside Export mode the configuration was not looked up above, so it is looked up here.
+                int thickness = isDefaultUsed ? (productConfiguration ?? GetProductConfiguration(systemPath, shape, productName)).DefaultThickness : ductProduct.DefaultItem.Size;
                 if (msgId != 0)
                 {
                     productRow[UIController.UIDataCols.ProdClbkMsg] = _defaultFilePath + ductMsgStr;
                     productRow[UIController.UIDataCols.ProdMsgId] = msgId;
+                }
+                else
+                {
+                    productRow[UIController.UIDataCols.ProdMsgId] = 0;
+                    productRow[UIController.UIDataCols.ProdMsgStr] = string.Empty;
+                    productRow[UIController.UIDataCols.ErrMsg] = string.Empty;
                 }
                 productRow[UIController.UIDataCols.ProdBestThickness] = thickness.ToString() + unitSuffix;
                 return;
