@@ -68,7 +68,7 @@ namespace MelteTia.XlsUtils
                 // A table without a name gets the first free numbered sheet name. For example, if
                 // numbers 0 and 1 are taken, it gets 2. This renames the caller's DataTable.
                 int tableN = 0;
-                while (workbook.Workbook.ContainsSheetName(string.Format(XlsKeys.NumberedSheet, tableN), 0)) tableN++;
+                while (workbook.Workbook.ContainsSheetName(string.Format(XlsKeys.NumberedSheet, tableN), -1)) tableN++;
                 table.TableName = string.Format(XlsKeys.NumberedSheet, tableN);
             }
             // The sheet name must not already exist in the loaded workbook, or NPOI's CreateSheet
