@@ -873,7 +873,7 @@ internal sealed class ParameterSelectorControl : UserControl, IPropertySink
         {
             string label = this.CurrentSelection.ColumnHeaders[i];
             int pIndex = (this.availableTables == null || this.availableTables.Count == 0) ? -1 : this.availableTables[0].vArrayIndexMapByColumnHeader[label];
-            string pSelected = this.GetSelectedValue(i).ToString();
+            string pSelected = this.GetSelectedValue(i)?.ToString();
             if (i == 0)
             {
                 List<ThicknessTableEx> result = this.LoadMatchingTables();
@@ -926,7 +926,7 @@ internal sealed class ParameterSelectorControl : UserControl, IPropertySink
             }
         }
         int indThk = index + 1;
-        if (indThk < count)
+        if (indThk < count && this.availableTables.Count > 0)
         {
             string label = this.CurrentSelection.ColumnHeaders[indThk];
             int pIndex = this.availableTables[0].vArrayIndexMapByColumnHeader[label];
@@ -1011,7 +1011,7 @@ internal sealed class ParameterSelectorControl : UserControl, IPropertySink
 
     private int GetControlIndex(Control ctrl)
     {
-        return Convert.ToInt32(ctrl.Name.Replace(MelteTia.Names.ParWizSType, string.Empty).Replace(MelteTia.Names.ParWizBox, string.Empty)) - 1;
+        return (int)ctrl.Tag;
     }
 
     /// <summary>
