@@ -1482,12 +1482,18 @@ internal sealed partial class RegionModel
                     return;
                 }
 
-                var thicknessProductSize = useDefault ? prC.DefaultThickness : prodDuct.DefaultItem.Size;
+                var thicknessProductSize = useDefault ? (prC ?? this.GetProductConfiguration(configKey, shape, productName)).DefaultThickness : prodDuct.DefaultItem.Size;
 
                 if (errorCode != 0)
                 {
                     row[StringTable.ra(-1999507344)] = errorPrefix + fallMessage;
                     row[StringTable.ra(-1999504297)] = errorCode;
+                }
+                else
+                {
+                    row[StringTable.ra(-1999504297)] = 0;
+                    row[StringTable.ra(-1999510779)] = string.Empty;
+                    row[StringTable.ra(-1999510674)] = string.Empty;
                 }
 
                 row[StringTable.ra(-1999505853)] = thicknessProductSize.ToString() + unitPrefix;

@@ -86,6 +86,19 @@ public class RegionRulesTests
         Assert.Equal(new object[] { "Duct Wrap", "Duct Wrap Mat", string.Empty, "S1999531488", "40" }, Result(duct));
     }
 
+    // A path configured without a method: the default family gives the duct its configured
+    // default thickness, and an earlier error on the row is cleared.
+    [Fact]
+    public void ADuctWithTheDefaultFamilyAndNoMethodGetsTheDefaultThicknessAndNoOldError()
+    {
+        AppState.GetRegionModel().RegionConfig.GetCalculationMethods()["S1999527449S1999535166SupplyAir"] = "S1999531488";
+        DataRow duct = RoundDuct();
+        AppState.GetRegionModel().ApplyProductRow(duct, "Foam Tube", null);
+        AppState.GetRegionModel().ApplyProductRow(duct, DefaultFamily, null);
+        Assert.Equal(new object[] { "Duct Wrap", "Duct Wrap Mat", string.Empty, "S1999531488", "40" }, Result(duct));
+        Assert.Equal(new object[] { "0", string.Empty, string.Empty }, new[] { duct["S1999504297"].ToString(), duct["S1999510779"], duct["S1999510674"] });
+    }
+
     [Fact]
     public void StraightPiecesAndFittingsGetTheProductOfTheirPartType()
     {
