@@ -112,9 +112,9 @@ namespace Symeza
             dt.Columns.Add("Value");
             dt.Columns.Add("Group");
             dt.Columns.Add("Type");
-            // Every row writes eight cells into these eight columns. No column is named
-            // "Sortvalue".
-            dt.Columns.Add("Total*");
+            // Every row writes seven cells into these eight columns; ID_Par stays empty. No column
+            // is named "Sortvalue".
+            dt.Columns.Add("Total*", System.Type.GetType("System.Double"));
             if (tableName != null)
                 dt.TableName = tableName;
             for (int i = 0; i < rows.Count; i++)
@@ -125,16 +125,15 @@ namespace Symeza
                 var cols = rows[i].Split('\t');
                 // ID column gets a value based on the index
                 newRow[0] = Convert.ToInt32(i.ToString()); // ID / Index
-                newRow[1] = cols[0]; // ParameterName
-                newRow[2] = cols[1]; // ParameterGUID
-                newRow[3] = cols[2]; // Value
-                newRow[4] = cols[3]; // Group
-                newRow[5] = cols[4]; // Type  
-                newRow[6] = cols[5]; // Total
-                newRow[7] = Convert.ToDouble(cols[6]); // Sortvalue
+                newRow[2] = cols[0]; // ParameterName
+                newRow[3] = cols[1]; // ParameterGUID
+                newRow[4] = cols[2]; // Value
+                newRow[5] = cols[3]; // Group
+                newRow[6] = cols[4]; // Type  
+                newRow[7] = Convert.ToDouble(cols[5]); // Total
                 dt.Rows.Add(newRow);
             }
-            dt = dt.SortAsDT("Sortvalue");
+            dt = dt.SortAsDT("Total*");
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 // The first pass stored the pre-sort index, so ids are rewritten to match the new
@@ -180,14 +179,14 @@ namespace Symeza
                         dTotal = par.AsDouble();
                         break;
                     case StorageType.ElementId:
-                        // This case appends "EL" plus a tab, then the element name with no tab
-                        // after it. A found element's name therefore runs into the group field.
-                        b.Append("EL\t");
+                        // This case appends "EL:", then the element name and a tab, so the value
+                        // is one field as in the "int:" and "string:" cases.
+                        b.Append("EL:");
                         // Makes a new id from the integer value rather than passing the original
                         // id.
                         ElementId anotherId = new ElementId(par.AsElementId().IntegerValue);
                         Element anotherEl = e.Document.GetElement(anotherId);
-                        b.Append((anotherEl != null) ? anotherEl.Name : "unknown!\t");
+                        b.Append((anotherEl != null) ? anotherEl.Name + "\t" : "unknown!\t");
                         break;
                     case StorageType.Integer:
                         object val = getParameterValue(par, e.Document);
