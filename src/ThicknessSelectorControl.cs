@@ -616,7 +616,7 @@ internal sealed class ThicknessSelectorControl : UserControl
             // Looked up before the list is rebuilt for i == 0, so on the first pass this index may
             // come from the previous filtered list, or be -1 if none exists yet.
             var filterIndex = _newSizeFilteredThicknessTableList == null || _newSizeFilteredThicknessTableList.Count == 0 ? -1 : _newSizeFilteredThicknessTableList[0].vArrayIndexMapByColumnHeader[listTypeString];
-            var selectedValueTemp = GetSelectedItemText(i).ToString();
+            var selectedValueTemp = GetSelectedItemText(i)?.ToString() ?? string.Empty;
             if (i == 0)
             {
                 // Level one always restarts from fresh clones of every table matching the source's

@@ -198,6 +198,31 @@ public class RegionRulesTests
         Assert.Equal("PIPE-CLASS;100", dialog.GetResult().GetText());
     }
 
+    // A four-level method on the example pipe table: the second level lists 99, which no row has.
+    // Picking it leaves the third level without a value; the fourth can still be changed, and then
+    // offers what is left: nothing.
+    [Fact]
+    public void ALaterLevelCanBeChangedAfterARefillLeftALevelWithoutValue()
+    {
+        var selector = new ThicknessSelectorControl();
+        selector.LoadThickness(new ProductSelector
+        {
+            SelectionId = "PIPE-CLASS",
+            ParameterNames = new[] { "Inner", "Thickness", "Class", "Diameter" },
+            ColumnHeaders = new[] { "Inner", "Thickness", "Param4", "S1999532322" },
+            ColumnValues = new object[] { "0", "20\",\"99", "50\",\"100", string.Empty },
+            Values = new[] { "0", "20", "100", string.Empty },
+            NumericFlags = new[] { true, true, true, true }
+        });
+        Assert.Equal(new object[] { "10", "22" }, selector.LevelComboBoxes[3].Items.Cast<object>());
+
+        selector.LevelComboBoxes[1].SelectedItem = "99";
+        Assert.Null(selector.LevelComboBoxes[2].SelectedItem);
+        selector.LevelComboBoxes[3].SelectedItem = "22";
+
+        Assert.Empty(selector.LevelComboBoxes[3].Items);
+    }
+
     // The editors list a system's recent methods by its shown path: the localized category and
     // the classification text of the document. The method the configuration names is listed there.
     [Fact]
