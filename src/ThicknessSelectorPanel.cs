@@ -698,7 +698,7 @@ internal sealed class ThicknessSelectorPanel : UserControl, IPropertySink
                 : cachedProcessedTable[0].vArrayIndexMapByColumnHeader[columnName];
             // Rows are compared by their ToString text against the dropdown's selected text, so a
             // cell value and its dropdown item must format identically to match.
-            string selectedText = GetDropdownIndex(i).ToString();
+            string selectedText = GetDropdownIndex(i)?.ToString();
             if (i == 0)
             {
                 // Filtering always restarts from freshly loaded and cloned tables at level 0, so
@@ -741,7 +741,9 @@ internal sealed class ThicknessSelectorPanel : UserControl, IPropertySink
         if (selectedIndex < selectorIndex)
         {
             var columnName = CurrentSelection.ColumnHeaders[selectedIndex];
-            int columnIndex = cachedProcessedTable[0].vArrayIndexMapByColumnHeader[columnName];
+            int columnIndex = cachedProcessedTable == null || !cachedProcessedTable.Any()
+                ? -1
+                : cachedProcessedTable[0].vArrayIndexMapByColumnHeader[columnName];
 
             listOfValues = new List<string> { };
             for (int j = 0; j < cachedProcessedTable.Count; j++)
@@ -811,7 +813,7 @@ internal sealed class ThicknessSelectorPanel : UserControl, IPropertySink
 
     private int GetComboBoxDepthIndex(ComboBox comboBoxSelection)
     {
-        return Convert.ToInt32(comboBoxSelection.Name.Replace("tbComboBox", string.Empty).Replace("ComboBox", string.Empty)) - 1;
+        return LevelCombos.IndexOf(comboBoxSelection);
     }
 
     /// <summary>
