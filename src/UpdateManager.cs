@@ -53,7 +53,7 @@ internal sealed class UpdateManager
         // A manifest naming no build could not be fetched (PageDownloader has shown why): stop, or every
         // local table would count as extra and be deleted.
         if (string.IsNullOrEmpty(getResult.Header.Version)) return;
-        Version localBuild = VersionHelper.ParseVersion(RegistrySettings.GetBasePath());
+        Version localBuild = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
         VersionHelper.ParseVersion(getResult.Header.BuildDate);
         Version webBuild = VersionHelper.ParseVersion(getResult.Header.Version);
 

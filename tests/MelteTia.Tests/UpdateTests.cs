@@ -15,7 +15,6 @@ public class UpdateTests : IDisposable
 {
     const string Caption = "Parametric Construction Office Update";
     const string SettingsKey = @"Software\EvraRen\AutoCammer\Update";
-    const string LocalBuildKey = @"Software\EvraRen\AutoCammer\RegionFile";
     readonly string root = Path.Combine(Path.GetTempPath(), "UpdateTests" + Guid.NewGuid().ToString("N"));
     readonly string site, data, families, tables;
     readonly int port;
@@ -39,19 +38,13 @@ public class UpdateTests : IDisposable
     {
         if (server != null) server.Stop();
         Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
-        Registry.CurrentUser.DeleteSubKeyTree(LocalBuildKey, false);
         Directory.Delete(root, true);
     }
 
     string Url(string name) { return "http://127.0.0.1:" + port + "/" + name; }
 
-    // Records the build as the installed one in the per-user value the update check reads; without
-    // it the check offers the installer.
-    static string LocalBuild(string version)
-    {
-        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(LocalBuildKey)) key.SetValue("RegionFile", version);
-        return version;
-    }
+    // The add-in's own build, the local build the update check compares with.
+    static readonly string LocalBuild = typeof(UpdateManager).Assembly.GetName().Version.ToString();
 
     // Writes the manifest, points the add-in's update settings at the stand-in server and starts it.
     void Serve(string version, string familyLines, string tableLines, string updaterPath = "")
@@ -107,7 +100,7 @@ public class UpdateTests : IDisposable
         File.WriteAllText(Path.Combine(site, "table.txt"), "table 1");
         Directory.CreateDirectory(families);
         File.WriteAllText(Path.Combine(families, "Beta~3.pcotool"), "local beta");
-        Serve(LocalBuild("1.0.0.0"), "1=Alpha,2," + Url("alpha.rfa") + "\n2=Beta,3," + Url("beta.rfa") + "\n", "1=Table,T,1," + Url("table.txt") + "\n");
+        Serve(LocalBuild, "1=Alpha,2," + Url("alpha.rfa") + "\n2=Beta,3," + Url("beta.rfa") + "\n", "1=Table,T,1," + Url("table.txt") + "\n");
 
         UpdateManager manager = new UpdateManager();
         List<string> shown = RunCheck(manager, data, DialogResult.OK);
@@ -133,7 +126,7 @@ public class UpdateTests : IDisposable
         foreach (string name in new[] { "Beta~1", "Beta~3", "Beta~4", "Gamma~1" }) File.WriteAllText(Path.Combine(families, name + ".pcotool"), name);
         File.WriteAllText(Path.Combine(tables, "Table~0.pcotool"), "old");
         File.WriteAllText(Path.Combine(tables, "notes.txt"), "kept");
-        Serve(LocalBuild("1.0.0.0"), "1=Beta,3," + Url("x.rfa") + "\n2=../FamiliesX,1," + Url("x.rfa") + "\n", "1=Table,T,1," + Url("table.txt") + "\n");
+        Serve(LocalBuild, "1=Beta,3," + Url("x.rfa") + "\n2=../FamiliesX,1," + Url("x.rfa") + "\n", "1=Table,T,1," + Url("table.txt") + "\n");
 
         UpdateManager manager = new UpdateManager();
         RunCheck(manager, data, DialogResult.OK);
@@ -159,12 +152,12 @@ public class UpdateTests : IDisposable
     }
 
     [Fact]
-    public void WithNoRecordedBuildTheCheckOffersTheInstallerAndYesStartsTheUpdater()
+    public void ANewerBuildOnTheServerOffersTheInstallerAndYesStartsTheUpdater()
     {
         string updater = Path.Combine(root, "UpdaterStub.exe");
         File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UpdaterStub.exe"), updater);
         File.WriteAllText(Path.Combine(site, "alpha.rfa"), "alpha 2");
-        Serve("1.0.0.0", "1=Alpha,2," + Url("alpha.rfa") + "\n", "", updater);
+        Serve("99.0.0.0", "1=Alpha,2," + Url("alpha.rfa") + "\n", "", updater);
 
         List<string> shown = RunCheck(new UpdateManager(), data, DialogResult.Yes);
 
