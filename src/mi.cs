@@ -99,8 +99,11 @@ internal sealed class RegionParameterForm : Form
 
     private void OnRegionChanged(object a, EventArgs e)
     {
-        // Assumes a selected item; clearing the items can leave SelectedItem null, and then this
-        // throws.
+        // Clearing the items can leave SelectedItem null; there is then nothing to fill.
+        if (this.regionComboBox.SelectedItem == null)
+        {
+            return;
+        }
         string f = this.regionComboBox.SelectedItem.ToString();
         MelteTia.Data.Region i = this.regions[f];
         AppState.akb(i);
