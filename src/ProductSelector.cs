@@ -702,9 +702,7 @@ internal sealed partial class ProductSelector
 			// ascending.
 			bool increasingLengthOrder = productColumnDimensions.Length == 1 || productColumnDimensions[0][1] < productColumnDimensions[1][1];
 			double thicknessTableMinimum = increasingLengthOrder ? productColumnDimensions[0][1] - 0.01 : productColumnDimensions[productColumnDimensions.Length - 1][1] - 0.01;
-			// In descending order the maximum gets 1.01 of headroom where every other bound gets
-			// 0.01, so the two orders accept different ranges above the table.
-			double thicknessTableMaximum = increasingLengthOrder ? productColumnDimensions[productColumnDimensions.Length - 1][1] + 0.01 : productColumnDimensions[0][1] + 1.01;
+			double thicknessTableMaximum = increasingLengthOrder ? productColumnDimensions[productColumnDimensions.Length - 1][1] + 0.01 : productColumnDimensions[0][1] + 0.01;
 
 			// Once a table has a positive maxX, useMinMax is switched on for it permanently, and
 			// from then on the table's own minX/maxX replace the row-derived bounds.
