@@ -1186,7 +1186,7 @@ namespace MelteTia
 			// main table only through `CopyResultsToMainTable`.
 			string sort = StringTable.ra(-1999508233);
 			DataRow[] rows = this.GetMainTable().Select(filter, sort);
-			this.SetFilteredTable(rows.CopyToDataTable<DataRow>());
+			this.SetFilteredTable(rows.Length > 0 ? rows.CopyToDataTable<DataRow>() : this.GetMainTable().Clone());
 			List<string> list = new List<string>();
 			list.AddRange(this.GetBaseHiddenColumns().ToArray());
 			// Level columns already fixed by the chosen path are hidden because every visible row
