@@ -79,7 +79,7 @@ internal sealed partial class InsulationCommand {
 
 		// Only rows with pieces go into the band rows.
 		internal bool IsFittingRow(DataRow row) {
-			return Convert.ToInt16(row[StringTable.Get(-1999506471)].ToString()) != 0;
+			return Convert.ToInt32(row[StringTable.Get(-1999506471)].ToString()) != 0;
 		}
 
 		internal SingleKey<object> SelectFittingKey(DataRow row) {

@@ -269,13 +269,12 @@ internal sealed partial class InsulationCommand {
 		for (int i = 0; i < table.Rows.Count; i++) {
 			var row = table.Rows[i];
 
-			// Factor, length and pieces are converted as 16-bit integers, so values above 32767 or
-			// with a fraction throw. Area and quantity are read as double.
-			int factor = Convert.ToInt16(row[StringTable.Get(-1999506491)].ToString());
+			// Factor, length and pieces are read as integers, area and quantity as double.
+			int factor = Convert.ToInt32(row[StringTable.Get(-1999506491)].ToString());
 			double area = Convert.ToDouble(row[StringTable.Get(-1999507398)].ToString());
-			int length = Convert.ToInt16(row[StringTable.Get(-1999507371)].ToString());
+			int length = Convert.ToInt32(row[StringTable.Get(-1999507371)].ToString());
 			double quantity = Convert.ToDouble(row[StringTable.Get(-1999506453)].ToString());
-			int pieces = Convert.ToInt16(row[StringTable.Get(-1999506471)].ToString());
+			int pieces = Convert.ToInt32(row[StringTable.Get(-1999506471)].ToString());
 
 			// Area, length, quantity and pieces are all scaled by the row's factor. This runs
 			// before grouping, so the group totals already include it.
@@ -803,6 +802,8 @@ internal sealed partial class InsulationCommand {
 					r_ductInsulationTypes = null;
 					t.Commit();
 				} catch (Exception) {
+					r_pipeInsulationTypes = null;
+					r_ductInsulationTypes = null;
 					t.RollBack();
 					throw;
 				}

@@ -74,6 +74,27 @@ public class ApplyTests
 		}
 	}
 
+	// A failed Apply rolls back the types it made; the next Apply makes them again.
+	[Fact]
+	public void ApplyAfterARolledBackApplyMakesTheTypeAgain() {
+		using (new RegionFile()) {
+			Document document = StandInModel.Build(false);
+			AppState.SetRegionModel(null);
+			InsulationCommand.LoadConfigurationFile();
+			InsulationCommand.SelectRegionConfiguration();
+			InsulationCommand.EnsureRegionSelected();
+			var table = new DataTable();
+			foreach (string column in new[] { "S1999535666", "S1999505137", "S1999507344", "S1999505131", "S1999505853" }) table.Columns.Add(column);
+			// No thickness yet: the type is made, the thickness can't be read, and Apply rolls back.
+			table.Rows.Add(ReportTests.Pipes, "100", PipeCode, string.Empty, string.Empty);
+			Assert.Throws<System.FormatException>(() => InsulationCommand.ApplyInsulationUpdates(table.Select(), false, document, null));
+			table.Rows[0]["S1999505853"] = "40";
+			InsulationCommand.ApplyInsulationUpdates(table.Select(), false, document, null);
+			PipeInsulation insulation = new FilteredElementCollector(document).OfClass(typeof(PipeInsulation)).Cast<PipeInsulation>().Single();
+			Assert.Equal(PipeCode, document.GetElement(insulation.GetTypeId()).Name);
+		}
+	}
+
 	// The size parameters the editor's auto-fix reads: one row per parameter, with its storage type
 	// and its internal value.
 	[Fact]

@@ -214,6 +214,16 @@ public class ReportTests
 		// No length: no quantity, though the girth is known.
 		Assert.Equal(0d, Report(Ducts, "400x200", "Wool", "50 S1999523046", 0)["S1999506453"]);
 	}
+
+	[Fact]
+	public void ScheduleTakesAPipeLongerThan32767Millimetres() {
+		// One 40 m pipe, counted once as GroupReportRows counts it: its schedule row holds 40 m.
+		DataTable report = Report(Pipes, "28 mmø", PipeCode, "20", 40000).Table;
+		report.Rows[0]["S1999506491"] = 1;
+		DataRow row = Schedule(Pipes, report).Rows[0];
+		Assert.Equal(40d, row["S1999532346"]);
+		Assert.Equal(1, row["S1999506545"]);
+	}
 }
 
 // Writes a region file beside MelteTia.dll and points the stored region at it; both are undone
