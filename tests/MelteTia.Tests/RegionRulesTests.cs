@@ -86,6 +86,19 @@ public class RegionRulesTests
         Assert.Equal(new object[] { "Duct Wrap", "Duct Wrap Mat", string.Empty, "S1999531488", "40" }, Result(duct));
     }
 
+    // A path configured without a method: the default family gives the duct its configured
+    // default thickness, and an earlier error on the row is cleared.
+    [Fact]
+    public void ADuctWithTheDefaultFamilyAndNoMethodGetsTheDefaultThicknessAndNoOldError()
+    {
+        AppState.GetRegionModel().RegionConfig.GetCalculationMethods()["S1999527449S1999535166SupplyAir"] = "S1999531488";
+        DataRow duct = RoundDuct();
+        AppState.GetRegionModel().ApplyProductRow(duct, "Foam Tube", null);
+        AppState.GetRegionModel().ApplyProductRow(duct, DefaultFamily, null);
+        Assert.Equal(new object[] { "Duct Wrap", "Duct Wrap Mat", string.Empty, "S1999531488", "40" }, Result(duct));
+        Assert.Equal(new object[] { "0", string.Empty, string.Empty }, new[] { duct["S1999504297"].ToString(), duct["S1999510779"], duct["S1999510674"] });
+    }
+
     [Fact]
     public void StraightPiecesAndFittingsGetTheProductOfTheirPartType()
     {
@@ -183,6 +196,31 @@ public class RegionRulesTests
         form.Close();
 
         Assert.Equal("PIPE-CLASS;100", dialog.GetResult().GetText());
+    }
+
+    // A four-level method on the example pipe table: the second level lists 99, which no row has.
+    // Picking it leaves the third level without a value; the fourth can still be changed, and then
+    // offers what is left: nothing.
+    [Fact]
+    public void ALaterLevelCanBeChangedAfterARefillLeftALevelWithoutValue()
+    {
+        var selector = new ThicknessSelectorControl();
+        selector.LoadThickness(new ProductSelector
+        {
+            SelectionId = "PIPE-CLASS",
+            ParameterNames = new[] { "Inner", "Thickness", "Class", "Diameter" },
+            ColumnHeaders = new[] { "Inner", "Thickness", "Param4", "S1999532322" },
+            ColumnValues = new object[] { "0", "20\",\"99", "50\",\"100", string.Empty },
+            Values = new[] { "0", "20", "100", string.Empty },
+            NumericFlags = new[] { true, true, true, true }
+        });
+        Assert.Equal(new object[] { "10", "22" }, selector.LevelComboBoxes[3].Items.Cast<object>());
+
+        selector.LevelComboBoxes[1].SelectedItem = "99";
+        Assert.Null(selector.LevelComboBoxes[2].SelectedItem);
+        selector.LevelComboBoxes[3].SelectedItem = "22";
+
+        Assert.Empty(selector.LevelComboBoxes[3].Items);
     }
 
     // The editors list a system's recent methods by its shown path: the localized category and
