@@ -6,8 +6,7 @@ using Region = MelteTia.Data.Region;
 /// <summary>
 /// Process-wide state of the add-in: its folders, the duct size separators of the document, the
 /// result sentinels of the thickness calculation, the per-field flag bits, and the region model,
-/// region, configuration, repository, column mapper and group of the current run. The short
-/// names are the same members under the names some callers use.
+/// region, configuration, repository, column mapper and group of the current run.
 /// </summary>
 internal static class AppState
 {
@@ -15,8 +14,6 @@ internal static class AppState
 	/// The bit of each editable field in a row's two flag words.
 	/// </summary>
 	internal static Dictionary<string, int> FieldFlags = new Dictionary<string, int> { { StringTable.Get(-1999505853), 1 }, { StringTable.Get(-1999528722), 2 }, { StringTable.Get(-1999528712), 4 } };
-
-	internal static Dictionary<string, int> ajl { get { return FieldFlags; } }
 
 	private static RegionModel regionModel;
 	private static Region region;
@@ -34,12 +31,6 @@ internal static class AppState
 		get { return Path.GetDirectoryName(typeof(App).Assembly.Location); }
 	}
 
-	internal static string ConfigDirectory { get { return ApplicationPath; } }
-
-	internal static string ajb { get { return ApplicationPath; } }
-
-	internal static string ajc { get { return ApplicationPath; } }
-
 	internal static string ConnectorSeparator { get; set; }
 	internal static string RoundDuctSizePrefix { get; set; }
 	internal static string RoundDuctSizeSuffix { get; set; }
@@ -48,21 +39,13 @@ internal static class AppState
 	internal static string OvalDuctSizeSeparator { get; set; }
 	internal static string OvalDuctSizeSuffix { get; set; }
 
-	internal static string ajm { get { return ConnectorSeparator; } set { ConnectorSeparator = value; } }
-	internal static string ajn { get { return RoundDuctSizePrefix; } set { RoundDuctSizePrefix = value; } }
-	internal static string ajo { get { return RoundDuctSizeSuffix; } set { RoundDuctSizeSuffix = value; } }
-	internal static string ajp { get { return RectangularDuctSizeSeparator; } set { RectangularDuctSizeSeparator = value; } }
-	internal static string ajq { get { return RectangularDuctSizeSuffix; } set { RectangularDuctSizeSuffix = value; } }
-	internal static string ajr { get { return OvalDuctSizeSeparator; } set { OvalDuctSizeSeparator = value; } }
-	internal static string ajs { get { return OvalDuctSizeSuffix; } set { OvalDuctSizeSuffix = value; } }
-
 	// Calculation results below zero: no formula, no table row found, data outside the
 	// table (the caller names the column), and no value. Region messages use the ids between
 	// IncompleteData and NoValue.
-	internal const int ajw = -1;
-	internal const int ajx = -2;
-	internal const int aka = -4;
-	internal const int ajz = -100;
+	internal const int NoFormula = -1;
+	internal const int NotFound = -2;
+	internal const int IncompleteData = -4;
+	internal const int NoValue = -100;
 
 	internal static RegionModel GetRegionModel()
 	{
@@ -79,19 +62,15 @@ internal static class AppState
 		regionModel = model;
 	}
 
-	internal static RegionModel cdi() { return GetRegionModel(); }
-
-	internal static Region GetRegionConfiguration()
+	internal static Region GetRegion()
 	{
 		return region;
 	}
 
-	internal static void akb(Region value)
+	internal static void SetRegion(Region value)
 	{
 		region = value;
 	}
-
-	internal static Region cdk() { return GetRegionConfiguration(); }
 
 	internal static RegionConfiguration GetActiveRegionConfig()
 	{
@@ -103,10 +82,6 @@ internal static class AppState
 		regionConfiguration = value;
 	}
 
-	internal static RegionConfiguration cdl() { return GetActiveRegionConfig(); }
-
-	internal static void akb(RegionConfiguration value) { SetRegionConfiguration(value); }
-
 	internal static ConfigurationList GetRegionRepository()
 	{
 		if (regionRepository == null)
@@ -115,8 +90,6 @@ internal static class AppState
 		}
 		return regionRepository;
 	}
-
-	internal static ConfigurationList cdh() { return GetRegionRepository(); }
 
 	internal static ColumnMapper GetColumnMapper()
 	{
@@ -128,8 +101,6 @@ internal static class AppState
 		columnMapper = value;
 	}
 
-	internal static ColumnMapper cdm() { return GetColumnMapper(); }
-
 	internal static string GetGroupName()
 	{
 		return groupName;
@@ -139,8 +110,4 @@ internal static class AppState
 	{
 		groupName = value;
 	}
-
-	internal static string akb() { return GetGroupName(); }
-
-	internal static void akb(string value) { SetGroupName(value); }
 }

@@ -475,7 +475,7 @@ sealed class CategoryPathDialog : Form
         this.ResumeLayout(false);
         this.PerformLayout();
 
-        string sourceDirectory = Path.Combine(AppState.ajc, StringTable.ra(-1999535834));
+        string sourceDirectory = Path.Combine(AppState.ApplicationPath, StringTable.ra(-1999535834));
         // The icon file is optional; when it is absent the form keeps its default icon.
         if (File.Exists(sourceDirectory))
         {

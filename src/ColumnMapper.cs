@@ -336,7 +336,7 @@ internal sealed partial class ColumnMapper
     internal void LoadSharedParameters(Autodesk.Revit.DB.Document document)
     {
         Autodesk.Revit.UI.UIApplication application = this.commandData.Application;
-        string fileName = Path.Combine(AppState.ajb, "PI_ParameterBinding.txt");
+        string fileName = Path.Combine(AppState.ApplicationPath, "PI_ParameterBinding.txt");
         // A missing binding file stops the whole operation before anything is bound.
         if (!File.Exists(fileName))
         {
@@ -396,7 +396,7 @@ internal sealed partial class ColumnMapper
     internal void BindSharedParameter(string groupName, string parameterName, Autodesk.Revit.DB.BuiltInCategory[] categories, Autodesk.Revit.DB.Document document)
     {
         Autodesk.Revit.UI.UIApplication uiapplication = this.commandData.Application;
-        string fileName = Path.Combine(AppState.ajb, "PI_ParameterBinding.txt");
+        string fileName = Path.Combine(AppState.ApplicationPath, "PI_ParameterBinding.txt");
         if (!File.Exists(fileName))
         {
             throw new Exception("Can´t found the txt file that contain the shared parametes ! ");
@@ -506,7 +506,7 @@ internal sealed partial class ColumnMapper
     /// </summary>
     internal static string MapRegionKeyOne(string key)
     {
-        if (AppState.cdk().RegionGUIMode != "PI_SE" && AppState.cdk().RegionGUIMode != "PI_IT" && AppState.cdk().RegionGUIMode != "PI_DE" && AppState.cdk().RegionGUIMode != "PI_UK" && AppState.cdk().RegionGUIMode != "PI_NAM")
+        if (AppState.GetRegion().RegionGUIMode != "PI_SE" && AppState.GetRegion().RegionGUIMode != "PI_IT" && AppState.GetRegion().RegionGUIMode != "PI_DE" && AppState.GetRegion().RegionGUIMode != "PI_UK" && AppState.GetRegion().RegionGUIMode != "PI_NAM")
         {
             return null;
         }
@@ -544,7 +544,7 @@ internal sealed partial class ColumnMapper
     /// </summary>
     internal static string MapRegionKeyTwo(string key)
     {
-        if (AppState.cdk().RegionGUIMode != "PI_SE" && AppState.cdk().RegionGUIMode != "PI_IT" && AppState.cdk().RegionGUIMode != "PI_DE" && AppState.cdk().RegionGUIMode != "PI_UK" && AppState.cdk().RegionGUIMode != "PI_NAM")
+        if (AppState.GetRegion().RegionGUIMode != "PI_SE" && AppState.GetRegion().RegionGUIMode != "PI_IT" && AppState.GetRegion().RegionGUIMode != "PI_DE" && AppState.GetRegion().RegionGUIMode != "PI_UK" && AppState.GetRegion().RegionGUIMode != "PI_NAM")
         {
             return null;
         }
@@ -597,7 +597,7 @@ internal sealed partial class ColumnMapper
     /// </summary>
     internal static string MapRegionKeyThree(string key)
     {
-        if (AppState.cdk().RegionGUIMode != "PI_SE" && AppState.cdk().RegionGUIMode != "PI_IT" && AppState.cdk().RegionGUIMode != "PI_DE" && AppState.cdk().RegionGUIMode != "PI_UK" && AppState.cdk().RegionGUIMode != "PI_NAM")
+        if (AppState.GetRegion().RegionGUIMode != "PI_SE" && AppState.GetRegion().RegionGUIMode != "PI_IT" && AppState.GetRegion().RegionGUIMode != "PI_DE" && AppState.GetRegion().RegionGUIMode != "PI_UK" && AppState.GetRegion().RegionGUIMode != "PI_NAM")
         {
             return null;
         }
@@ -648,14 +648,14 @@ internal sealed partial class ColumnMapper
     /// </summary>
     internal string ResolveRegionValue(string key)
     {
-        if (AppState.cdk().RegionGUIMode != "PI_SE" && AppState.cdk().RegionGUIMode != "PI_IT" && AppState.cdk().RegionGUIMode != "PI_DE" && AppState.cdk().RegionGUIMode != "PI_UK" && AppState.cdk().RegionGUIMode != "PI_NAM")
+        if (AppState.GetRegion().RegionGUIMode != "PI_SE" && AppState.GetRegion().RegionGUIMode != "PI_IT" && AppState.GetRegion().RegionGUIMode != "PI_DE" && AppState.GetRegion().RegionGUIMode != "PI_UK" && AppState.GetRegion().RegionGUIMode != "PI_NAM")
         {
             return null;
         }
         string text = null;
         // The mode checks below are separate ifs, but RegionGUIMode holds one value, so at most
         // one block assigns text.
-        if (AppState.cdk().RegionGUIMode == "PI_SE")
+        if (AppState.GetRegion().RegionGUIMode == "PI_SE")
         {
             // These cases must stay in step with the BuildRegionOverrides tables seen through
             // MapParameterKey. For example, LOOP_SUM maps to MODULE_HEIGHT, and both resolve to
@@ -694,7 +694,7 @@ internal sealed partial class ColumnMapper
                     break;
             }
         }
-        if (AppState.cdk().RegionGUIMode == "PI_DE")
+        if (AppState.GetRegion().RegionGUIMode == "PI_DE")
         {
             if (key == "LENGTH")
             {
@@ -717,7 +717,7 @@ internal sealed partial class ColumnMapper
                 text = null;
             }
         }
-        if (AppState.cdk().RegionGUIMode == "PI_IT")
+        if (AppState.GetRegion().RegionGUIMode == "PI_IT")
         {
             if (key == "CASING_INFO")
             {
@@ -748,7 +748,7 @@ internal sealed partial class ColumnMapper
                 text = null;
             }
         }
-        if (AppState.cdk().RegionGUIMode == "PI_UK")
+        if (AppState.GetRegion().RegionGUIMode == "PI_UK")
         {
             if (key == "LENGTH")
             {
@@ -771,7 +771,7 @@ internal sealed partial class ColumnMapper
                 text = null;
             }
         }
-        if (AppState.cdk().RegionGUIMode == "PI_NAM")
+        if (AppState.GetRegion().RegionGUIMode == "PI_NAM")
         {
             if (key == "VINK_ANGLE_UP")
             {
@@ -813,7 +813,7 @@ internal sealed partial class ColumnMapper
     /// </summary>
     internal static void ApplyRegionOverrides(Dictionary<string, string> data)
     {
-        string text = AppState.cdk().RegionGUIMode;
+        string text = AppState.GetRegion().RegionGUIMode;
         if (text == "PI_SE")
         {
             ColumnMapper.ApplyRegionTable(data);
@@ -890,7 +890,7 @@ internal sealed partial class ColumnMapper
     /// </summary>
     internal static Dictionary<string, string> GetRegionOverrides()
     {
-        string text = AppState.cdk().RegionGUIMode;
+        string text = AppState.GetRegion().RegionGUIMode;
         if (text == "PI_SE")
         {
             return ColumnMapper.BuildRegionOverridesDefault();
@@ -1085,7 +1085,7 @@ internal sealed partial class ColumnMapper
     /// </summary>
     internal static void FillDataTableHeaders(DataTable table)
     {
-        if (AppState.cdk().RegionGUIMode != "PI_SE" && AppState.cdk().RegionGUIMode != "PI_IT" && AppState.cdk().RegionGUIMode != "PI_UK" && AppState.cdk().RegionGUIMode != "PI_DE" && AppState.cdk().RegionGUIMode != "PI_NAM")
+        if (AppState.GetRegion().RegionGUIMode != "PI_SE" && AppState.GetRegion().RegionGUIMode != "PI_IT" && AppState.GetRegion().RegionGUIMode != "PI_UK" && AppState.GetRegion().RegionGUIMode != "PI_DE" && AppState.GetRegion().RegionGUIMode != "PI_NAM")
         {
             return;
         }
@@ -1237,15 +1237,15 @@ internal sealed partial class ColumnMapper
         List<ProductSelector> list;
         if (systemType == SystemType.Ducts)
         {
-            list = AppState.cdi().DuctSizes;
+            list = AppState.GetRegionModel().DuctSizes;
         }
         else if (systemType == SystemType.Pipes)
         {
-            list = AppState.cdi().PipeSizes;
+            list = AppState.GetRegionModel().PipeSizes;
         }
         else
         {
-            list = AppState.cdi().GeneralSizes;
+            list = AppState.GetRegionModel().GeneralSizes;
         }
         foreach (ProductSelector product in list)
         {
@@ -1290,15 +1290,15 @@ internal sealed partial class ColumnMapper
         List<ProductSelector> list;
         if (systemType == SystemType.Ducts)
         {
-            list = AppState.cdi().DuctSizes;
+            list = AppState.GetRegionModel().DuctSizes;
         }
         else if (systemType == SystemType.Pipes)
         {
-            list = AppState.cdi().PipeSizes;
+            list = AppState.GetRegionModel().PipeSizes;
         }
         else
         {
-            list = AppState.cdi().GeneralSizes;
+            list = AppState.GetRegionModel().GeneralSizes;
         }
         foreach (ProductSelector product in list)
         {
@@ -1339,15 +1339,15 @@ internal sealed partial class ColumnMapper
         List<ProductSelector> list;
         if (systemType == SystemType.Ducts)
         {
-            list = AppState.cdi().DuctSizes;
+            list = AppState.GetRegionModel().DuctSizes;
         }
         else if (systemType == SystemType.Pipes)
         {
-            list = AppState.cdi().PipeSizes;
+            list = AppState.GetRegionModel().PipeSizes;
         }
         else
         {
-            list = AppState.cdi().GeneralSizes;
+            list = AppState.GetRegionModel().GeneralSizes;
         }
         foreach (ProductSelector product in list)
         {

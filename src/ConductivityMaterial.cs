@@ -76,7 +76,7 @@ internal sealed class ConductivityMaterial : ITextRenderer
 				text.AppendLine(item.GetRemark());
 			}
 		}
-		return g == null ? text.ToString() : AppState.cdi().MeasureText(text.ToString(), g);
+		return g == null ? text.ToString() : AppState.GetRegionModel().MeasureText(text.ToString(), g);
 	}
 
 	/// <summary>
@@ -128,7 +128,7 @@ internal sealed class ConductivityMaterial : ITextRenderer
 	/// </summary>
 	private int Calculate(object[] args, DataRow row, ref object[] errorArgs)
 	{
-		int result = AppState.ajz;
+		int result = AppState.NoValue;
 		noResultMessage = null;
 		foreach (ProductSelector item in items)
 		{
@@ -144,7 +144,7 @@ internal sealed class ConductivityMaterial : ITextRenderer
 			if (value < -1)
 			{
 				string message;
-				noResultMessage = AppState.cdk().NoValueMsgsByMsgId.TryGetValue(value, out message) ? message : item.TableEx?.defaultNoValueMessage;
+				noResultMessage = AppState.GetRegion().NoValueMsgsByMsgId.TryGetValue(value, out message) ? message : item.TableEx?.defaultNoValueMessage;
 				return value;
 			}
 			result = Math.Max(result, value);

@@ -15,7 +15,7 @@ internal sealed class ConfigurationList
 {
 	internal List<string> GetConfigurationFiles()
 	{
-		string folder = Path.Combine(AppState.ConfigDirectory, StringTable.Get(-1999532737));
+		string folder = Path.Combine(AppState.ApplicationPath, StringTable.Get(-1999532737));
 		if (!Directory.Exists(folder))
 		{
 			return new List<string>();
@@ -90,6 +90,6 @@ internal sealed class ConfigurationList
 
 	private static string GetFolder(string regionFile)
 	{
-		return Path.Combine(AppState.ConfigDirectory, StringTable.Get(-1999532737), Path.GetFileNameWithoutExtension(regionFile));
+		return Path.Combine(AppState.ApplicationPath, StringTable.Get(-1999532737), Path.GetFileNameWithoutExtension(regionFile));
 	}
 }

@@ -106,7 +106,7 @@ internal sealed class DataGridDialog : Form
         this.InitializeComponent();
         this.isOnline = is_online;
         this.label_RecordCount.Text = string.Empty;
-        string imageFilePath = Path.Combine(AppState.ajc, StringTable.ra(-1999535834));
+        string imageFilePath = Path.Combine(AppState.ApplicationPath, StringTable.ra(-1999535834));
         if (File.Exists(imageFilePath))
         {
             Image image = Image.FromFile(imageFilePath);
@@ -897,7 +897,7 @@ internal sealed class DataGridDialog : Form
             // exported.
             table = this.GetFilteredTable() != null ? this.GetFilteredTable().Copy() : this.GetMainTable().Copy();
             table.TableName = StringTable.ra(-1999523615);
-            detailLabels = AppState.cdm().bkd();
+            detailLabels = AppState.GetColumnMapper().bkd();
             detailLabels.Remove(StringTable.ra(-1999535666));
             detailLabels.Remove(StringTable.ra(-1999535274));
             detailLabels.Remove(StringTable.ra(-1999536117));
@@ -915,16 +915,16 @@ internal sealed class DataGridDialog : Form
 
     private string FindTemplatePath(string language)
     {
-        string templateName = AppState.cdk().BomTemplateName;
+        string templateName = AppState.GetRegion().BomTemplateName;
         // Lookup order is the configured template name in the template folder, then a default
         // picked by region mode, otherwise null.
-        string templatePath = Path.Combine(AppState.ajb, templateName);
+        string templatePath = Path.Combine(AppState.ApplicationPath, templateName);
         if (!string.IsNullOrEmpty(templateName) && File.Exists(templatePath))
         {
             return templatePath;
         }
 
-        string regionMode = AppState.cdk().RegionGUIMode;
+        string regionMode = AppState.GetRegion().RegionGUIMode;
         if (regionMode == StringTable.ra(-1999532033))
         {
             templateName = StringTable.ra(-1999514458);
@@ -946,7 +946,7 @@ internal sealed class DataGridDialog : Form
             templateName = StringTable.ra(-1999514508);
         }
 
-        templatePath = Path.Combine(AppState.ajb, templateName);
+        templatePath = Path.Combine(AppState.ApplicationPath, templateName);
         if (File.Exists(templatePath))
         {
             return templatePath;

@@ -573,7 +573,7 @@ internal sealed partial class InsulationCommand {
 		string path = RegistrySettings.GetRegionName();
 		string str = null;
 		if (!string.IsNullOrEmpty(path)) {
-			str = System.IO.Path.Combine(AppState.ConfigDirectory, StringTable.Get(-1999532737), path);
+			str = System.IO.Path.Combine(AppState.ApplicationPath, StringTable.Get(-1999532737), path);
 			if (!System.IO.File.Exists(str)) {
 				str = null;
 			}
@@ -600,7 +600,7 @@ internal sealed partial class InsulationCommand {
 		if (string.IsNullOrEmpty(regionName)) return;
 
 		Dictionary<string, RegionConfiguration> regionInfos = AppState.GetRegionRepository()
-			.GetRegionConfigurations(AppState.GetRegionConfiguration())
+			.GetRegionConfigurations(AppState.GetRegion())
 			.ToDictionary(DelegateCache.RegionConfigurationKeySelector ?? (DelegateCache.RegionConfigurationKeySelector = DelegateCache.Instance.SelectRegionName));
 		// An unknown stored name leaves the current configuration in place.
 		if (!regionInfos.Keys.Contains(regionName)) return;
@@ -614,7 +614,7 @@ internal sealed partial class InsulationCommand {
 		// When no group is stored, the localized default is preferred, then the fixed fallback
 		// name, then the first group. The choice is saved.
 		if (string.IsNullOrEmpty(AppState.GetGroupName())) {
-			List<string> list = ConfigurationList.GetGroupNames(AppState.GetRegionConfiguration());
+			List<string> list = ConfigurationList.GetGroupNames(AppState.GetRegion());
 			if (list.Contains(Localizer.DefaultGroup)) {
 				AppState.SetGroupName(Localizer.DefaultGroup);
 			} else if (list.Contains(StringTable.Get(-1999506439))) {
@@ -690,7 +690,7 @@ internal sealed partial class InsulationCommand {
 		}
 		WindowHandleWrapper owner = new WindowHandleWrapper(Process.GetCurrentProcess().MainWindowHandle);
 
-		if (AppState.GetRegionConfiguration().RegionGUIMode == StringTable.Get(-1999534109)) {
+		if (AppState.GetRegion().RegionGUIMode == StringTable.Get(-1999534109)) {
 			var form = new MainForm();
 			form.SetColumnCaptions(targetParameters);
 			form.SetMainTable(data);
@@ -699,7 +699,7 @@ internal sealed partial class InsulationCommand {
 			form.Width = 1200;
 			form.Height = 600;
 			form.ShowDialog(owner);
-		} else if (AppState.GetRegionConfiguration().RegionGUIMode == StringTable.Get(-1999532033)) {
+		} else if (AppState.GetRegion().RegionGUIMode == StringTable.Get(-1999532033)) {
 			var form = new MelteTia.DataEditorForm();
 			form.SetColumnTitles(targetParameters);
 			form.SetMainTable(data);
@@ -708,7 +708,7 @@ internal sealed partial class InsulationCommand {
 			form.Width = 1200;
 			form.Height = 600;
 			form.ShowDialog(owner);
-		} else if (AppState.GetRegionConfiguration().RegionGUIMode == StringTable.Get(-1999534259)) {
+		} else if (AppState.GetRegion().RegionGUIMode == StringTable.Get(-1999534259)) {
 			var form = new MainForm();
 			form.SetColumnCaptions(targetParameters);
 			form.SetMainTable(data);
@@ -717,7 +717,7 @@ internal sealed partial class InsulationCommand {
 			form.Width = 1200;
 			form.Height = 600;
 			form.ShowDialog(owner);
-		} else if (AppState.GetRegionConfiguration().RegionGUIMode == StringTable.Get(-1999534419) || AppState.GetRegionConfiguration().RegionGUIMode == StringTable.Get(-1999534433) || AppState.GetRegionConfiguration().RegionGUIMode == StringTable.Get(-1999535859)) {
+		} else if (AppState.GetRegion().RegionGUIMode == StringTable.Get(-1999534419) || AppState.GetRegion().RegionGUIMode == StringTable.Get(-1999534433) || AppState.GetRegion().RegionGUIMode == StringTable.Get(-1999535859)) {
 			var form = new MainForm();
 			form.SetColumnCaptions(targetParameters);
 			form.SetMainTable(data);
@@ -784,7 +784,7 @@ internal sealed partial class InsulationCommand {
 							insulation = CreateDuctInsulation(m_Document, id, productCode, thickness, t);
 						}
 
-						if (AppState.GetRegionConfiguration().RegionGUIMode == StringTable.Get(-1999534419)) {
+						if (AppState.GetRegion().RegionGUIMode == StringTable.Get(-1999534419)) {
 							var strDescription = dataRow[StringTable.Get(-1999534406)].ToString();
 							if (!string.IsNullOrEmpty(strDescription)) {
 								var builtInCategoryArray = new BuiltInCategory[] {
@@ -876,7 +876,7 @@ internal sealed partial class InsulationCommand {
 
 	private static void SetMaterialProperties(Material material, string producerText) {
 		var materialName = material.Name;
-		var materials = AppState.GetRegionConfiguration().Materials
+		var materials = AppState.GetRegion().Materials
 			.ToDictionary(DelegateCache.MaterialKeySelector ?? (DelegateCache.MaterialKeySelector = DelegateCache.Instance.SelectMaterialName));
 		var dictionary = GetDescriptionMap(materials[materialName].Descriptions);
 
@@ -897,7 +897,7 @@ internal sealed partial class InsulationCommand {
 
 	private static Color GetMaterialColor(string materialText) {
 		Color result = null;
-		var materials = AppState.GetRegionConfiguration().Materials
+		var materials = AppState.GetRegion().Materials
 			.ToDictionary(DelegateCache.MaterialColorKeySelector ?? (DelegateCache.MaterialColorKeySelector = DelegateCache.Instance.SelectMaterialColorKey));
 		// The colour string is split on spaces. Only the recognized keyword followed by three byte
 		// values gives a colour; anything else returns null.

@@ -52,7 +52,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         this.InitializeComponent();
         this.ResetCalcMethodItems();
         this.rowCountLabel.Text = string.Empty;
-        string iconPath = System.IO.Path.Combine(AppState.ajc, StringTable.ra(-1999535834));
+        string iconPath = System.IO.Path.Combine(AppState.ApplicationPath, StringTable.ra(-1999535834));
         if (System.IO.File.Exists(iconPath)) {
             System.Drawing.Image iconImage = System.Drawing.Image.FromFile(iconPath);
             this.Icon = System.Drawing.Icon.FromHandle(((System.Drawing.Bitmap)iconImage).GetHicon());
@@ -191,7 +191,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         if (text.StartsWith(Localizer.vc(StringTable.ra(-1999527690), null))) {
             return string.Format(Localizer.vc(StringTable.ra(-1999527276), null), this.configComboBox.SelectedItem);
         }
-        return AppState.cdi().BuildProductsText(text, System.Drawing.Graphics.FromHwnd(base.Handle));
+        return AppState.GetRegionModel().BuildProductsText(text, System.Drawing.Graphics.FromHwnd(base.Handle));
     }
     private void OnCalcMethodItemHover(object sender, CellComboBox.DropDownEventArgs e) {
         System.Windows.Forms.ComboBox comboBox = sender as System.Windows.Forms.ComboBox;
@@ -358,20 +358,20 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                     for (int i = 0; i < list.Count; i++) {
                         text = text + (i + 1).ToString() + StringTable.ra(-1999534442) + list[i] + StringTable.ra(-1999520103);
                     }
-                    e.ToolTipText = AppState.cdi().MeasureText(text, System.Drawing.Graphics.FromHwnd(base.Handle));
+                    e.ToolTipText = AppState.GetRegionModel().MeasureText(text, System.Drawing.Graphics.FromHwnd(base.Handle));
                     return;
                 }
                 if (list.Count == 1) {
                     string text2 = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999510762);
                     text2 += list[0];
-                    e.ToolTipText = AppState.cdi().MeasureText(text2, System.Drawing.Graphics.FromHwnd(base.Handle));
+                    e.ToolTipText = AppState.GetRegionModel().MeasureText(text2, System.Drawing.Graphics.FromHwnd(base.Handle));
                     return;
                 }
             } else {
                 if (dataGridViewColumn.DataPropertyName == StringTable.ra(-1999507344)) {
                     string text3 = ((System.Data.DataRowView)this.dataGridView.Rows[e.RowIndex].DataBoundItem).Row[StringTable.ra(-1999510674)].ToString();
                     if (!string.IsNullOrEmpty(text3)) {
-                        e.ToolTipText = AppState.cdi().MeasureText(text3, System.Drawing.Graphics.FromHwnd(base.Handle));
+                        e.ToolTipText = AppState.GetRegionModel().MeasureText(text3, System.Drawing.Graphics.FromHwnd(base.Handle));
                         return;
                     }
                     e.ToolTipText = string.Empty;
@@ -386,12 +386,12 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                         }
                         if (num == -1) {
                             string str = dataRow2[StringTable.ra(-1999510662)].ToString();
-                            e.ToolTipText = AppState.cdi().MeasureText(str, System.Drawing.Graphics.FromHwnd(base.Handle));
+                            e.ToolTipText = AppState.GetRegionModel().MeasureText(str, System.Drawing.Graphics.FromHwnd(base.Handle));
                             return;
                         }
                         if (num == 1) {
                             string str2 = Localizer.vc(StringTable.ra(-1999510756), null);
-                            e.ToolTipText = AppState.cdi().MeasureText(str2, System.Drawing.Graphics.FromHwnd(base.Handle));
+                            e.ToolTipText = AppState.GetRegionModel().MeasureText(str2, System.Drawing.Graphics.FromHwnd(base.Handle));
                             return;
                         }
                     } else {
@@ -402,7 +402,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                             string[] array = this.GetErrorFields(dataRow3);
                             if (array != null && System.Linq.Enumerable.Contains<string>(array, dataGridViewColumn.DataPropertyName)) {
                                 string str3 = Localizer.vc(StringTable.ra(-1999510827), null);
-                                e.ToolTipText = AppState.cdi().MeasureText(str3, System.Drawing.Graphics.FromHwnd(base.Handle));
+                                e.ToolTipText = AppState.GetRegionModel().MeasureText(str3, System.Drawing.Graphics.FromHwnd(base.Handle));
                             }
                         }
                     }
@@ -519,7 +519,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                         // The rule's field is restored from its baseline copy, so its bit in this
                         // flag word is cleared. The mask comes from the per-column bit table and
                         // requires the field name to be a key there.
-                        dataRow[StringTable.ra(-1999531506)] = num & ~AppState.ajl[fieldName];
+                        dataRow[StringTable.ra(-1999531506)] = num & ~AppState.FieldFlags[fieldName];
                     }
                 }
             }
@@ -596,7 +596,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     private void FillEditorComboBox(System.Data.DataRow row, string currentValue) {
         this.editorComboBox.Items.Clear();
         string value = RegionModel.ExtractUnitPrefix(currentValue);
-        System.Collections.Generic.List<string> list = AppState.cdi().GetSizeLabels(row, value);
+        System.Collections.Generic.List<string> list = AppState.GetRegionModel().GetSizeLabels(row, value);
         this.editorComboBox.Items.AddRange(list.ToArray());
         // Selecting the current value works only if it is exactly one of the generated labels;
         // otherwise nothing is preselected.
@@ -671,20 +671,20 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         // The changed bit for a column is set whenever the value differs from its baseline copy
         // and cleared when they match again, so editing back to the baseline clears the mark.
         if (value != originalValue) {
-            row[StringTable.ra(-1999531499)] = num | AppState.ajl[columnName];
+            row[StringTable.ra(-1999531499)] = num | AppState.FieldFlags[columnName];
         } else {
-            row[StringTable.ra(-1999531499)] = num & ~AppState.ajl[columnName];
+            row[StringTable.ra(-1999531499)] = num & ~AppState.FieldFlags[columnName];
         }
         // Any manual edit also clears the column's bit in the second flag word, the same word
         // ApplyManualRules clears. A later value therefore counts as user-set, not as set by a
         // rule.
         int num2 = System.Convert.ToUInt16(row[StringTable.ra(-1999531506)].ToString());
-        row[StringTable.ra(-1999531506)] = num2 & ~AppState.ajl[columnName];
+        row[StringTable.ra(-1999531506)] = num2 & ~AppState.FieldFlags[columnName];
     }
     private void CheckSizeValidity(System.Data.DataRow row) {
         // The size check runs only when the size column's changed bit is set. The bit is tested
         // with > 0, which works because every value in the bit table is positive.
-        if ((System.Convert.ToUInt16(row[StringTable.ra(-1999531499)].ToString()) & AppState.ajl[StringTable.ra(-1999505853)]) > 0) {
+        if ((System.Convert.ToUInt16(row[StringTable.ra(-1999531499)].ToString()) & AppState.FieldFlags[StringTable.ra(-1999505853)]) > 0) {
             string value = row[StringTable.ra(-1999505853)].ToString();
             string text = row[StringTable.ra(-1999510694)].ToString();
             // The error is recorded when the resolver returns the baseline size unchanged, meaning
@@ -775,8 +775,8 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         this.UpdateSelectedRegionPath();
         string regionPath = this.GetSelectedRegionPath();
         this.SelectRegion(regionPath);
-        MelteTia.Data.Region region = AppState.cdk();
-        string name = AppState.cdl().Name;
+        MelteTia.Data.Region region = AppState.GetRegion();
+        string name = AppState.GetActiveRegionConfig().Name;
         ComboBoxFiller.ms(this.configComboBox, region, name);
         base.Text = base.Text + StringTable.ra(-1999528859) + region.VerName;
     }
@@ -829,7 +829,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         // In the GUI region mode the product controls are enabled directly. Otherwise the method
         // list is loaded and index 0 is selected, which through OnCalcMethodChanged locks the
         // product box to its first item.
-        if (AppState.cdk().RegionGUIMode == StringTable.ra(-1999532033)) {
+        if (AppState.GetRegion().RegionGUIMode == StringTable.ra(-1999532033)) {
             this.ConfigureProductControls(regionPath, true);
         } else {
             this.ConfigureProductControls(regionPath, false);
@@ -951,7 +951,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         this.productComboBox.Items.Add(Localizer.vc(StringTable.ra(-1999527637), null));
         this.productComboBox.Items.Add(Localizer.vc(StringTable.ra(-1999527690), null));
         if (!regionPath.StartsWith(StringTable.ra(-1999528805))) {
-            System.Collections.Generic.List<string> list = AppState.cdi().GetProductNames(regionPath, MelteTia.Data.Product.Shape.Unknown);
+            System.Collections.Generic.List<string> list = AppState.GetRegionModel().GetProductNames(regionPath, MelteTia.Data.Product.Shape.Unknown);
             this.productComboBox.Items.AddRange(list.ToArray());
         }
         this.productComboBox.SelectedItem = item;
@@ -965,7 +965,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
             this.ReapplySelection();
         } else {
             string text = this.productComboBox.SelectedItem.ToString();
-            string toolTipText = AppState.cdi().BuildProductsText(text, System.Drawing.Graphics.FromHwnd(base.Handle));
+            string toolTipText = AppState.GetRegionModel().BuildProductsText(text, System.Drawing.Graphics.FromHwnd(base.Handle));
             this.toolTip.SetToolTip(this.productComboBox, toolTipText);
             this.ApplyProducts(false);
             this.dataGridView.AutoResizeColumns(this.GetColumnAutoSizeMode());
@@ -1184,7 +1184,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     private void ApplyProductToRow(System.Data.DataRow row) {
         string item = this.productComboBox.SelectedItem.ToString();
         ConductivityMaterial overrideFixture = this.calcMethodComboBox.SelectedItem as ConductivityMaterial;
-        AppState.cdi().ApplyProductRow(row, item, overrideFixture);
+        AppState.GetRegionModel().ApplyProductRow(row, item, overrideFixture);
         // The baseline size is taken from the size just computed, but only when the product is not
         // an error. An error row keeps its old baseline, so the size check compares against the
         // last good size.
@@ -1194,7 +1194,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         this.UpdateStatusText(row);
     }
     private void UpdateStatusText(System.Data.DataRow row) {
-        bool isGuiMode = AppState.cdk().RegionGUIMode == StringTable.ra(-1999532033);
+        bool isGuiMode = AppState.GetRegion().RegionGUIMode == StringTable.ra(-1999532033);
         // A nonzero code in this column means the row already has an error, and its stored message
         // replaces the computed status. Convert.ToInt32 throws on DBNull text or non-numeric text,
         // so this column must always hold an integer.
@@ -1239,7 +1239,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         row[StringTable.ra(-1999535678)] = string.Empty;
         row[StringTable.ra(-1999510694)] = string.Empty;
         int num = System.Convert.ToUInt16(row[StringTable.ra(-1999531499)].ToString());
-        row[StringTable.ra(-1999531499)] = num & ~AppState.ajl[StringTable.ra(-1999505853)];
+        row[StringTable.ra(-1999531499)] = num & ~AppState.FieldFlags[StringTable.ra(-1999505853)];
         row[StringTable.ra(-1999510779)] = string.Empty;
         row[StringTable.ra(-1999510972)] = string.Empty;
         row[StringTable.ra(-1999510674)] = string.Empty;
@@ -1368,12 +1368,12 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     }
     private void OnEditConfigClick(object sender, System.EventArgs e) {
         string text = this.configComboBox.SelectedItem.ToString();
-        RegionEditorForm editor = new RegionEditorForm(AppState.cdk(), text);
+        RegionEditorForm editor = new RegionEditorForm(AppState.GetRegion(), text);
         editor.ProductTable(this.GetEditTable());
         editor.Width = 1120;
         editor.Height = 700;
         editor.ShowDialog();
-        ComboBoxFiller.ms(this.configComboBox, AppState.cdk(), text);
+        ComboBoxFiller.ms(this.configComboBox, AppState.GetRegion(), text);
         this.logoPictureBox.Focus();
     }
     private void OnProductInfoClick(object sender, System.EventArgs e) {
@@ -1385,7 +1385,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                 text = string.Format(Localizer.vc(StringTable.ra(-1999527276), null), this.configComboBox.SelectedItem);
             } else {
                 string product = this.productComboBox.SelectedItem.ToString();
-                text = AppState.cdi().BuildProductSummary(product);
+                text = AppState.GetRegionModel().BuildProductSummary(product);
             }
         }
         System.Windows.Forms.MessageBox.Show(text, Localizer.vc(StringTable.ra(-1999524388), null));
@@ -1398,9 +1398,9 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         string value = this.configComboBox.SelectedItem.ToString();
         // The chosen name must be a key in the dictionary of sheets, or the indexer throws
         // KeyNotFoundException.
-        AppState.akb(QueryHelpers.RegionsByName(AppState.cdh().aeh(AppState.cdk()))[value]);
-        AppState.cdi().RegionConfig = AppState.cdl();
-        AppState.cdi().ReloadConfigurations(false);
+        AppState.SetRegionConfiguration(QueryHelpers.RegionsByName(AppState.GetRegionRepository().aeh(AppState.GetRegion()))[value]);
+        AppState.GetRegionModel().RegionConfig = AppState.GetActiveRegionConfig();
+        AppState.GetRegionModel().ReloadConfigurations(false);
         // selectedRegionPath is set only by UpdateSelectedRegionPath, which runs first in
         // LoadData. A config change raised before that point would find it null and throw.
         if (!this.selectedRegionPath.StartsWith(StringTable.ra(-1999528805))) {
@@ -1441,7 +1441,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     private void LoadCalcMethods(string regionPath) {
         this.suppressCalcMethodEvents = true;
         this.ResetCalcMethodItems();
-        foreach (ITextRenderer current in AppState.cdi().ConfigRegistry.agt(regionPath)) {
+        foreach (ITextRenderer current in AppState.GetRegionModel().ConfigRegistry.agt(regionPath)) {
             // Each registered method goes in just before the last item, so the dialog entry always
             // stays last.
             int index = this.calcMethodComboBox.Items.Count - 1;
@@ -1494,7 +1494,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                     // 2 so recent choices sit at the top.
                     this.calcMethodComboBox.Items.Insert(2, material);
                     this.calcMethodComboBox.SelectedIndex = 2;
-                    AppState.cdi().ConfigRegistry.agt(this.selectedRegionPath, material);
+                    AppState.GetRegionModel().ConfigRegistry.agt(this.selectedRegionPath, material);
                 } else {
                     if (num > 2) {
                         this.calcMethodComboBox.Items.RemoveAt(num);
@@ -1540,7 +1540,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         string defaultItem = Localizer.vc(StringTable.ra(-1999527637), null);
         this.productComboBox.Items.Clear();
         this.productComboBox.Items.Add(Localizer.vc(StringTable.ra(-1999527637), null));
-        this.productComboBox.Items.AddRange(AppState.cdi().GetCalcMethodNames(material).ToArray());
+        this.productComboBox.Items.AddRange(AppState.GetRegionModel().GetCalcMethodNames(material).ToArray());
         this.productComboBox.SelectedItem = defaultItem;
     }
     private void UpdateComboToolTip(System.Windows.Forms.ComboBox comboBox, System.Windows.Forms.ToolTip tip) {

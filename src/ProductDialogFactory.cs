@@ -119,7 +119,7 @@ internal sealed class CalculationMethodDialog : Form, IToggleable
 			return;
 		}
 		ThicknessSelectorControl changed = (ThicknessSelectorControl)sender;
-		if (changed.IsSelected() && !AppState.cdk().AllowMultiselectionOfCalcMethods)
+		if (changed.IsSelected() && !AppState.GetRegion().AllowMultiselectionOfCalcMethods)
 		{
 			updatingChecks = true;
 			foreach (ThicknessSelectorControl selector in selectors.Where(item => item != changed))

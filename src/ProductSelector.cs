@@ -56,7 +56,7 @@ internal sealed partial class ProductSelector
 	internal static ProductSelector CreateById(string productName, object[] productParameters)
 	{
 		ProductSelector mfrParameter;
-		Dictionary<string, ProductSelector> dictMfrParameters = AppState.cdi().GeneralSizes.ToDictionary(o => o.SelectionId, o => o);
+		Dictionary<string, ProductSelector> dictMfrParameters = AppState.GetRegionModel().GeneralSizes.ToDictionary(o => o.SelectionId, o => o);
 		if (!dictMfrParameters.TryGetValue(productName, out mfrParameter))
 		{
 			mfrParameter = null;
@@ -321,7 +321,7 @@ internal sealed partial class ProductSelector
 		}
 		context.TableId = TableEx.Id;
 
-		List<string> BIPtemplatesList = AppState.cdk().BIPtemplates
+		List<string> BIPtemplatesList = AppState.GetRegion().BIPtemplates
 			.Where(context.Matches)
 			.Select(o => o[1])
 			.ToList();
@@ -393,7 +393,7 @@ internal sealed partial class ProductSelector
 		}
 		if (Calculator == null)
 		{
-			return AppState.ajw;
+			return AppState.NoFormula;
 		}
 		if (TableEx == null)
 		{
@@ -460,11 +460,11 @@ internal sealed partial class ProductSelector
 		// An exact table id wins. Otherwise the ids that start with SelectionId are tried, and the
 		// last of them with a matching table is kept. In the exact case the last table with the
 		// same id wins. A product missing from the map throws.
-		List<string> tableIds = AppState.cdk().ThicknessTablesIdsByProduct[item].Split('|').ToList();
+		List<string> tableIds = AppState.GetRegion().ThicknessTablesIdsByProduct[item].Split('|').ToList();
 		ThicknessTable found = null;
 		if (tableIds.Contains(SelectionId))
 		{
-			foreach (ThicknessTable table in AppState.cdk().ThicknessSelectionTables)
+			foreach (ThicknessTable table in AppState.GetRegion().ThicknessSelectionTables)
 			{
 				if (table.Id == SelectionId)
 				{
@@ -477,7 +477,7 @@ internal sealed partial class ProductSelector
 			tableIds = tableIds.Where(o => o.StartsWith(SelectionId)).ToList();
 			foreach (string tableId in tableIds)
 			{
-				foreach (ThicknessTable table in AppState.cdk().ThicknessSelectionTables)
+				foreach (ThicknessTable table in AppState.GetRegion().ThicknessSelectionTables)
 				{
 					if (table.Id == tableId)
 					{
@@ -492,11 +492,11 @@ internal sealed partial class ProductSelector
 
 	private ThicknessTableEx GetThicknessTablesExById(string item)
 	{
-		List<string> tableIds = AppState.cdk().ThicknessTablesIdsByProduct[item].Split('|').ToList();
+		List<string> tableIds = AppState.GetRegion().ThicknessTablesIdsByProduct[item].Split('|').ToList();
 		ThicknessTableEx found = null;
 		if (tableIds.Contains(SelectionId))
 		{
-			foreach (ThicknessTableEx table in AppState.cdk().ThicknessSelectionTablesEx)
+			foreach (ThicknessTableEx table in AppState.GetRegion().ThicknessSelectionTablesEx)
 			{
 				if (table.Id == SelectionId)
 				{
@@ -509,7 +509,7 @@ internal sealed partial class ProductSelector
 			tableIds = tableIds.Where(o => o.StartsWith(SelectionId)).ToList();
 			foreach (string tableId in tableIds)
 			{
-				foreach (ThicknessTableEx table in AppState.cdk().ThicknessSelectionTablesEx)
+				foreach (ThicknessTableEx table in AppState.GetRegion().ThicknessSelectionTablesEx)
 				{
 					if (table.Id == tableId)
 					{
@@ -524,12 +524,12 @@ internal sealed partial class ProductSelector
 
 	internal List<string> FilterAvailableIds(List<string> pList)
 	{
-		List<string> tmpPChanges = AppState.cdi().ThicknessTablesByBase[SelectionId];
+		List<string> tmpPChanges = AppState.GetRegionModel().ThicknessTablesByBase[SelectionId];
 
 		bool bIsConditionTrue;
 		List<string> possibleChanges = new List<string>();
-		Dictionary<string, ThicknessTableEx> dictionary = AppState.cdk().ThicknessSelectionTablesEx.ToDictionary(o => o.Id, o => o);
-		Dictionary<string, ThicknessTable> dictionaryT = AppState.cdk().ThicknessSelectionTables.ToDictionary(o => o.Id, o => o);
+		Dictionary<string, ThicknessTableEx> dictionary = AppState.GetRegion().ThicknessSelectionTablesEx.ToDictionary(o => o.Id, o => o);
+		Dictionary<string, ThicknessTable> dictionaryT = AppState.GetRegion().ThicknessSelectionTables.ToDictionary(o => o.Id, o => o);
 
 		foreach (string tablekey in tmpPChanges)
 		{
@@ -540,7 +540,7 @@ internal sealed partial class ProductSelector
 			// the key passes unchecked.
 			if (CountMatches(dictionary.Keys, SelectionId) > 1)
 			{
-				foreach (string key in AppState.cdi().ThicknessTablesByFamily[tablekey])
+				foreach (string key in AppState.GetRegionModel().ThicknessTablesByFamily[tablekey])
 				{
 					if (key.StartsWith(SelectionId) && key.Length != SelectionId.Length)
 					{
@@ -570,7 +570,7 @@ internal sealed partial class ProductSelector
 			}
 			else if (CountMatches(dictionaryT.Keys, SelectionId) > 1)
 			{
-				foreach (string key in AppState.cdi().ThicknessTablesByFamily[tablekey])
+				foreach (string key in AppState.GetRegionModel().ThicknessTablesByFamily[tablekey])
 				{
 					if (key.StartsWith(SelectionId) && key.Length != SelectionId.Length)
 					{
@@ -771,7 +771,7 @@ internal sealed partial class ProductSelector
 		{
 			return doorThickness;
 		}
-		return AppState.ajx;
+		return AppState.NotFound;
 	}
 
 	internal int LookupIndexByValue(double temp, object[] parameters, ref object[] errorMsg)
@@ -849,7 +849,7 @@ internal sealed partial class ProductSelector
 		}
 		else
 		{
-			return AppState.ajx;
+			return AppState.NotFound;
 		}
 	}
 
@@ -867,7 +867,7 @@ internal sealed partial class ProductSelector
 		{
 			string tmpStr = TableEx.parName[errIndxInt];
 			outErrorMsg = new object[] { tmpStr };
-			return AppState.aka;
+			return AppState.IncompleteData;
 		}
 
 		List<double[]> available = new List<double[]>();
@@ -919,7 +919,7 @@ internal sealed partial class ProductSelector
 				{
 					string sCol = TableEx.parName[i];
 					outErrorMsg = new object[] { sCol, StringTable.ra(-1999513493), min, max };
-					return AppState.aka;
+					return AppState.IncompleteData;
 				}
 
 				if (!(TableEx.parDesc[i] == 1))
@@ -938,7 +938,7 @@ internal sealed partial class ProductSelector
 
 			if (filteredArray.Count == 0)
 			{
-				return AppState.aka;
+				return AppState.IncompleteData;
 			}
 
 			available.Clear();
@@ -947,7 +947,7 @@ internal sealed partial class ProductSelector
 
 		if (available.Count == 0)
 		{
-			thickness = AppState.ajx;
+			thickness = AppState.NotFound;
 		}
 		else
 		{
@@ -1069,7 +1069,7 @@ internal sealed partial class ProductSelector
 			outErrorMsg = new object[2];
 			outErrorMsg[0] = tmpStr;
 			outErrorMsg[1] = parValue;
-			return AppState.aka;
+			return AppState.IncompleteData;
 		}
 
 		// Each kept row becomes a pair of [width value, result value]. The bound search below
@@ -1100,7 +1100,7 @@ internal sealed partial class ProductSelector
 			{
 				return thickness;
 			}
-			return AppState.ajx;
+			return AppState.NotFound;
 		}
 
 		if (parFilteredByWidthAndPar.Count > 0)
@@ -1130,7 +1130,7 @@ internal sealed partial class ProductSelector
 				outErrorMsg[0] = sCol;
 				outErrorMsg[1] = StringTable.ra(-1999513587);
 				outErrorMsg[2] = Math.Round(min);
-				thickness = AppState.aka;
+				thickness = AppState.IncompleteData;
 			}
 			else if (temp > max)
 			{
@@ -1139,7 +1139,7 @@ internal sealed partial class ProductSelector
 				outErrorMsg[0] = sCol;
 				outErrorMsg[1] = StringTable.ra(-1999513474);
 				outErrorMsg[2] = Math.Round(max);
-				thickness = AppState.aka;
+				thickness = AppState.IncompleteData;
 			}
 			else
 			{
@@ -1192,13 +1192,13 @@ internal sealed partial class ProductSelector
 		{
 			return thickness;
 		}
-		else if (thickness == AppState.aka)
+		else if (thickness == AppState.IncompleteData)
 		{
 			return thickness;
 		}
 		else
 		{
-			return AppState.ajx;
+			return AppState.NotFound;
 		}
 	}
 
@@ -1267,7 +1267,7 @@ internal sealed partial class ProductSelector
 	{
 		List<object[]> combinationsOfTables = ComboMachineRecursively(parameters);
 
-		int thickness = AppState.ajz;
+		int thickness = AppState.NoValue;
 		foreach (object[] iSet in combinationsOfTables)
 		{
 			// A table with no result column (resultIndex -1) is solved by range search on the

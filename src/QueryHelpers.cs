@@ -56,7 +56,7 @@ internal sealed partial class QueryHelpers
 
     internal static Dictionary<string, ThicknessTableEx> ThicknessTablesByName()
     {
-        return AppState.cdk().ThicknessSelectionTablesEx.ToDictionary(table => table.Id);
+        return AppState.GetRegion().ThicknessSelectionTablesEx.ToDictionary(table => table.Id);
     }
 
     internal static List<string> LabelEntries(Dictionary<string, RegionEntry> entries)
@@ -84,7 +84,7 @@ internal sealed partial class QueryHelpers
 
     internal static Dictionary<string, Product> ProductsByName(string name)
     {
-        return AppState.cdi().GetProductsByFamily(name).ToDictionary(product => product.ProductName);
+        return AppState.GetRegionModel().GetProductsByFamily(name).ToDictionary(product => product.ProductName);
     }
 
     /// <summary>

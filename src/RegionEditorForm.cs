@@ -136,7 +136,7 @@ internal sealed class RegionEditorForm : Form
 		InitializeComponent();
 		// The icon file is optional; when it is absent the form keeps the icon set by the
 		// designer.
-		string imagePath = Path.Combine(AppState.ajc, StringTable.ra(-1999535834));
+		string imagePath = Path.Combine(AppState.ApplicationPath, StringTable.ra(-1999535834));
 		if (File.Exists(imagePath))
 		{
 			Image img = Image.FromFile(imagePath);
@@ -250,10 +250,10 @@ internal sealed class RegionEditorForm : Form
 		if (currentRegion != null)
 		{
 			labelRegionName.Text = currentRegion.VerName;
-			AppState.cdi().ApplyRegion(currentRegion);
+			AppState.GetRegionModel().ApplyRegion(currentRegion);
 			// A fresh recent-item store is created on every load, so the material order from
 			// RefreshModelTable's MoveToFront calls lasts only for this dialog session.
-			AppState.cdi().ConfigRegistry = new RecentItemStore();
+			AppState.GetRegionModel().ConfigRegistry = new RecentItemStore();
 			LoadRegionConfigurations(currentRegion, preferredConfigName);
 		}
 	}
@@ -296,7 +296,7 @@ internal sealed class RegionEditorForm : Form
 	{
 		// Items are added in the key order of configsByName; the preferred name is selected
 		// afterwards, and that selection raises OnRegionConfigChanged.
-		List<RegionConfiguration> list = AppState.cdh().aeh(region);
+		List<RegionConfiguration> list = AppState.GetRegionRepository().aeh(region);
 		configsByName = QueryHelpers.RegionsByName(list);
 		foreach (string key in configsByName.Keys)
 		{
@@ -339,9 +339,9 @@ internal sealed class RegionEditorForm : Form
 			// The lookup throws if the combo box holds a name that is not in configsByName, so the
 			// two must always be changed together.
 			currentConfig = configsByName[text];
-			AppState.akb(configsByName[text]);
-			AppState.cdi().RegionConfig = AppState.cdl();
-			AppState.cdi().ReloadConfigurations(false);
+			AppState.SetRegionConfiguration(configsByName[text]);
+			AppState.GetRegionModel().RegionConfig = AppState.GetActiveRegionConfig();
+			AppState.GetRegionModel().ReloadConfigurations(false);
 			RefreshModelTable();
 			RestoreCurrentCellPosition(dataGridViewModel, array);
 			RestoreCurrentCellPosition(dataGridViewProducts, array2);
@@ -381,7 +381,7 @@ internal sealed class RegionEditorForm : Form
 			// A new configuration is marked dirty straight away, so Save is enabled and Export
 			// disabled for it.
 			regionConfiguration.isLoaded = true;
-			AppState.cdh().aeh(regionConfiguration, false);
+			AppState.GetRegionRepository().aeh(regionConfiguration, false);
 			configsByName.Add(regionConfiguration.Name, regionConfiguration);
 			currentConfig = regionConfiguration;
 			comboBoxRegionConfig.Items.Add(regionConfiguration.Name);
@@ -568,7 +568,7 @@ internal sealed class RegionEditorForm : Form
 			{
 				ITextRenderer material = ConductivityMaterial.che(text10);
 				item2 = material.ToString();
-				AppState.cdi().ConfigRegistry.MoveToFront(text4, material);
+				AppState.GetRegionModel().ConfigRegistry.MoveToFront(text4, material);
 			}
 			// A row without a material also loses its three shape values, so a shape never shows
 			// without a material.
@@ -660,7 +660,7 @@ internal sealed class RegionEditorForm : Form
 			cell.ToolTipText = null;
 			return;
 		}
-		string text2 = AppState.cdi().BuildProductsText(value, Graphics.FromHwnd(Handle));
+		string text2 = AppState.GetRegionModel().BuildProductsText(value, Graphics.FromHwnd(Handle));
 		cell.ToolTipText = text2;
 	}
 
@@ -724,7 +724,7 @@ internal sealed class RegionEditorForm : Form
 	private void FillMaterialItems(DataRow dataRow, string currentValue)
 	{
 		string value = dataRow[StringTable.ra(-1999536055)].ToString();
-		List<ITextRenderer> list = AppState.cdi().ConfigRegistry.GetItems(value);
+		List<ITextRenderer> list = AppState.GetRegionModel().ConfigRegistry.GetItems(value);
 		cellComboBox.Items.Clear();
 		cellComboBox.Items.Add(StringTable.ra(-1999531488));
 		ComboBox.ObjectCollection items = cellComboBox.Items;
@@ -795,7 +795,7 @@ internal sealed class RegionEditorForm : Form
 		{
 			return string.Format(Localizer.vc(StringTable.ra(-1999527276)), comboBoxRegionConfig.SelectedItem);
 		}
-		return AppState.cdi().BuildProductsText(text, Graphics.FromHwnd(Handle));
+		return AppState.GetRegionModel().BuildProductsText(text, Graphics.FromHwnd(Handle));
 	}
 
 	/// <summary>
@@ -898,7 +898,7 @@ internal sealed class RegionEditorForm : Form
 				{
 					comboBox.Items.Insert(1, material);
 					comboBox.SelectedIndex = 1;
-					AppState.cdi().ConfigRegistry.MoveToFront(value, (ITextRenderer)material);
+					AppState.GetRegionModel().ConfigRegistry.MoveToFront(value, (ITextRenderer)material);
 				}
 				else if (num > 1)
 				{
@@ -987,8 +987,8 @@ internal sealed class RegionEditorForm : Form
 		if ((text2 = dataRow[StringTable.ra(-1999532688)].ToString()) != StringTable.ra(-1999531488))
 		{
 			ITextRenderer material = ConductivityMaterial.che(text2);
-			List<string> list = AppState.cdi().GetProductNames(text, shape);
-			List<string> list2 = AppState.cdi().GetCalcMethodNames(material);
+			List<string> list = AppState.GetRegionModel().GetProductNames(text, shape);
+			List<string> list2 = AppState.GetRegionModel().GetCalcMethodNames(material);
 			List<string> list3 = new List<string>();
 			foreach (string item in list2)
 			{
@@ -1071,7 +1071,7 @@ internal sealed class RegionEditorForm : Form
 					// Snapshot taken before shapes unsupported by the new material are cleared, so
 					// a rejected change can restore the whole row.
 					object[] itemArray = row.ItemArray;
-					List<string> list = AppState.cdi().GetCalcMethodNames((ITextRenderer)material);
+					List<string> list = AppState.GetRegionModel().GetCalcMethodNames((ITextRenderer)material);
 					if (!list.Contains(row[StringTable.ra(-1999536033)].ToString()))
 					{
 						row[StringTable.ra(-1999536033)] = StringTable.ra(-1999531488);
@@ -1107,7 +1107,7 @@ internal sealed class RegionEditorForm : Form
 				{
 					dataGridViewCell.Value = previousCellValue;
 				}
-				dataGridViewCell.ToolTipText = AppState.cdi().BuildProductsText(value, Graphics.FromHwnd(Handle));
+				dataGridViewCell.ToolTipText = AppState.GetRegionModel().BuildProductsText(value, Graphics.FromHwnd(Handle));
 			}
 			ShowProductsForRow(row, dataGridViewCell.Value.ToString());
 		}
@@ -1124,7 +1124,7 @@ internal sealed class RegionEditorForm : Form
 			if (dataGridViewCell.Value.ToString() != StringTable.ra(-1999531488))
 			{
 				ConductivityMaterial material = (ConductivityMaterial)cellComboBox.SelectedItem;
-				AppState.cdi().ConfigRegistry.MoveToFront(value, (ITextRenderer)material);
+				AppState.GetRegionModel().ConfigRegistry.MoveToFront(value, (ITextRenderer)material);
 			}
 		}
 		else if (dataGridViewCell != null)
@@ -1233,7 +1233,7 @@ internal sealed class RegionEditorForm : Form
 		{
 			return;
 		}
-		if (AppState.cdk().RegionGUIMode == StringTable.ra(-1999532033))
+		if (AppState.GetRegion().RegionGUIMode == StringTable.ra(-1999532033))
 		{
 			if (!dataGridViewProducts.Columns[e.ColumnIndex].Name.Equals(StringTable.ra(-1999515330)))
 			{
@@ -1264,7 +1264,7 @@ internal sealed class RegionEditorForm : Form
 	{
 		thicknessComboBox.Items.Clear();
 		string unitPrefix = RegionModel.ExtractUnitPrefix(currentValue);
-		List<string> range = AppState.cdi().GetSizeLabelsFor(currentProductName, unitPrefix, Data.Product.SystemType.Ducts, 0);
+		List<string> range = AppState.GetRegionModel().GetSizeLabelsFor(currentProductName, unitPrefix, Data.Product.SystemType.Ducts, 0);
 		ComboBox.ObjectCollection items = thicknessComboBox.Items;
 		object[] items2 = range.ToArray();
 		items.AddRange(items2);
@@ -1277,7 +1277,7 @@ internal sealed class RegionEditorForm : Form
 		// default text. In the one GUI mode it is 2; otherwise it is the bitwise OR of each
 		// selector's IndexMode. Example: modes 1 and 2 give 3.
 		int num = 2;
-		if (AppState.cdk().RegionGUIMode != StringTable.ra(-1999532033))
+		if (AppState.GetRegion().RegionGUIMode != StringTable.ra(-1999532033))
 		{
 			num = 0;
 			ITextRenderer material = ConductivityMaterial.che(dataRow[StringTable.ra(-1999532688)].ToString());
@@ -1312,7 +1312,7 @@ internal sealed class RegionEditorForm : Form
 				text3 = Localizer.vc(StringTable.ra(-1999511883));
 				break;
 			}
-			if (value.System == Data.Product.SystemType.Ducts && AppState.cdk().RegionGUIMode == StringTable.ra(-1999532033))
+			if (value.System == Data.Product.SystemType.Ducts && AppState.GetRegion().RegionGUIMode == StringTable.ra(-1999532033))
 			{
 				// For ducts in this mode the cell shows the default thickness instead. That call
 				// may create and store a product configuration, so just showing products can
@@ -1912,7 +1912,7 @@ internal sealed class RegionEditorForm : Form
 		// The table is written into the configuration before saving, so grid edits are part of
 		// what is saved.
 		ApplyModelTable();
-		AppState.cdh().aeh(currentConfig, false);
+		AppState.GetRegionRepository().aeh(currentConfig, false);
 		buttonSave.Enabled = currentConfig.isLoaded;
 		buttonExport.Enabled = !currentConfig.isLoaded;
 	}
@@ -1947,8 +1947,8 @@ internal sealed class RegionEditorForm : Form
 	/// </summary>
 	private void RemoveDefaultConfigurations(RegionConfiguration configuration)
 	{
-		Dictionary<string, Data.Product> dictionary = AppState.cdi().GetDuctProducts();
-		Dictionary<string, Data.Product> dictionary2 = AppState.cdi().GetPipeProducts();
+		Dictionary<string, Data.Product> dictionary = AppState.GetRegionModel().GetDuctProducts();
+		Dictionary<string, Data.Product> dictionary2 = AppState.GetRegionModel().GetPipeProducts();
 		Dictionary<string, MelteTia.Data.LambdaSheet> dictionary3 = QueryHelpers.LambdaSheetsByName(currentRegion);
 		List<ProductConfiguration> list = new List<ProductConfiguration>();
 		foreach (ProductConfiguration prodThicknessConfig in configuration.ProdThicknessConfigs)
@@ -2079,7 +2079,7 @@ internal sealed class RegionEditorForm : Form
 			regionConfiguration2.RegionVerName = currentConfig.RegionVerName;
 			regionConfiguration2.isLoaded = true;
 			bool exists = configsByName.ContainsKey(regionConfiguration2.Name);
-			AppState.cdh().aeh(regionConfiguration2, true);
+			AppState.GetRegionRepository().aeh(regionConfiguration2, true);
 			// An existing name is overwritten on disk and then reloaded from its file, so the
 			// in-memory entry matches what was saved.
 			if (exists)

@@ -151,7 +151,7 @@ internal sealed partial class RegionModel
     internal static Object BuildSizeString(string sizeText, Product.Shape[] shapes)
     {
         var useEquivalentDiameter = true;
-        string[] split = sizeText.Split(new string[] { AppState.ajm }, StringSplitOptions.RemoveEmptyEntries);
+        string[] split = sizeText.Split(new string[] { AppState.ConnectorSeparator }, StringSplitOptions.RemoveEmptyEntries);
 
         double rectSize = 0;
         double roundSize = 0;
@@ -187,8 +187,8 @@ internal sealed partial class RegionModel
         try
         {
             var str = text;
-            var suffix = AppState.ajo;
-            var prefix = AppState.ajn;
+            var suffix = AppState.RoundDuctSizeSuffix;
+            var prefix = AppState.RoundDuctSizePrefix;
 
             if (str.EndsWith(suffix))
             {
@@ -211,11 +211,11 @@ internal sealed partial class RegionModel
     {
         try
         {
-            if (text.Contains(AppState.ajp))
+            if (text.Contains(AppState.RectangularDuctSizeSeparator))
             {
                 AccumulateRectSize(useEquivalentDiameter, ref rectSize, text);
             }
-            else if (text.Contains(AppState.ajr))
+            else if (text.Contains(AppState.OvalDuctSizeSeparator))
             {
                 AccumulateRectSize(useEquivalentDiameter, ref ovalSize, text);
             }
@@ -238,10 +238,10 @@ internal sealed partial class RegionModel
     {
         try
         {
-            bool isOval = text.Contains(AppState.ajr);
-            string seperatingSymbol = isOval ? AppState.ajr : AppState.ajp;
+            bool isOval = text.Contains(AppState.OvalDuctSizeSeparator);
+            string seperatingSymbol = isOval ? AppState.OvalDuctSizeSeparator : AppState.RectangularDuctSizeSeparator;
 
-            var unit = isOval ? AppState.ajs : AppState.ajq;
+            var unit = isOval ? AppState.OvalDuctSizeSuffix : AppState.RectangularDuctSizeSuffix;
             text = string.IsNullOrEmpty(unit) ? text : text.Replace(unit, string.Empty);
 
             string[] numbers = text.Split(new string[] { seperatingSymbol }, StringSplitOptions.RemoveEmptyEntries);
@@ -359,10 +359,10 @@ internal sealed partial class RegionModel
         var code = 0;
         var humanReadableErrorMessage = string.Empty;
 
-        var xmlConfigMode = AppState.cdk().RegionGUIMode != StringTable.ra(-1999532033);
+        var xmlConfigMode = AppState.GetRegion().RegionGUIMode != StringTable.ra(-1999532033);
         // This ordering decides the code. A negative value outside the XML mode maps to 102 before
-        // any threshold is checked. After that, the value is compared with AppState.ajz, then -4,
-        // -2 and -1 in turn. Only a positive value counts as success and returns false.
+        // any threshold is checked. After that, the value is compared with AppState.NoValue, then
+        // AppState.IncompleteData, -2 and -1 in turn. Only a positive value counts as success and returns false.
         if (value < 0 && !xmlConfigMode)
         {
             humanReadableErrorMessage = Localizer.vc(StringTable.ra(-1999533920), null);
@@ -371,16 +371,16 @@ internal sealed partial class RegionModel
 
             error = new ErrorMessageBuilder(code);
         }
-        else if (value <= AppState.ajz)
+        else if (value <= AppState.NoValue)
         {
             humanReadableErrorMessage = Localizer.vc(StringTable.ra(-1999506257), null);
             code = 199;
 
             error = new ErrorMessageBuilder(code);
         }
-        else if (value <= -4)
+        else if (value <= AppState.IncompleteData)
         {
-            if (AppState.cdk().NoValueMsgsByMsgId.ContainsKey(value))
+            if (AppState.GetRegion().NoValueMsgsByMsgId.ContainsKey(value))
             {
                 var msg = (method as ConductivityMaterial).bgd();
 
@@ -395,7 +395,7 @@ internal sealed partial class RegionModel
                 // Only the filter-failure value with arguments gets a per-column message from
                 // BuildFilterError. Other values at or below -4 fall back to the method's own
                 // message text under code 198.
-                if (value == AppState.aka && args != null)
+                if (value == AppState.IncompleteData && args != null)
                 {
                     BuildFilterError(value, args, ref code, ref error);
                     humanReadableErrorMessage = error.GetTitle();
@@ -506,16 +506,16 @@ internal sealed partial class RegionModel
     /// </summary>
     private static void BuildFilterError(int value, object[] args, ref int errorCode, ref ErrorMessageBuilder error)
     {
-        if (value == AppState.aka)
+        if (value == AppState.IncompleteData)
         {
             var key = args[0] as string;
 
-            var localizedName = AppState.cdm().ResolveRegionValue(key);
+            var localizedName = AppState.GetColumnMapper().ResolveRegionValue(key);
 
             if (string.IsNullOrEmpty(localizedName))
             {
                 var mappedKey = ColumnMapper.MapParameterKey(key);
-                var names = AppState.cdm().CreateParameterDefaults();
+                var names = AppState.GetColumnMapper().CreateParameterDefaults();
                 if (mappedKey != null && names.ContainsKey(mappedKey))
                 {
                     localizedName = names[mappedKey];
@@ -632,7 +632,7 @@ internal sealed partial class RegionModel
         lambdaSheets = region.LambdaSheets == null ? null : region.LambdaSheets.ToDictionary(y => y.Name);
         RegionConfig = RegionConfiguration.FromRegion(region);
 
-        AppState.akb(region);
+        AppState.SetRegion(region);
 
         if (region.RegionGUIMode != StringTable.ra(-1999532033))
         {
@@ -776,7 +776,7 @@ internal sealed partial class RegionModel
             // modes.
             ReloadConfigurations(false);
         }
-        AppState.akb(RegionConfig);
+        AppState.SetRegionConfiguration(RegionConfig);
     }
 
     /// <summary>
@@ -791,7 +791,7 @@ internal sealed partial class RegionModel
             return;
         }
 
-        var configurations = AppState.cdh().aeh(AppState.cdk())
+        var configurations = AppState.GetRegionRepository().aeh(AppState.GetRegion())
                     .ToDictionary(y => y.Name);
 
         foreach (var key in configurations.Keys)
@@ -1116,7 +1116,7 @@ internal sealed partial class RegionModel
 
     private static void LogProductDescriptions(Product product, Dictionary<String, Description> descriptions)
     {
-        ErrorLogger.btr(StringTable.ra(-1999559837), new object[] { AppState.akb() });
+        ErrorLogger.btr(StringTable.ra(-1999559837), new object[] { AppState.GetGroupName() });
 
         ErrorLogger.btr(StringTable.ra(-1999559934), new object[] { product.ProductFamily, product.ProductName });
 
@@ -1175,7 +1175,7 @@ internal sealed partial class RegionModel
         // This must run before GetCalcMethod, because it sets configKey and shape.
         var defaultFamily = ResolveThicknessKey(row, ref configKey, ref shape);
 
-        bool xml = AppState.cdk().RegionGUIMode != StringTable.ra(-1999532033);
+        bool xml = AppState.GetRegion().RegionGUIMode != StringTable.ra(-1999532033);
         ITextRenderer defaultMethod = (xml) ? GetCalcMethod(row, configKey) : null;
 
         var useDefault = family == Localizer.vc(StringTable.ra(-1999527690), null);
@@ -1264,12 +1264,12 @@ internal sealed partial class RegionModel
                     prC,
                     prodPipe);
             }
-            else if (AppState.cdk().RegionGUIMode == StringTable.ra(-1999534109)
-                     || AppState.cdk().RegionGUIMode == StringTable.ra(-1999534259))
+            else if (AppState.GetRegion().RegionGUIMode == StringTable.ra(-1999534109)
+                     || AppState.GetRegion().RegionGUIMode == StringTable.ra(-1999534259))
             {
                 // Region data formats older than the fixed version use the per-range calculation;
                 // newer ones use the per-row calculation.
-                minimumMark = new Version(AppState.cdk().RegionDataFormat) < new Version(StringTable.ra(-1999559880))
+                minimumMark = new Version(AppState.GetRegion().RegionDataFormat) < new Version(StringTable.ra(-1999559880))
                     ? CalculateByRange(
                         row,
                         unitPrefix,
@@ -1332,8 +1332,8 @@ internal sealed partial class RegionModel
 
                     var systemThicknesses = GetSizeList(row);
 
-                    if (AppState.cdk().RegionGUIMode != StringTable.ra(-1999534419) &&
-                        AppState.cdk().RegionGUIMode != StringTable.ra(-1999535859) &&
+                    if (AppState.GetRegion().RegionGUIMode != StringTable.ra(-1999534419) &&
+                        AppState.GetRegion().RegionGUIMode != StringTable.ra(-1999535859) &&
                         row.Table.Columns.Contains(StringTable.ra(-1999504952)) &&
                         !(row[StringTable.ra(-1999504952)] is DBNull) && Convert.ToBoolean(
                             row[StringTable.ra(-1999504952)]))
@@ -1508,10 +1508,10 @@ internal sealed partial class RegionModel
             var systemThicknesses22 = GetSizeList(row);
 
             object[] argsExport = null;
-            if (AppState.cdk().RegionGUIMode == StringTable.ra(-1999534109)
-                || AppState.cdk().RegionGUIMode == StringTable.ra(-1999534259))
+            if (AppState.GetRegion().RegionGUIMode == StringTable.ra(-1999534109)
+                || AppState.GetRegion().RegionGUIMode == StringTable.ra(-1999534259))
             {
-                minimumSize = new Version(AppState.cdk().RegionDataFormat) < new Version(StringTable.ra(-1999559880))
+                minimumSize = new Version(AppState.GetRegion().RegionDataFormat) < new Version(StringTable.ra(-1999559880))
                     ? CalculateByRange(
                         row,
                         unitPrefix,
@@ -1598,7 +1598,7 @@ internal sealed partial class RegionModel
     /// <summary>
     /// Pipe rows call the method with the two numeric columns, where the marker text means 0. Sized
     /// rows call it once per size, with that size as both arguments, and keep the largest result.
-    /// Any other path returns the AppState.ajz error value.
+    /// Any other path returns the AppState.NoValue error value.
     /// </summary>
     private int CalculateByRange(DataRow row, string unitPrefix, bool useDefault, ProductConfiguration pC, Product product, ITextRenderer method)
     {
@@ -1628,7 +1628,7 @@ internal sealed partial class RegionModel
 
         if (column != StringTable.ra(-1999527449))
         {
-            return AppState.ajz;
+            return AppState.NoValue;
         }
 
         var text2 = FormatSizeText(row).ToString();

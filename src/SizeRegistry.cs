@@ -15,9 +15,9 @@ internal static class SizeRegistry
 	/// </summary>
 	internal static List<ProductSelector> bsx(Product.SystemType? systemType)
 	{
-		Region region = AppState.cdk();
+		Region region = AppState.GetRegion();
 		List<ProductSelector> list = new List<ProductSelector>();
-		foreach (MethodItemDescription description in AppState.cdi().CalcMethodDescriptions.Values.OrderBy(d => d.Id))
+		foreach (MethodItemDescription description in AppState.GetRegionModel().CalcMethodDescriptions.Values.OrderBy(d => d.Id))
 		{
 			if (systemType != null && description.System != systemType)
 			{
@@ -45,7 +45,7 @@ internal static class SizeRegistry
 	internal static List<ProductSelector> bsv(Product.SystemType? systemType)
 	{
 		List<string> ids = GetTableIds(systemType);
-		return AppState.cdk().ThicknessSelectionTables.Where(t => ids.Contains(t.Id)).Select(FromTable).ToList();
+		return AppState.GetRegion().ThicknessSelectionTables.Where(t => ids.Contains(t.Id)).Select(FromTable).ToList();
 	}
 
 	/// <summary>
@@ -55,13 +55,13 @@ internal static class SizeRegistry
 	{
 		List<string> ids = GetTableIds(systemType);
 		List<ProductSelector> list = bsv(systemType);
-		list.AddRange(AppState.cdk().ThicknessSelectionTablesEx.Where(t => ids.Contains(t.Id)).Select(FromTable));
+		list.AddRange(AppState.GetRegion().ThicknessSelectionTablesEx.Where(t => ids.Contains(t.Id)).Select(FromTable));
 		return list;
 	}
 
 	private static List<string> GetTableIds(Product.SystemType? systemType)
 	{
-		Region region = AppState.cdk();
+		Region region = AppState.GetRegion();
 		return region.Products
 			.Where(p => (systemType == null || p.System == systemType) && region.ThicknessTablesIdsByProduct.ContainsKey(p.ProductName))
 			.SelectMany(p => region.ThicknessTablesIdsByProduct[p.ProductName].Split('|'))

@@ -58,14 +58,14 @@ internal sealed class WorkbookExporter
 		// Falls back to two fixed names; the last is returned unchecked, so a missing template
 		// fails when opened.
 		var text = Localizer.vc(StringTable.ra(-1999560106), null) + StringTable.ra(-1999521500) + language + StringTable.ra(-1999514393);
-		var text2 = Path.Combine(AppState.ajb, text);
+		var text2 = Path.Combine(AppState.ApplicationPath, text);
 		if (!File.Exists(text2))
 		{
-			text2 = Path.Combine(AppState.ajb, StringTable.ra(-1999560085));
+			text2 = Path.Combine(AppState.ApplicationPath, StringTable.ra(-1999560085));
 		}
 		if (!File.Exists(text2))
 		{
-			text2 = Path.Combine(AppState.ajb, StringTable.ra(-1999560188));
+			text2 = Path.Combine(AppState.ApplicationPath, StringTable.ra(-1999560188));
 		}
 		return text2;
 	}

@@ -65,7 +65,7 @@ internal sealed class RegionParameterForm : Form
         UpdateManager c = new UpdateManager();
         // The update check runs before the region list is rebuilt, so the reload sees whatever it
         // leaves behind.
-        c.CheckForUpdate(AppState.ajb);
+        c.CheckForUpdate(AppState.ApplicationPath);
         this.LoadRegions();
     }
 
@@ -106,7 +106,7 @@ internal sealed class RegionParameterForm : Form
         }
         string f = this.regionComboBox.SelectedItem.ToString();
         MelteTia.Data.Region i = this.regions[f];
-        AppState.akb(i);
+        AppState.SetRegion(i);
         this.FillRecipes(i);
         string m = GetSavedGroup(f);
         // "Recipe" is the fallback item when the saved value is not among this region's recipes.
@@ -128,8 +128,8 @@ internal sealed class RegionParameterForm : Form
         string i = this.resortComboBox.SelectedItem.ToString();
         // The current shared value is kept so it can be put back after the editor closes,
         // whichever editor was shown.
-        string p = AppState.akb();
-        AppState.akb(this.recipeComboBox.SelectedItem.ToString());
+        string p = AppState.GetGroupName();
+        AppState.SetGroupName(this.recipeComboBox.SelectedItem.ToString());
         MelteTia.Data.Region m = this.regions[f];
         // Any mode other than exactly "Old", including null, opens the newer editor.
         if (m.RegionGUIMode != "Old")
@@ -148,7 +148,7 @@ internal sealed class RegionParameterForm : Form
             bb.Height = 700;
             bb.ShowDialog();
         }
-        AppState.akb(p);
+        AppState.SetGroupName(p);
         // The resort list is refilled after editing so it shows criteria added or renamed, and the
         // previous choice is reselected.
         ComboBoxFiller.ms(this.resortComboBox, m, i);

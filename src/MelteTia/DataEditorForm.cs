@@ -104,7 +104,7 @@ namespace MelteTia
 		{
 			this.InitializeComponent();
 			this.rowCountLabel.Text = string.Empty;
-			string iconPath = Path.Combine(AppState.ajc, StringTable.ra(-1999535834));
+			string iconPath = Path.Combine(AppState.ApplicationPath, StringTable.ra(-1999535834));
 			if (File.Exists(iconPath))
 			{
 				Image image = Image.FromFile(iconPath);
@@ -274,7 +274,7 @@ namespace MelteTia
 			{
 				return string.Format(Localizer.vc(StringTable.ra(-1999527276), null), this.regionConfigCombo.SelectedItem);
 			}
-			return AppState.cdi().BuildProductsText(name, Graphics.FromHwnd(base.Handle));
+			return AppState.GetRegionModel().BuildProductsText(name, Graphics.FromHwnd(base.Handle));
 		}
 
 		private void OnGridResize(object sender, EventArgs e)
@@ -421,14 +421,14 @@ namespace MelteTia
 						{
 							text = text + (i + 1).ToString() + StringTable.ra(-1999534442) + messages[i] + StringTable.ra(-1999520103);
 						}
-						e.ToolTipText = AppState.cdi().MeasureText(text, Graphics.FromHwnd(base.Handle));
+						e.ToolTipText = AppState.GetRegionModel().MeasureText(text, Graphics.FromHwnd(base.Handle));
 						return;
 					}
 					if (messages.Count == 1)
 					{
 						string text = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999510762);
 						text += messages[0];
-						e.ToolTipText = AppState.cdi().MeasureText(text, Graphics.FromHwnd(base.Handle));
+						e.ToolTipText = AppState.GetRegionModel().MeasureText(text, Graphics.FromHwnd(base.Handle));
 						return;
 					}
 				}
@@ -437,7 +437,7 @@ namespace MelteTia
 					string text = ((DataRowView)this.dataGrid.Rows[e.RowIndex].DataBoundItem).Row[StringTable.ra(-1999510674)].ToString();
 					if (!string.IsNullOrEmpty(text))
 					{
-						e.ToolTipText = AppState.cdi().MeasureText(text, Graphics.FromHwnd(base.Handle));
+						e.ToolTipText = AppState.GetRegionModel().MeasureText(text, Graphics.FromHwnd(base.Handle));
 						return;
 					}
 					e.ToolTipText = string.Empty;
@@ -454,13 +454,13 @@ namespace MelteTia
 					if (state == -1)
 					{
 						string text = row[StringTable.ra(-1999510662)].ToString();
-						e.ToolTipText = AppState.cdi().MeasureText(text, Graphics.FromHwnd(base.Handle));
+						e.ToolTipText = AppState.GetRegionModel().MeasureText(text, Graphics.FromHwnd(base.Handle));
 						return;
 					}
 					if (state == 1)
 					{
 						string text = Localizer.vc(StringTable.ra(-1999510756), null);
-						e.ToolTipText = AppState.cdi().MeasureText(text, Graphics.FromHwnd(base.Handle));
+						e.ToolTipText = AppState.GetRegionModel().MeasureText(text, Graphics.FromHwnd(base.Handle));
 					}
 				}
 				else if (!string.IsNullOrEmpty(this.dataGrid.Rows[e.RowIndex].Cells[StringTable.ra(-1999535678)].Value.ToString()))
@@ -470,7 +470,7 @@ namespace MelteTia
 					if (errorColumns != null && errorColumns.Contains(column.DataPropertyName))
 					{
 						string text = Localizer.vc(StringTable.ra(-1999510827), null);
-						e.ToolTipText = AppState.cdi().MeasureText(text, Graphics.FromHwnd(base.Handle));
+						e.ToolTipText = AppState.GetRegionModel().MeasureText(text, Graphics.FromHwnd(base.Handle));
 					}
 				}
 			}
@@ -594,10 +594,10 @@ namespace MelteTia
 							// named as the field name plus a fixed suffix.
 							target[fieldName] = target[originalField];
 							// The flags field is stored as text and parsed as a 16-bit value.
-							// `AppState.ajl` maps a field name to its bit, and clearing that bit
+							// `AppState.FieldFlags` maps a field name to its bit, and clearing that bit
 							// marks the field as no longer auto-fixed.
 							int flags = Convert.ToUInt16(target[StringTable.ra(-1999531506)].ToString());
-							target[StringTable.ra(-1999531506)] = (flags & ~AppState.ajl[fieldName]);
+							target[StringTable.ra(-1999531506)] = (flags & ~AppState.FieldFlags[fieldName]);
 						}
 					}
 				}
@@ -685,7 +685,7 @@ namespace MelteTia
 		{
 			this.cellEditorCombo.Items.Clear();
 			string prefix = RegionModel.ExtractUnitPrefix(currentValue);
-			List<string> sizes = AppState.cdi().GetSizeLabels(row, prefix);
+			List<string> sizes = AppState.GetRegionModel().GetSizeLabels(row, prefix);
 			this.cellEditorCombo.Items.AddRange(sizes.ToArray());
 			this.cellEditorCombo.SelectedItem = currentValue;
 		}
@@ -769,19 +769,19 @@ namespace MelteTia
 			int modified = Convert.ToUInt16(row[StringTable.ra(-1999531499)].ToString());
 			if (value != original)
 			{
-				row[StringTable.ra(-1999531499)] = (modified | AppState.ajl[columnName]);
+				row[StringTable.ra(-1999531499)] = (modified | AppState.FieldFlags[columnName]);
 			}
 			else
 			{
-				row[StringTable.ra(-1999531499)] = (modified & ~AppState.ajl[columnName]);
+				row[StringTable.ra(-1999531499)] = (modified & ~AppState.FieldFlags[columnName]);
 			}
 			int autoFixed = Convert.ToUInt16(row[StringTable.ra(-1999531506)].ToString());
-			row[StringTable.ra(-1999531506)] = (autoFixed & ~AppState.ajl[columnName]);
+			row[StringTable.ra(-1999531506)] = (autoFixed & ~AppState.FieldFlags[columnName]);
 		}
 
 		private void UpdateThicknessError(DataRow row)
 		{
-			if ((Convert.ToUInt16(row[StringTable.ra(-1999531499)].ToString()) & AppState.ajl[StringTable.ra(-1999505853)]) > 0)
+			if ((Convert.ToUInt16(row[StringTable.ra(-1999531499)].ToString()) & AppState.FieldFlags[StringTable.ra(-1999505853)]) > 0)
 			{
 				string size = row[StringTable.ra(-1999505853)].ToString();
 				string calculated = row[StringTable.ra(-1999510694)].ToString();
@@ -882,8 +882,8 @@ namespace MelteTia
 			this.UpdateSelectedPath();
 			string path = this.GetSelectedPath();
 			this.ShowPath(path);
-			MelteTia.Data.Region region = AppState.cdk();
-			string configName = AppState.cdl().Name;
+			MelteTia.Data.Region region = AppState.GetRegion();
+			string configName = AppState.GetActiveRegionConfig().Name;
 			ComboBoxFiller.ms(this.regionConfigCombo, region, configName);
 			this.Text = this.Text + StringTable.ra(-1999528859) + region.VerName;
 		}
@@ -1086,7 +1086,7 @@ namespace MelteTia
 			this.productCombo.Items.Add(Localizer.vc(StringTable.ra(-1999527690), null));
 			if (!text.StartsWith(StringTable.ra(-1999528805)))
 			{
-				List<string> list = AppState.cdi().GetProductNames(text, MelteTia.Data.Product.Shape.Unknown);
+				List<string> list = AppState.GetRegionModel().GetProductNames(text, MelteTia.Data.Product.Shape.Unknown);
 				this.productCombo.Items.AddRange(list.ToArray());
 			}
 			// Selecting the first fixed entry raises `OnProductChanged`, which resets the rows for
@@ -1108,7 +1108,7 @@ namespace MelteTia
 			else
 			{
 				string name = this.productCombo.SelectedItem.ToString();
-				string toolTip = AppState.cdi().BuildProductsText(name, Graphics.FromHwnd(base.Handle));
+				string toolTip = AppState.GetRegionModel().BuildProductsText(name, Graphics.FromHwnd(base.Handle));
 				this.toolTip.SetToolTip(this.productCombo, toolTip);
 				this.RecalculateRows(false);
 				this.dataGrid.AutoResizeColumns(this.GetAutoSizeMode());
@@ -1365,7 +1365,7 @@ namespace MelteTia
 		private void CalculateRow(DataRow row)
 		{
 			string name = this.productCombo.SelectedItem.ToString();
-			AppState.cdi().ApplyProductRow(row, name, null);
+			AppState.GetRegionModel().ApplyProductRow(row, name, null);
 			if (!row[StringTable.ra(-1999507344)].ToString().StartsWith(Localizer.vc(StringTable.ra(-1999524452), null)))
 			{
 				// The calculated size is snapshotted right after the product is applied. Later
@@ -1378,7 +1378,7 @@ namespace MelteTia
 
 		private void UpdateRowError(DataRow row)
 		{
-			bool simpleMode = AppState.cdk().RegionGUIMode == StringTable.ra(-1999532033);
+			bool simpleMode = AppState.GetRegion().RegionGUIMode == StringTable.ra(-1999532033);
 			// A nonzero error code takes precedence: the stored message is shown as-is and the
 			// size and column checks are skipped.
 			if (Convert.ToInt32(row[StringTable.ra(-1999504297)].ToString()) != 0)
@@ -1426,7 +1426,7 @@ namespace MelteTia
 			row[StringTable.ra(-1999535678)] = string.Empty;
 			row[StringTable.ra(-1999510694)] = string.Empty;
 			int flags = Convert.ToUInt16(row[StringTable.ra(-1999531499)].ToString());
-			row[StringTable.ra(-1999531499)] = (flags & ~AppState.ajl[StringTable.ra(-1999505853)]);
+			row[StringTable.ra(-1999531499)] = (flags & ~AppState.FieldFlags[StringTable.ra(-1999505853)]);
 			row[StringTable.ra(-1999510779)] = string.Empty;
 			row[StringTable.ra(-1999510972)] = string.Empty;
 			row[StringTable.ra(-1999510674)] = string.Empty;
@@ -1577,12 +1577,12 @@ namespace MelteTia
 		private void OnRegionConfigClick(object sender, EventArgs e)
 		{
 			string value = this.regionConfigCombo.SelectedItem.ToString();
-			RegionEditorForm form = new RegionEditorForm(AppState.cdk(), value);
+			RegionEditorForm form = new RegionEditorForm(AppState.GetRegion(), value);
 			form.ProductTable(this.GetSourceTable());
 			form.Width = 1120;
 			form.Height = 700;
 			form.ShowDialog();
-			ComboBoxFiller.ms(this.regionConfigCombo, AppState.cdk(), value);
+			ComboBoxFiller.ms(this.regionConfigCombo, AppState.GetRegion(), value);
 			this.dataGrid.Focus();
 		}
 
@@ -1600,7 +1600,7 @@ namespace MelteTia
 			else
 			{
 				string input = this.productCombo.SelectedItem.ToString();
-				text = AppState.cdi().BuildProductSummary(input);
+				text = AppState.GetRegionModel().BuildProductSummary(input);
 			}
 			MessageBox.Show(text, Localizer.vc(StringTable.ra(-1999524388), null));
 			this.dataGrid.Focus();
@@ -1616,8 +1616,8 @@ namespace MelteTia
 			string key = this.regionConfigCombo.SelectedItem.ToString();
 			// Switches the active region config by name, then hands the new config to the
 			// calculator before any recalculation.
-			AppState.akb(QueryHelpers.RegionsByName(AppState.cdh().aeh(AppState.cdk()))[key]);
-			AppState.cdi().RegionConfig = AppState.cdl();
+			AppState.SetRegionConfiguration(QueryHelpers.RegionsByName(AppState.GetRegionRepository().aeh(AppState.GetRegion()))[key]);
+			AppState.GetRegionModel().RegionConfig = AppState.GetActiveRegionConfig();
 			// Only the entry tied to the regional settings depends on the region, so a
 			// recalculation is needed only when it is selected.
 			if (this.productCombo.SelectedItem.ToString() == Localizer.vc(StringTable.ra(-1999527690), null))

@@ -25,7 +25,7 @@ public class ApplyTests
 			InsulationCommand.EnsureRegionSelected();
 			AppState.SetColumnMapper(new ColumnMapper(data));
 			// In this region mode a row's description goes into a shared parameter of its insulation.
-			AppState.GetRegionConfiguration().RegionGUIMode = "S1999534419";
+			AppState.GetRegion().RegionGUIMode = "S1999534419";
 
 			var table = new DataTable();
 			foreach (string column in new[] { "S1999535666", "S1999505137", "S1999507344", "S1999505131", "S1999505853", "S1999534406" }) table.Columns.Add(column);

@@ -32,7 +32,7 @@ public class EditorFormsTests : IDisposable
 
     public EditorFormsTests()
     {
-        string folder = Path.Combine(AppState.ConfigDirectory, T(-1999532737));
+        string folder = Path.Combine(AppState.ApplicationPath, T(-1999532737));
         Directory.CreateDirectory(folder);
         regionFile = Path.Combine(folder, "EditorForms.xml");
         var data = new Region
@@ -108,7 +108,7 @@ public class EditorFormsTests : IDisposable
             EndCellEdit(form, "Owner", "CurrentCell", "CellValue", "ColumnName", "pt", grid.Rows[0].Cells[T(-1999505853)], "30");
             Assert.Equal(ErrorPrefix + T(-1999507512), row[T(-1999505131)]);
             Assert.NotEqual(string.Empty, row[T(-1999510662)]);
-            Assert.NotEqual(0, (int)row[T(-1999531499)] & AppState.ajl[T(-1999505853)]);
+            Assert.NotEqual(0, (int)row[T(-1999531499)] & AppState.FieldFlags[T(-1999505853)]);
 
             EndCellEdit(form, "Owner", "CurrentCell", "CellValue", "ColumnName", "pt", grid.Rows[0].Cells[T(-1999505853)], "50");
             Assert.Equal(string.Empty, row[T(-1999505131)]);
@@ -170,7 +170,7 @@ public class EditorFormsTests : IDisposable
             Assert.Equal(4, grid.Rows.Count);
             EndCellEdit(form, "owner", "cell", "newValue", "columnName", "Commit", grid.Rows[0].Cells[T(-1999505853)], "30");
             Assert.Equal(ErrorPrefix + T(-1999507512), table.Rows[0][T(-1999505131)]);
-            Assert.NotEqual(0, (int)table.Rows[0][T(-1999531499)] & AppState.ajl[T(-1999505853)]);
+            Assert.NotEqual(0, (int)table.Rows[0][T(-1999531499)] & AppState.FieldFlags[T(-1999505853)]);
         }
         finally
         {
@@ -238,8 +238,8 @@ public class EditorFormsTests : IDisposable
         Assert.True(refusedTakenName);
         Assert.Equal("Winter/Winter", added);
         Assert.Contains(T(-1999515465), switchStop.Message);
-        Assert.Equal("Standard", AppState.cdl().Name);
-        RegionConfiguration saved = AppState.cdh().aeh(region).Single(configuration => configuration.Name == "Winter");
+        Assert.Equal("Standard", AppState.GetActiveRegionConfig().Name);
+        RegionConfiguration saved = AppState.GetRegionRepository().aeh(region).Single(configuration => configuration.Name == "Winter");
         Assert.Equal(region.Name, saved.RegionName);
         Assert.Equal(region.VerName, saved.RegionVerName);
         Assert.Equal("F1|F2|F3", saved.GetProdFamiliesByPath()["Heating" + Separator + "Supply" + Separator + "Steel"]);
@@ -276,7 +276,7 @@ public class EditorFormsTests : IDisposable
         });
         ShowModal(editor);
         Assert.False(File.Exists(file));
-        Assert.DoesNotContain(AppState.cdh().aeh(region), configuration => configuration.Name == "Winter");
+        Assert.DoesNotContain(AppState.GetRegionRepository().aeh(region), configuration => configuration.Name == "Winter");
     }
 
     [Fact]
@@ -316,9 +316,9 @@ public class EditorFormsTests : IDisposable
         Assert.True(warnedOfStandard);
         Assert.False(warnedOfSpring);
         Assert.Contains(T(-1999515465), stop.InnerException.Message);
-        RegionConfiguration spring = AppState.cdh().aeh(region).Single(configuration => configuration.Name == "Spring");
+        RegionConfiguration spring = AppState.GetRegionRepository().aeh(region).Single(configuration => configuration.Name == "Spring");
         Assert.Equal("F4|F5|F6", spring.GetProdFamiliesByPath()["Heating" + Separator + "Supply" + Separator + "Copper"]);
-        Assert.Contains(AppState.cdh().aeh(region), configuration => configuration.Name == "Standard");
+        Assert.Contains(AppState.GetRegionRepository().aeh(region), configuration => configuration.Name == "Standard");
     }
 
     private static string T(int id)

@@ -55,7 +55,7 @@ public class RegionRulesTests
     public void PipesAndDuctsOfTheExampleModelGetProductAndThicknessWithTheDefaultFamily()
     {
         Assert.Equal("Example Region", AppState.GetRegionModel().GetRegionName());
-        var configurations = AppState.GetRegionRepository().GetRegionConfigurations(AppState.GetRegionConfiguration());
+        var configurations = AppState.GetRegionRepository().GetRegionConfigurations(AppState.GetRegion());
         Assert.Equal(new[] { "Economy", "Standard" }, configurations.Select(c => c.Name));
         Assert.Equal("PIPE-CLASS;50", configurations[0].GetCalculationMethods()[DomesticHotWater]);
         DataRow pipe = Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", Straight, "18");
@@ -151,9 +151,9 @@ public class RegionRulesTests
         Assert.EndsWith("No insulation is needed for this size.", row["S1999507344"].ToString());
 
         method = ConductivityMaterial.che("PIPE-CLASS;100");
-        Assert.Equal(196, CalcError(AppState.ajx, method, null).GetCode());
-        Assert.Equal(199, CalcError(AppState.ajz, method, null).GetCode());
-        Assert.Equal(104, CalcError(AppState.ajw, method, null).GetCode());
+        Assert.Equal(196, CalcError(AppState.NotFound, method, null).GetCode());
+        Assert.Equal(199, CalcError(AppState.NoValue, method, null).GetCode());
+        Assert.Equal(104, CalcError(AppState.NoFormula, method, null).GetCode());
     }
 
     [Fact]

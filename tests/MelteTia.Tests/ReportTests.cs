@@ -150,7 +150,7 @@ public class ReportTests
 				new Dictionary<string, DataTable> { { "S1999514363", bom } }, outputPath, false);
 			DataTable details = report.Copy();
 			details.TableName = "S1999523615";
-			Dictionary<string, string> labels = AppState.cdm().bkd();
+			Dictionary<string, string> labels = AppState.GetColumnMapper().bkd();
 			foreach (string key in new[] { "S1999535666", "S1999535274", "S1999536117", "S1999536098", "S1999505137", "S1999505853" }) labels.Remove(key);
 			DataTableHelper.KeepOnlyColumns(details, labels.Keys.ToList());
 			Invoke(dialog, "AddRowNumberColumn", details, labels);
@@ -244,7 +244,7 @@ internal sealed class RegionFile : IDisposable
 		var data = new Region { Name = "Report Region", Version = "1", RegionGUIMode = "S1999532033", DefaultConfigName = "Standard",
 			BomTemplateName = "S1999514382", Products = products, Materials = materials,
 			ProdFamiliesBySystemPath = new Dictionary<string, string>(), CalculationMethodBySystemPath = new Dictionary<string, string>() };
-		path = Path.Combine(AppState.ConfigDirectory, "S1999532737", "ReportTests.xml");
+		path = Path.Combine(AppState.ApplicationPath, "S1999532737", "ReportTests.xml");
 		Directory.CreateDirectory(Path.GetDirectoryName(path));
 		using (var writer = new StreamWriter(path)) new XmlSerializer(typeof(Region)).Serialize(writer, data);
 		region = RegistrySettings.GetRegionName();

@@ -110,7 +110,7 @@ public class SettingsTests : IDisposable
     {
         AppState.SetRegionModel(null);
         InsulationCommand.LoadConfigurationFile();
-        Region region = AppState.GetRegionConfiguration();
+        Region region = AppState.GetRegion();
         RegionConfiguration copy = QueryHelpers.RegionsByName(AppState.GetRegionRepository().GetRegionConfigurations(region))["Standard"];
         copy.Name = "Copy";
         var defaults = new ProductConfiguration { SystemPath = "S1999527449S1999535166SupplyAir", ProductName = "Duct Board", DefaultThickness = 50 };
@@ -145,7 +145,7 @@ public class SettingsTests : IDisposable
     [Fact]
     public void ARegionWithoutSavedConfigurationsOffersItsDefaultsLocked()
     {
-        string folder = Path.Combine(AppState.ConfigDirectory, StringTable.Get(-1999532737));
+        string folder = Path.Combine(AppState.ApplicationPath, StringTable.Get(-1999532737));
         string bare = Path.Combine(folder, "Bare.xml");
         File.Copy(Path.Combine(folder, "Example.xml"), bare, true);
         try
