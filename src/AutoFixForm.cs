@@ -124,7 +124,7 @@ internal sealed class AutoFixForm : Form
         // exists, the dialog opens in edit mode and the Default button is enabled.
         this.iCurrentFixRule = this.iDefaultFinalFixRule != null ? this.iDefaultFinalFixRule : this.iDefaultFixRule;
         if (this.iCurrentFixRule != null)
-            this.Text = Localizer.vc(StringTable.ra(-1999528510), null);
+            this.Text = Localizer.Translate(StringTable.ra(-1999528510), null);
     }
 
     /// <summary>
@@ -155,42 +155,42 @@ internal sealed class AutoFixForm : Form
 
     private void LocalizeStrings(DataRow aRow)
     {
-        this.Text = Localizer.vc(StringTable.ra(-1999528486), null);
-        this.iButtonOK.Text = Localizer.vc(StringTable.ra(-1999526562), null);
-        this.iButtonCancel.Text = Localizer.vc(StringTable.ra(-1999526553), null);
+        this.Text = Localizer.Translate(StringTable.ra(-1999528486), null);
+        this.iButtonOK.Text = Localizer.Translate(StringTable.ra(-1999526562), null);
+        this.iButtonCancel.Text = Localizer.Translate(StringTable.ra(-1999526553), null);
 
-        this.iCheckNeverAsk.Text = Localizer.vc(StringTable.ra(-1999528464), null);
+        this.iCheckNeverAsk.Text = Localizer.Translate(StringTable.ra(-1999528464), null);
 
         this.iComboProp.Items.AddRange(new object[]
         {
-            Localizer.vc(StringTable.ra(-1999528552), null)
+            Localizer.Translate(StringTable.ra(-1999528552), null)
         });
 
         this.iComboProp2.Items.AddRange(new object[]
         {
-            Localizer.vc(StringTable.ra(-1999528552), null)
+            Localizer.Translate(StringTable.ra(-1999528552), null)
         });
 
         this.iComboProp3.Items.AddRange(new object[]
         {
-            Localizer.vc(StringTable.ra(-1999528552), null)
+            Localizer.Translate(StringTable.ra(-1999528552), null)
         });
 
-        grpAssign.Text = Localizer.vc(StringTable.ra(-1999528522), null);
+        grpAssign.Text = Localizer.Translate(StringTable.ra(-1999528522), null);
 
-        this.ibLblEquip.Text = Localizer.vc(StringTable.ra(-1999528637), null) + StringTable.ra(-1999523314);
-        this.iLblType.Text = Localizer.vc(StringTable.ra(-1999531269), null) + StringTable.ra(-1999523314);
-        this.iLblSymbol.Text = Localizer.vc(StringTable.ra(-1999528628), null) + StringTable.ra(-1999523314);
-        this.iGroupInfo.Text = Localizer.vc(StringTable.ra(-1999528612), null);
-        this.iLblUnit.Text = Localizer.vc(StringTable.ra(-1999527527), null);
-        this.iLblUnitValue.Text = Localizer.vc(StringTable.ra(-1999527519), null);
-        this.iLblDivers.Text = Localizer.vc(StringTable.ra(-1999527497), null);
-        this.iLblProp.Text = Localizer.vc(StringTable.ra(-1999528585), null);
-        this.iRadProp.Text = Localizer.vc(StringTable.ra(-1999528695), null);
-        this.iRadUse.Text = Localizer.vc(StringTable.ra(-1999528658), null);
-        this.iLblProp2.Text = Localizer.vc(StringTable.ra(-1999528585), null);
-        this.iRadProp2.Text = Localizer.vc(StringTable.ra(-1999528764), null);
-        this.iRadUse2.Text = Localizer.vc(StringTable.ra(-1999528658), null);
+        this.ibLblEquip.Text = Localizer.Translate(StringTable.ra(-1999528637), null) + StringTable.ra(-1999523314);
+        this.iLblType.Text = Localizer.Translate(StringTable.ra(-1999531269), null) + StringTable.ra(-1999523314);
+        this.iLblSymbol.Text = Localizer.Translate(StringTable.ra(-1999528628), null) + StringTable.ra(-1999523314);
+        this.iGroupInfo.Text = Localizer.Translate(StringTable.ra(-1999528612), null);
+        this.iLblUnit.Text = Localizer.Translate(StringTable.ra(-1999527527), null);
+        this.iLblUnitValue.Text = Localizer.Translate(StringTable.ra(-1999527519), null);
+        this.iLblDivers.Text = Localizer.Translate(StringTable.ra(-1999527497), null);
+        this.iLblProp.Text = Localizer.Translate(StringTable.ra(-1999528585), null);
+        this.iRadProp.Text = Localizer.Translate(StringTable.ra(-1999528695), null);
+        this.iRadUse.Text = Localizer.Translate(StringTable.ra(-1999528658), null);
+        this.iLblProp2.Text = Localizer.Translate(StringTable.ra(-1999528585), null);
+        this.iRadProp2.Text = Localizer.Translate(StringTable.ra(-1999528764), null);
+        this.iRadUse2.Text = Localizer.Translate(StringTable.ra(-1999528658), null);
 
         string cname = EditedCell.OwningColumn.HeaderText;
         iLblProp.Text = string.Format(this.iLblProp.Text, cname);
@@ -557,14 +557,14 @@ internal sealed class AutoFixForm : Form
                     List<AutoFixRule> aFixRuleInternal = this.iDefaultFixRules;
                     if (aFixRuleInternal.Count > 1)
                     {
-                        string aText = Localizer.vc(StringTable.ra(-1999528884), null) + StringTable.ra(-1999520103);
+                        string aText = Localizer.Translate(StringTable.ra(-1999528884), null) + StringTable.ra(-1999520103);
                         // Selects the display label for the edited column. The third case uses the
                         // raw table string with no localization.
-                        string text = inputField == StringTable.ra(-1999528712) ? Localizer.vc(StringTable.ra(-1999527497), null) : (inputField == StringTable.ra(-1999528722) ? Localizer.vc(StringTable.ra(-1999527519), null) : StringTable.ra(-1999527527));
+                        string text = inputField == StringTable.ra(-1999528712) ? Localizer.Translate(StringTable.ra(-1999527497), null) : (inputField == StringTable.ra(-1999528722) ? Localizer.Translate(StringTable.ra(-1999527519), null) : StringTable.ra(-1999527527));
                         foreach (AutoFixRule FixRule in aFixRuleInternal)
                         {
                             if (FixRule.Symbol != this.iCurrentFixRule.Symbol)
-                                aText = aText + string.Format(StringTable.ra(-1999528859) + Localizer.vc(StringTable.ra(-1999528845), null) + StringTable.ra(-1999520103), text + StringTable.ra(-1999528946) + FixRule.Value, FixRule.Symbol);
+                                aText = aText + string.Format(StringTable.ra(-1999528859) + Localizer.Translate(StringTable.ra(-1999528845), null) + StringTable.ra(-1999520103), text + StringTable.ra(-1999528946) + FixRule.Value, FixRule.Symbol);
                         }
                         dialogResult = MessageBox.Show(aText, StringTable.ra(-1999528940), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                         if (dialogResult == DialogResult.Cancel)
@@ -596,7 +596,7 @@ internal sealed class AutoFixForm : Form
                 {
                     // When switching to a value rule, No removes the existing rule before the new
                     // one is added. Yes keeps both. Cancel keeps the dialog open.
-                    dialogResult = MessageBox.Show(Localizer.vc(StringTable.ra(-1999528922), null), StringTable.ra(-1999528940), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+                    dialogResult = MessageBox.Show(Localizer.Translate(StringTable.ra(-1999528922), null), StringTable.ra(-1999528940), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                     if (dialogResult == DialogResult.Cancel)
                         this.DialogResult = DialogResult.None;
                     else if (dialogResult == DialogResult.No)
@@ -630,7 +630,7 @@ internal sealed class AutoFixForm : Form
     {
         if (this.iCurrentFixRule != null)
         {
-            DialogResult dialogResult = MessageBox.Show(Localizer.vc(StringTable.ra(-1999527987), null), StringTable.ra(-1999528940), MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+            DialogResult dialogResult = MessageBox.Show(Localizer.Translate(StringTable.ra(-1999527987), null), StringTable.ra(-1999528940), MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
             if (dialogResult == DialogResult.Cancel)
                 this.DialogResult = DialogResult.None;
             else if (dialogResult == DialogResult.OK)

@@ -93,7 +93,7 @@ sealed class CategoryPathDialog : Form
         {
             // Only the first level is passed through Localizer.vc, so the tree shows a localized
             // top level while the lower levels keep the raw column text.
-            string level1 = Localizer.vc(dr[0] as string, null);
+            string level1 = Localizer.Translate(dr[0] as string, null);
             // A null cell becomes an empty segment because of ?.ToString(). RemoveEmptyEntries
             // later drops it, so such a row yields a shorter path.
             string level2 = level1 + StringTable.ra(-1999535166) + dr[1]?.ToString();
@@ -178,7 +178,7 @@ sealed class CategoryPathDialog : Form
         // built.
         if (this.GetTargetTable().Select(filter).Length != 0)
         {
-            System.Windows.Forms.MessageBox.Show(string.Format(Localizer.vc(StringTable.ra(-1999535126), null) + StringTable.ra(-1999535197), path), string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+            System.Windows.Forms.MessageBox.Show(string.Format(Localizer.Translate(StringTable.ra(-1999535126), null) + StringTable.ra(-1999535197), path), string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             // Setting None cancels the close that the OK button's DialogResult.OK would otherwise
             // trigger, so the user can pick another path.
             this.DialogResult = System.Windows.Forms.DialogResult.None;
@@ -492,10 +492,10 @@ sealed class CategoryPathDialog : Form
 
         // The captions set in the designer section are replaced here with localized text. The OK
         // button keeps its designer text.
-        this.Text = Localizer.vc(StringTable.ra(-1999535813), null);
-        newPathLabel.Text = Localizer.vc(StringTable.ra(-1999535901), null);
-        currentPathLabel.Text = Localizer.vc(StringTable.ra(-1999535979), null);
-        currentGroupBox.Text = Localizer.vc(StringTable.ra(-1999535945), null);
-        cancelButton.Text = Localizer.vc(StringTable.ra(-1999526553), null);
+        this.Text = Localizer.Translate(StringTable.ra(-1999535813), null);
+        newPathLabel.Text = Localizer.Translate(StringTable.ra(-1999535901), null);
+        currentPathLabel.Text = Localizer.Translate(StringTable.ra(-1999535979), null);
+        currentGroupBox.Text = Localizer.Translate(StringTable.ra(-1999535945), null);
+        cancelButton.Text = Localizer.Translate(StringTable.ra(-1999526553), null);
     }
 }

@@ -55,21 +55,21 @@ internal sealed partial class ColumnMapper
         {
             { StringTable.ra(-1999535666), null },
             { StringTable.ra(-1999535274), null },
-            { "DUCT_DEPTH", Localizer.vc("=UNITCONVERT(CONVERTIOMMTOM(CrossSection[Depth])*1ms,\"m\",\"SYTEM_PARAMETERS[DUCT_DEPTH]\")", null) },
-            { "DUCT_WIDTH", Localizer.vc("=UNITCONVERT(CONVERTIOMMTOM(CrossSection[Width])*1ms,\"m\",\"SYTEM_PARAMETERS[DUCT_WIDTH]\")", null) },
-            { "DUCT_HEIGHT", Localizer.vc("=UNITCONVERT(CONVERTIOMMTOM(CrossSection[Height])*1ms,\"m\",\"SYTEM_PARAMETERS[DUCT_HEIGHT]\")", null) },
-            { "MODULE_TEMPERATURE_OUTDOORS", Localizer.vc("=UNITCONVERT(TBO*1°C,\"°C\",\"SYTEM_PARAMETERS[MODULE_TEMPERATURE_OUTDOORS]\")", null) },
-            { "MODULE_TEMPERATURE_INDOORS", Localizer.vc("=UNITCONVERT(TRO*1°C,\"°C\",\"SYTEM_PARAMETERS[MODULE_TEMPERATURE_INDOORS]\")", null) },
+            { "DUCT_DEPTH", Localizer.Translate("=UNITCONVERT(CONVERTIOMMTOM(CrossSection[Depth])*1ms,\"m\",\"SYTEM_PARAMETERS[DUCT_DEPTH]\")", null) },
+            { "DUCT_WIDTH", Localizer.Translate("=UNITCONVERT(CONVERTIOMMTOM(CrossSection[Width])*1ms,\"m\",\"SYTEM_PARAMETERS[DUCT_WIDTH]\")", null) },
+            { "DUCT_HEIGHT", Localizer.Translate("=UNITCONVERT(CONVERTIOMMTOM(CrossSection[Height])*1ms,\"m\",\"SYTEM_PARAMETERS[DUCT_HEIGHT]\")", null) },
+            { "MODULE_TEMPERATURE_OUTDOORS", Localizer.Translate("=UNITCONVERT(TBO*1°C,\"°C\",\"SYTEM_PARAMETERS[MODULE_TEMPERATURE_OUTDOORS]\")", null) },
+            { "MODULE_TEMPERATURE_INDOORS", Localizer.Translate("=UNITCONVERT(TRO*1°C,\"°C\",\"SYTEM_PARAMETERS[MODULE_TEMPERATURE_INDOORS]\")", null) },
             { "LENGTH_OF_CONNECTION_PIPES", null },
             { "LENGTH_OF_CONNECTION_PIPES_TYPE", null },
-            { StringTable.ra(-1999531445), Localizer.vc("=UNITCONVERT(ElectricPower*1W,\"W\",\"SYTEM_PARAMETERS[ELECTER_MODULE]\")", null) },
-            { "ELECTER_MODULE_TYPE", Localizer.vc("CODE_http://air.systems.xsd3.electricpower[LiteralValue]", null) },
-            { "MODULE_WEIGHT", Localizer.vc("=UNITCONVERT(0.20466*1oz/ft²,\"kg/m²\",\"SYTEM_PARAMETERS[MODULE_WEIGHT]\")", null) },
-            { "BUILD_MATERIAL", Localizer.vc("icoBuilt_Duct_Materials", null) },
-            { "CASING_INFO", Localizer.vc("CONVERTGUIDTOSTR(Product_Info_Casing)", null) },
-            { "CONDENSATE_INFO", Localizer.vc("CONVERTGUIDTOSTR(Product_Info_Condensat)", null) },
-            { "CONTROL_INFO", Localizer.vc("CONVERTGUIDTOSTR(Product_Info_Control)", null) },
-            { "FAN_INFO", Localizer.vc("WIDTH", null) },
+            { StringTable.ra(-1999531445), Localizer.Translate("=UNITCONVERT(ElectricPower*1W,\"W\",\"SYTEM_PARAMETERS[ELECTER_MODULE]\")", null) },
+            { "ELECTER_MODULE_TYPE", Localizer.Translate("CODE_http://air.systems.xsd3.electricpower[LiteralValue]", null) },
+            { "MODULE_WEIGHT", Localizer.Translate("=UNITCONVERT(0.20466*1oz/ft²,\"kg/m²\",\"SYTEM_PARAMETERS[MODULE_WEIGHT]\")", null) },
+            { "BUILD_MATERIAL", Localizer.Translate("icoBuilt_Duct_Materials", null) },
+            { "CASING_INFO", Localizer.Translate("CONVERTGUIDTOSTR(Product_Info_Casing)", null) },
+            { "CONDENSATE_INFO", Localizer.Translate("CONVERTGUIDTOSTR(Product_Info_Condensat)", null) },
+            { "CONTROL_INFO", Localizer.Translate("CONVERTGUIDTOSTR(Product_Info_Control)", null) },
+            { "FAN_INFO", Localizer.Translate("WIDTH", null) },
             { "OTHER_INFO", null },
             { "icoInfoCasing", null },
             { "icoInfoCondensat", null },
@@ -91,9 +91,9 @@ internal sealed partial class ColumnMapper
             { "COM_MEAS", null },
             { "icoKostnad", null },
             { "COM_ART", null },
-            { "icoVikt", Localizer.vc("=UNITCONVERT(ProductWeight*1kg,\"kg\",\"SYTEM_PARAMETERS[icoVikt]\")", null) },
-            { "icoVarmeinkoll", Localizer.vc("=UNITCONVERT(COILINTERNALHEATGAIN*1W,\"W\",\"SYTEM_PARAMETERS[icoVarmeinkoll]\")", null) },
-            { "icoStrom", Localizer.vc("=UNITCONVERT(ELECTERMODULE*1VA,\"W\",\"SYTEM_PARAMETERS[icoStrom]\")", null) },
+            { "icoVikt", Localizer.Translate("=UNITCONVERT(ProductWeight*1kg,\"kg\",\"SYTEM_PARAMETERS[icoVikt]\")", null) },
+            { "icoVarmeinkoll", Localizer.Translate("=UNITCONVERT(COILINTERNALHEATGAIN*1W,\"W\",\"SYTEM_PARAMETERS[icoVarmeinkoll]\")", null) },
+            { "icoStrom", Localizer.Translate("=UNITCONVERT(ELECTERMODULE*1VA,\"W\",\"SYTEM_PARAMETERS[icoStrom]\")", null) },
             { "icoRadhojd", null },
             { "icoModBredd", null },
             { StringTable.ra(-1999507562), null },
@@ -132,25 +132,25 @@ internal sealed partial class ColumnMapper
         {
             { StringTable.ra(-1999535666), null },
             { StringTable.ra(-1999535274), null },
-            { "DUCT_DEPTH", Localizer.vc("=UNITCONVERT(CONVERTIOMMTOM(CrossSection[Depth])*1ms,\"m\",\"SYTEM_PARAMETERS[DUCT_DEPTH]\")", null) },
-            { "DUCT_WIDTH", Localizer.vc("=UNITCONVERT(CONVERTIOMMTOM(CrossSection[Width])*1ms,\"m\",\"SYTEM_PARAMETERS[DUCT_WIDTH]\")", null) },
-            { "DUCT_HEIGHT", Localizer.vc("=UNITCONVERT(CONVERTIOMMTOM(CrossSection[Height])*1ms,\"m\",\"SYTEM_PARAMETERS[DUCT_HEIGHT]\")", null) },
+            { "DUCT_DEPTH", Localizer.Translate("=UNITCONVERT(CONVERTIOMMTOM(CrossSection[Depth])*1ms,\"m\",\"SYTEM_PARAMETERS[DUCT_DEPTH]\")", null) },
+            { "DUCT_WIDTH", Localizer.Translate("=UNITCONVERT(CONVERTIOMMTOM(CrossSection[Width])*1ms,\"m\",\"SYTEM_PARAMETERS[DUCT_WIDTH]\")", null) },
+            { "DUCT_HEIGHT", Localizer.Translate("=UNITCONVERT(CONVERTIOMMTOM(CrossSection[Height])*1ms,\"m\",\"SYTEM_PARAMETERS[DUCT_HEIGHT]\")", null) },
             { "LENGTH_OF_CONNECTION_PIPES", null },
-            { StringTable.ra(-1999531445), Localizer.vc("=UNITCONVERT(ElectricPower*1W,\"W\",\"SYTEM_PARAMETERS[ELECTER_MODULE]\")", null) },
-            { "ELECTER_MODULE_TYPE", Localizer.vc("CODE_http://air.systems.xsd3.electricpower[LiteralValue]", null) },
-            { "WATER_FLOW_HEATING", Localizer.vc("=UNITCONVERT(SECONDARYFLOW*1m³/m,\"m³/m\",\"SYTEM_PARAMETERS[WATER_FLOW_HEATING]\")", null) },
-            { "CONDENSATE_INFO", Localizer.vc("CONVERTGUIDTOSTR(Product_Info_Condensat)", null) },
-            { "CONTROL_INFO", Localizer.vc("CONVERTGUIDTOSTR(Product_Info_Control)", null) },
-            { "FAN_INFO", Localizer.vc("WIDTH", null) },
-            { "icoVikt", Localizer.vc("=UNITCONVERT(ProductWeight*1kg,\"kg\",\"SYTEM_PARAMETERS[icoVikt]\")", null) },
+            { StringTable.ra(-1999531445), Localizer.Translate("=UNITCONVERT(ElectricPower*1W,\"W\",\"SYTEM_PARAMETERS[ELECTER_MODULE]\")", null) },
+            { "ELECTER_MODULE_TYPE", Localizer.Translate("CODE_http://air.systems.xsd3.electricpower[LiteralValue]", null) },
+            { "WATER_FLOW_HEATING", Localizer.Translate("=UNITCONVERT(SECONDARYFLOW*1m³/m,\"m³/m\",\"SYTEM_PARAMETERS[WATER_FLOW_HEATING]\")", null) },
+            { "CONDENSATE_INFO", Localizer.Translate("CONVERTGUIDTOSTR(Product_Info_Condensat)", null) },
+            { "CONTROL_INFO", Localizer.Translate("CONVERTGUIDTOSTR(Product_Info_Control)", null) },
+            { "FAN_INFO", Localizer.Translate("WIDTH", null) },
+            { "icoVikt", Localizer.Translate("=UNITCONVERT(ProductWeight*1kg,\"kg\",\"SYTEM_PARAMETERS[icoVikt]\")", null) },
             { "icoVarmeinkoll", null },
-            { StringTable.ra(-1999507440), Localizer.vc(StringTable.ra(-1999554476), null) },
-            { StringTable.ra(-1999507453), Localizer.vc("=UNITCONVERT(COILINTERNALHEATGAIN*1W,\"W\",\"SYTEM_PARAMETERS[icoVarmeinkoll]\")", null) },
-            { StringTable.ra(-1999504373), Localizer.vc(StringTable.ra(-1999554456), null) },
-            { StringTable.ra(-1999507398), Localizer.vc(StringTable.ra(-1999554558), null) },
-            { StringTable.ra(-1999506453), Localizer.vc(StringTable.ra(-1999554540), null) },
-            { StringTable.ra(-1999506471), Localizer.vc(StringTable.ra(-1999554518), null) },
-            { StringTable.ra(-1999506491), Localizer.vc(StringTable.ra(-1999554497), null) }
+            { StringTable.ra(-1999507440), Localizer.Translate(StringTable.ra(-1999554476), null) },
+            { StringTable.ra(-1999507453), Localizer.Translate("=UNITCONVERT(COILINTERNALHEATGAIN*1W,\"W\",\"SYTEM_PARAMETERS[icoVarmeinkoll]\")", null) },
+            { StringTable.ra(-1999504373), Localizer.Translate(StringTable.ra(-1999554456), null) },
+            { StringTable.ra(-1999507398), Localizer.Translate(StringTable.ra(-1999554558), null) },
+            { StringTable.ra(-1999506453), Localizer.Translate(StringTable.ra(-1999554540), null) },
+            { StringTable.ra(-1999506471), Localizer.Translate(StringTable.ra(-1999554518), null) },
+            { StringTable.ra(-1999506491), Localizer.Translate(StringTable.ra(-1999554497), null) }
         };
         ColumnMapper.ApplyRegionOverrides(data);
         return data;
@@ -663,31 +663,31 @@ internal sealed partial class ColumnMapper
             switch (key)
             {
                 case "LOOP_SUM":
-                    text = Localizer.vc("=HeightText", null);
+                    text = Localizer.Translate("=HeightText", null);
                     break;
                 case "CASING_INFO":
-                    text = Localizer.vc("=ElectricPowerText", null);
+                    text = Localizer.Translate("=ElectricPowerText", null);
                     break;
                 case "LENGTH":
-                    text = Localizer.vc("=WidthText", null);
+                    text = Localizer.Translate("=WidthText", null);
                     break;
                 case "ARTICLE_NR":
-                    text = Localizer.vc("=WidthOutText", null);
+                    text = Localizer.Translate("=WidthOutText", null);
                     break;
                 case "MEL_NUMBER":
-                    text = Localizer.vc("=PreassureLossText", null);
+                    text = Localizer.Translate("=PreassureLossText", null);
                     break;
                 case "icoPACmodule":
-                    text = Localizer.vc("icoPACmodule", null);
+                    text = Localizer.Translate("icoPACmodule", null);
                     break;
                 case "ID_Article_Nr":
-                    text = Localizer.vc("ID_Article_Nr", null);
+                    text = Localizer.Translate("ID_Article_Nr", null);
                     break;
                 case "VINK_ANGLE":
-                    text = Localizer.vc("=ElectricalEssentialSumText", null);
+                    text = Localizer.Translate("=ElectricalEssentialSumText", null);
                     break;
                 case "MODULE_SYSTEM":
-                    text = Localizer.vc(StringTable.ra(-1999559217), null);
+                    text = Localizer.Translate(StringTable.ra(-1999559217), null);
                     break;
                 default:
                     text = null;
@@ -698,19 +698,19 @@ internal sealed partial class ColumnMapper
         {
             if (key == "LENGTH")
             {
-                text = Localizer.vc("=WidthText", null);
+                text = Localizer.Translate("=WidthText", null);
             }
             else if (key == "STR_INFO")
             {
-                text = Localizer.vc("=PreassureLossECModuleText", null);
+                text = Localizer.Translate("=PreassureLossECModuleText", null);
             }
             else if (key == "VINK_ANGLE")
             {
-                text = Localizer.vc("=ElectricalEssentialSumText", null);
+                text = Localizer.Translate("=ElectricalEssentialSumText", null);
             }
             else if (key == "ROTATION_ANGLE")
             {
-                text = Localizer.vc("=PreassureLossCoolingModuleText", null);
+                text = Localizer.Translate("=PreassureLossCoolingModuleText", null);
             }
             else
             {
@@ -721,27 +721,27 @@ internal sealed partial class ColumnMapper
         {
             if (key == "CASING_INFO")
             {
-                text = Localizer.vc("=ElectricPowerText", null);
+                text = Localizer.Translate("=ElectricPowerText", null);
             }
             else if (key == "icoPACmodule")
             {
-                text = Localizer.vc("icoPACmodule", null);
+                text = Localizer.Translate("icoPACmodule", null);
             }
             else if (key == "VINK_ANGLE")
             {
-                text = Localizer.vc("=ElectricalEssentialSumText", null);
+                text = Localizer.Translate("=ElectricalEssentialSumText", null);
             }
             else if (key == "icoLoopType")
             {
-                text = Localizer.vc("=ColdWaterHeadlossesMeasuredSectionText", null);
+                text = Localizer.Translate("=ColdWaterHeadlossesMeasuredSectionText", null);
             }
             else if (key == "SYSTEM_ID")
             {
-                text = Localizer.vc("=HotWaterHeadlossesMeasuredSectionText", null);
+                text = Localizer.Translate("=HotWaterHeadlossesMeasuredSectionText", null);
             }
             else if (key == "icoMuntyp1nr")
             {
-                text = Localizer.vc("=CombinedHeadlossesMeasuredSectionText", null);
+                text = Localizer.Translate("=CombinedHeadlossesMeasuredSectionText", null);
             }
             else
             {
@@ -752,19 +752,19 @@ internal sealed partial class ColumnMapper
         {
             if (key == "LENGTH")
             {
-                text = Localizer.vc("=WidthText", null);
+                text = Localizer.Translate("=WidthText", null);
             }
             else if (key == "icoVinkAngle")
             {
-                text = Localizer.vc("=PreassureLossDiagramText", null);
+                text = Localizer.Translate("=PreassureLossDiagramText", null);
             }
             else if (key == "HEX_NUMBER")
             {
-                text = Localizer.vc("=PreassureLossComModuleText", null);
+                text = Localizer.Translate("=PreassureLossComModuleText", null);
             }
             else if (key == "icoPACmodule")
             {
-                text = Localizer.vc("icoPACmodule", null);
+                text = Localizer.Translate("icoPACmodule", null);
             }
             else
             {
@@ -775,11 +775,11 @@ internal sealed partial class ColumnMapper
         {
             if (key == "VINK_ANGLE_UP")
             {
-                text = Localizer.vc(StringTable.ra(-1999559385), null);
+                text = Localizer.Translate(StringTable.ra(-1999559385), null);
             }
             else if (key == "MODULE_SYSTEM")
             {
-                text = Localizer.vc(StringTable.ra(-1999559217), null);
+                text = Localizer.Translate(StringTable.ra(-1999559217), null);
             }
             else
             {
@@ -851,7 +851,7 @@ internal sealed partial class ColumnMapper
         {
             {
                 "CIRCUIT_SUM_EHS",
-                Localizer.vc(StringTable.ra(-1999559385), null)
+                Localizer.Translate(StringTable.ra(-1999559385), null)
             }
         };
         foreach (string current in dictionary.Keys)
@@ -872,7 +872,7 @@ internal sealed partial class ColumnMapper
         {
             {
                 "icoKostnad",
-                Localizer.vc("=ELECKPEDiagramText", null)
+                Localizer.Translate("=ELECKPEDiagramText", null)
             }
         };
         foreach (string current in dictionary.Keys)
@@ -920,39 +920,39 @@ internal sealed partial class ColumnMapper
         {
             {
                 "ELECTER_MODULE",
-                Localizer.vc("=ElectricPowerText", null)
+                Localizer.Translate("=ElectricPowerText", null)
             },
             {
                 "MODULE_HEIGHT",
-                Localizer.vc("=HeightText", null)
+                Localizer.Translate("=HeightText", null)
             },
             {
                 "MODULE_WIDTH",
-                Localizer.vc("=WidthText", null)
+                Localizer.Translate("=WidthText", null)
             },
             {
                 "HEX_WIDTH_OD",
-                Localizer.vc("=WidthOutText", null)
+                Localizer.Translate("=WidthOutText", null)
             },
             {
                 "HEX_HEIGHT",
-                Localizer.vc("=PreassureLossText", null)
+                Localizer.Translate("=PreassureLossText", null)
             },
             {
                 "HEX_LOSS",
-                Localizer.vc("icoPACmodule", null)
+                Localizer.Translate("icoPACmodule", null)
             },
             {
                 "MODULE_LOSS",
-                Localizer.vc("ID_Article_Nr", null)
+                Localizer.Translate("ID_Article_Nr", null)
             },
             {
                 "ELEC_SUM_ESS",
-                Localizer.vc("=ElectricalEssentialSumText", null)
+                Localizer.Translate("=ElectricalEssentialSumText", null)
             },
             {
                 "COM_ART",
-                Localizer.vc("=ComART", null)
+                Localizer.Translate("=ComART", null)
             }
         };
     }
@@ -963,19 +963,19 @@ internal sealed partial class ColumnMapper
         {
             {
                 "MODULE_WIDTH",
-                Localizer.vc("=WidthText", null)
+                Localizer.Translate("=WidthText", null)
             },
             {
                 "ELEC_SUM_ESS",
-                Localizer.vc("=ElectricalEssentialSumText", null)
+                Localizer.Translate("=ElectricalEssentialSumText", null)
             },
             {
                 "STR_SYSTEMS",
-                Localizer.vc("=PreassureLossECModuleText", null)
+                Localizer.Translate("=PreassureLossECModuleText", null)
             },
             {
                 "ID_CLIMA_SYSTEM",
-                Localizer.vc("=PreassureLossCoolingModuleText", null)
+                Localizer.Translate("=PreassureLossCoolingModuleText", null)
             }
         };
     }
@@ -986,27 +986,27 @@ internal sealed partial class ColumnMapper
         {
             {
                 "ELECTER_MODULE",
-                Localizer.vc("=ElectricPowerText", null)
+                Localizer.Translate("=ElectricPowerText", null)
             },
             {
                 "HEX_LOSS",
-                Localizer.vc("icoPACmodule", null)
+                Localizer.Translate("icoPACmodule", null)
             },
             {
                 "ELEC_SUM_ESS",
-                Localizer.vc("=ElectricalEssentialSumText", null)
+                Localizer.Translate("=ElectricalEssentialSumText", null)
             },
             {
                 "HID_MEAS",
-                Localizer.vc("=HotWaterHeadlossesMeasuredSectionText", null)
+                Localizer.Translate("=HotWaterHeadlossesMeasuredSectionText", null)
             },
             {
                 "MEL_MEAS",
-                Localizer.vc("=ColdWaterHeadlossesMeasuredSectionText", null)
+                Localizer.Translate("=ColdWaterHeadlossesMeasuredSectionText", null)
             },
             {
                 "COM_MEAS",
-                Localizer.vc("=CombinedHeadlossesMeasuredSectionText", null)
+                Localizer.Translate("=CombinedHeadlossesMeasuredSectionText", null)
             }
         };
     }
@@ -1017,19 +1017,19 @@ internal sealed partial class ColumnMapper
         {
             {
                 "MODULE_WIDTH",
-                Localizer.vc(StringTable.ra(-1999559472), null)
+                Localizer.Translate(StringTable.ra(-1999559472), null)
             },
             {
                 "HEX_LOSS",
-                Localizer.vc("icoPACmodule", null)
+                Localizer.Translate("icoPACmodule", null)
             },
             {
                 "MODULE_HEAT",
-                Localizer.vc("=PreassureLossDiagramText", null)
+                Localizer.Translate("=PreassureLossDiagramText", null)
             },
             {
                 "HEX_WIDTH_ID",
-                Localizer.vc("=PreassureLossComModuleText", null)
+                Localizer.Translate("=PreassureLossComModuleText", null)
             }
         };
     }
@@ -1040,7 +1040,7 @@ internal sealed partial class ColumnMapper
         {
             {
                 "CIRCUIT_SUM_EHS",
-                Localizer.vc("=WidthOutText", null)
+                Localizer.Translate("=WidthOutText", null)
             }
         };
     }
@@ -1093,71 +1093,71 @@ internal sealed partial class ColumnMapper
         {
             {
                 "ELECTER_MODULE",
-                Localizer.vc("=ElectricPowerText", null)
+                Localizer.Translate("=ElectricPowerText", null)
             },
             {
                 "MODULE_HEIGHT",
-                Localizer.vc("=HeightText", null)
+                Localizer.Translate("=HeightText", null)
             },
             {
                 "MODULE_WIDTH",
-                Localizer.vc("=WidthText", null)
+                Localizer.Translate("=WidthText", null)
             },
             {
                 "MODULE_HEAT",
-                Localizer.vc("=WAIW", null)
+                Localizer.Translate("=WAIW", null)
             },
             {
                 "HEX_WIDTH_ID",
-                Localizer.vc("=WAIWID", null)
+                Localizer.Translate("=WAIWID", null)
             },
             {
                 "HEX_WIDTH_OD",
-                Localizer.vc("=WidthOutText", null)
+                Localizer.Translate("=WidthOutText", null)
             },
             {
                 "CIRCUIT_SUM_EHS",
-                Localizer.vc("=WidthOutText", null)
+                Localizer.Translate("=WidthOutText", null)
             },
             {
                 "HEX_HEIGHT",
-                Localizer.vc("=PreassureLossText", null)
+                Localizer.Translate("=PreassureLossText", null)
             },
             {
                 "HEX_LOSS",
-                Localizer.vc(StringTable.ra(-1999559535), null)
+                Localizer.Translate(StringTable.ra(-1999559535), null)
             },
             {
                 "MODULE_LOSS",
-                Localizer.vc("ID_Article_Nr", null)
+                Localizer.Translate("ID_Article_Nr", null)
             },
             {
                 "ELEC_SUM_ESS",
-                Localizer.vc("=ElectricalEssentialSumText", null)
+                Localizer.Translate("=ElectricalEssentialSumText", null)
             },
             {
                 "icoKostnad",
-                Localizer.vc("=ELECKPEDiagramText", null)
+                Localizer.Translate("=ELECKPEDiagramText", null)
             },
             {
                 "STR_SYSTEMS",
-                Localizer.vc("=PreassureLossECModuleText", null)
+                Localizer.Translate("=PreassureLossECModuleText", null)
             },
             {
                 "ID_CLIMA_SYSTEM",
-                Localizer.vc("=PreassureLossCoolingModuleText", null)
+                Localizer.Translate("=PreassureLossCoolingModuleText", null)
             },
             {
                 "HID_MEAS",
-                Localizer.vc("=HotWaterHeadlossesMeasuredSectionText", null)
+                Localizer.Translate("=HotWaterHeadlossesMeasuredSectionText", null)
             },
             {
                 "MEL_MEAS",
-                Localizer.vc("=ColdWaterHeadlossesMeasuredSectionText", null)
+                Localizer.Translate("=ColdWaterHeadlossesMeasuredSectionText", null)
             },
             {
                 "COM_MEAS",
-                Localizer.vc("=CombinedHeadlossesMeasuredSectionText", null)
+                Localizer.Translate("=CombinedHeadlossesMeasuredSectionText", null)
             }
         };
         // Only the keys of this dictionary are passed on to the column removal.

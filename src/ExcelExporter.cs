@@ -149,7 +149,7 @@ internal sealed class ExcelExporter
         hSSFSheet.ForceFormulaRecalculation = true;
         // SaveWorkbook returns true on failure, so the user is asked about opening the file only
         // after a successful save and only when askToOpen is set.
-        if (!SaveWorkbook(wb, filePath) & askToOpen && MessageBox.Show(Localizer.vc(StringTable.ra(-1999541915), null), Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+        if (!SaveWorkbook(wb, filePath) & askToOpen && MessageBox.Show(Localizer.Translate(StringTable.ra(-1999541915), null), Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
         {
             Process.Start(filePath);
         }
@@ -202,7 +202,7 @@ internal sealed class ExcelExporter
 
         WorkbookHelper.bph(wb);
         if (!SaveWorkbook(wb, savePath) & askToOpen &&
-            MessageBox.Show(Localizer.vc(StringTable.ra(-1999541915), null), Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question) ==
+            MessageBox.Show(Localizer.Translate(StringTable.ra(-1999541915), null), Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question) ==
             DialogResult.Yes)
         {
             Process.Start(savePath);
@@ -401,7 +401,7 @@ internal sealed class ExcelExporter
             saveDialog = new SaveFileDialog();
         }
 
-        saveDialog.Filter        = StringTable.ra(-1999542032) + Localizer.vc(StringTable.ra(-1999542143), null) + StringTable.ra(-1999542127);
+        saveDialog.Filter        = StringTable.ra(-1999542032) + Localizer.Translate(StringTable.ra(-1999542143), null) + StringTable.ra(-1999542127);
         saveDialog.AddExtension  = false;
         saveDialog.DefaultExt    = StringTable.ra(-1999557140);
         // A control with text takes priority for the file name. The folder taken from filepath is
@@ -443,7 +443,7 @@ internal sealed class ExcelExporter
         }
 
         openDialog.Multiselect        = false;
-        openDialog.Filter             = StringTable.ra(-1999542032) + Localizer.vc(StringTable.ra(-1999542143), null) + StringTable.ra(-1999542127);
+        openDialog.Filter             = StringTable.ra(-1999542032) + Localizer.Translate(StringTable.ra(-1999542143), null) + StringTable.ra(-1999542127);
         if (c != null && !IsNullOrEmpty(c.Text))
         {
             openDialog.InitialDirectory = System.IO.Path.GetDirectoryName(c.Text);

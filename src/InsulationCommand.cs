@@ -109,8 +109,8 @@ internal sealed partial class InsulationCommand {
 		List<ElementId> elementIds = candidates.Where(HasRequiredParameter).ToList();
 
 		if (elementIds is null || elementIds.Count == 0) {
-			if (all) TaskDialog.Show(StringTable.Get(-1999504158), Localizer.GetString(StringTable.Get(-1999504152), null));
-			else TaskDialog.Show(StringTable.Get(-1999504158), Localizer.GetString(StringTable.Get(-1999504222), null));
+			if (all) TaskDialog.Show(StringTable.Get(-1999504158), Localizer.Translate(StringTable.Get(-1999504152), null));
+			else TaskDialog.Show(StringTable.Get(-1999504158), Localizer.Translate(StringTable.Get(-1999504222), null));
 			return;
 		}
 
@@ -294,14 +294,14 @@ internal sealed partial class InsulationCommand {
 
 	internal static Dictionary<string, string> GetColumnTitles() {
 		return new Dictionary<string, string> {
-			{ StringTable.Get(-1999506537), Localizer.GetString(StringTable.Get(-1999503446), null) },
-			{ StringTable.Get(-1999506532), Localizer.GetString(StringTable.Get(-1999530131), null) },
-			{ StringTable.Get(-1999506510), Localizer.GetString(StringTable.Get(-1999503432), null) + StringTable.Get(-1999503532) + Localizer.GetString(StringTable.Get(-1999523046), null) + StringTable.Get(-1999503518) },
-			{ StringTable.Get(-1999506523), Localizer.GetString(StringTable.Get(-1999503510), null) + StringTable.Get(-1999503532) + Localizer.GetString(StringTable.Get(-1999523046), null) + StringTable.Get(-1999503518) },
-			{ StringTable.Get(-1999506553), Localizer.GetString(StringTable.Get(-1999503490), null) + StringTable.Get(-1999503532) + Localizer.GetString(StringTable.Get(-1999503607), null) + StringTable.Get(-1999503518) },
-			{ StringTable.Get(-1999532346), Localizer.GetString(StringTable.Get(-1999503592), null) + StringTable.Get(-1999503532) + Localizer.GetString(StringTable.Get(-1999503575), null) + StringTable.Get(-1999503518) },
-			{ StringTable.Get(-1999506545), Localizer.GetString(StringTable.Get(-1999503557), null) },
-			{ StringTable.Get(-1999503666), Localizer.GetString(StringTable.Get(-1999503657), null) }
+			{ StringTable.Get(-1999506537), Localizer.Translate(StringTable.Get(-1999503446), null) },
+			{ StringTable.Get(-1999506532), Localizer.Translate(StringTable.Get(-1999530131), null) },
+			{ StringTable.Get(-1999506510), Localizer.Translate(StringTable.Get(-1999503432), null) + StringTable.Get(-1999503532) + Localizer.Translate(StringTable.Get(-1999523046), null) + StringTable.Get(-1999503518) },
+			{ StringTable.Get(-1999506523), Localizer.Translate(StringTable.Get(-1999503510), null) + StringTable.Get(-1999503532) + Localizer.Translate(StringTable.Get(-1999523046), null) + StringTable.Get(-1999503518) },
+			{ StringTable.Get(-1999506553), Localizer.Translate(StringTable.Get(-1999503490), null) + StringTable.Get(-1999503532) + Localizer.Translate(StringTable.Get(-1999503607), null) + StringTable.Get(-1999503518) },
+			{ StringTable.Get(-1999532346), Localizer.Translate(StringTable.Get(-1999503592), null) + StringTable.Get(-1999503532) + Localizer.Translate(StringTable.Get(-1999503575), null) + StringTable.Get(-1999503518) },
+			{ StringTable.Get(-1999506545), Localizer.Translate(StringTable.Get(-1999503557), null) },
+			{ StringTable.Get(-1999503666), Localizer.Translate(StringTable.Get(-1999503657), null) }
 		};
 	}
 
@@ -615,8 +615,8 @@ internal sealed partial class InsulationCommand {
 		// name, then the first group. The choice is saved.
 		if (string.IsNullOrEmpty(AppState.GetGroupName())) {
 			List<string> list = ConfigurationList.GetGroupNames(AppState.GetRegion());
-			if (list.Contains(Localizer.DefaultGroup)) {
-				AppState.SetGroupName(Localizer.DefaultGroup);
+			if (list.Contains(Localizer.Language)) {
+				AppState.SetGroupName(Localizer.Language);
 			} else if (list.Contains(StringTable.Get(-1999506439))) {
 				AppState.SetGroupName(StringTable.Get(-1999506439));
 			} else if (list.Count > 0) {
@@ -747,12 +747,12 @@ internal sealed partial class InsulationCommand {
 		if (m_Document == null) {
 			m_Document = r_Document;
 		}
-		string tip = Localizer.GetString(StringTable.Get(-1999504969), null);
+		string tip = Localizer.Translate(StringTable.Get(-1999504969), null);
 		int numOfRows = rows.Length;
-		string hint = Localizer.GetString(StringTable.Get(-1999505082), null)
+		string hint = Localizer.Translate(StringTable.Get(-1999505082), null)
 			.Replace(StringTable.Get(-1999505056), numOfRows.ToString());
 
-		using (ProgressDialog rai = new ProgressDialog(Localizer.GetString(StringTable.Get(-1999505042), null), hint, numOfRows, form)) {
+		using (ProgressDialog rai = new ProgressDialog(Localizer.Translate(StringTable.Get(-1999505042), null), hint, numOfRows, form)) {
 			using (Transaction t = new Transaction(m_Document, StringTable.Get(-1999526214))) {
 				try {
 					t.Start();
@@ -766,7 +766,7 @@ internal sealed partial class InsulationCommand {
 
 						// Rows whose product code begins with the localized placeholder are left
 						// without insulation.
-						if (productCode.StartsWith(Localizer.GetString(StringTable.Get(-1999524452), null))) continue;
+						if (productCode.StartsWith(Localizer.Translate(StringTable.Get(-1999524452), null))) continue;
 
 						var productStatus = dataRow[StringTable.Get(-1999505131)].ToString();
 						// Rows already marked with the status tip are only reapplied when
@@ -774,7 +774,7 @@ internal sealed partial class InsulationCommand {
 						var addingAllowed = !productStatus.StartsWith(tip) || allowResetType;
 						if (!addingAllowed) continue;
 
-						var thickness = dataRow[StringTable.Get(-1999505853)].ToString().Replace(Localizer.GetString(StringTable.Get(-1999523046), null), string.Empty).Trim();
+						var thickness = dataRow[StringTable.Get(-1999505853)].ToString().Replace(Localizer.Translate(StringTable.Get(-1999523046), null), string.Empty).Trim();
 						var id = new ElementId(int.Parse(pointId));
 
 						Element insulation = null;
@@ -934,7 +934,7 @@ internal sealed partial class InsulationCommand {
 			productType = InsulationHelper.DuplicatePipeInsulationType(m_Document, pipeInsulationType, productCode, t);
 			// A pipe code can carry a size suffix. Only the part before the localized marker is
 			// used to look up the product, while the full code stays the type name.
-			int num = productCode.IndexOf(Localizer.GetString(StringTable.Get(-1999527519), null) + StringTable.Get(-1999529001));
+			int num = productCode.IndexOf(Localizer.Translate(StringTable.Get(-1999527519), null) + StringTable.Get(-1999529001));
 			var text = num > 0 ? productCode.Substring(0, num).Trim() : productCode;
 			SetProductProperties(productType, text);
 			var materialText = AppState.GetRegionModel().GetPipeProducts()[text].MaterialName;

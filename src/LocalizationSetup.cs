@@ -9,7 +9,7 @@ internal static class LocalizationSetup
 {
 	internal static void SetCulture(string language)
 	{
-		Localizer.vb = language;
+		Localizer.Language = language;
 		string name = language.Split('_')[0];
 		ResourceText.SetCulture(CultureInfo.GetCultures(CultureTypes.NeutralCultures).FirstOrDefault(c => c.EnglishName == name) ?? CultureInfo.InvariantCulture);
 	}

@@ -3,7 +3,7 @@ using System.Resources;
 
 /// <summary>
 /// Translates the add-in's texts into the host's language through the ResourceText tables; a
-/// text with no entry stays as it is. GetString, Translate and vc are one function.
+/// text with no entry stays as it is.
 /// </summary>
 internal static class Localizer
 {
@@ -11,21 +11,14 @@ internal static class Localizer
 	/// The host's language, set by LocalizationSetup: the language of the templates and the
 	/// preferred group of descriptions.
 	/// </summary>
-	internal static string vb = string.Empty;
+	internal static string Language = string.Empty;
 
 	/// <summary>
 	/// Language part of the help file name, set by LocalizationSetup.PrepareHelp.
 	/// </summary>
 	internal static string prefer_local_lang = string.Empty;
 
-	internal static readonly CurrentLanguage uz = new CurrentLanguage();
-
-	internal static string DefaultGroup
-	{
-		get { return vb; }
-	}
-
-	internal static string Translate(string key, string group)
+	internal static string Translate(string key, string group = null)
 	{
 		if (string.IsNullOrEmpty(key))
 		{
@@ -34,14 +27,10 @@ internal static class Localizer
 		return ResourceText.ResourceManager().GetString(key, ResourceText.GetCulture()) ?? key;
 	}
 
-	internal static string GetString(string key, string group) { return Translate(key, group); }
-
-	internal static string vc(string key, string group = null) { return Translate(key, group); }
-
 	/// <summary>
 	/// The key whose translation is the given text, or the text itself.
 	/// </summary>
-	internal static string vd(string text)
+	internal static string FindKey(string text)
 	{
 		ResourceSet set = ResourceText.ResourceManager().GetResourceSet(ResourceText.GetCulture() ?? System.Globalization.CultureInfo.CurrentUICulture, true, true);
 		foreach (DictionaryEntry entry in set)
@@ -52,10 +41,5 @@ internal static class Localizer
 			}
 		}
 		return text;
-	}
-
-	internal sealed class CurrentLanguage
-	{
-		internal string jm() { return vb; }
 	}
 }

@@ -57,25 +57,25 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
             System.Drawing.Image iconImage = System.Drawing.Image.FromFile(iconPath);
             this.Icon = System.Drawing.Icon.FromHandle(((System.Drawing.Bitmap)iconImage).GetHicon());
         }
-        this.productErrorPrefix = Localizer.vc(StringTable.ra(-1999524452), null) + StringTable.ra(-1999520422);
-        this.statusErrorPrefix = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
-        this.configLabel.Text = Localizer.vc(this.configLabel.Text, null);
-        this.regionLabel.Text = Localizer.vc(this.regionLabel.Text, null);
-        this.productLabel.Text = Localizer.vc(StringTable.ra(-1999527611), null);
-        this.selectAllCheckBox.Text = Localizer.vc(StringTable.ra(-1999527879), null);
-        this.toolTip.SetToolTip(this.selectAllCheckBox, Localizer.vc(StringTable.ra(-1999527879), null));
-        this.cancelButton.Text = Localizer.vc(StringTable.ra(-1999527811), null);
-        this.applyButton.Text = Localizer.vc(StringTable.ra(-1999527902), null);
-        this.Text = Localizer.vc(StringTable.ra(-1999527773), null);
-        this.toolTip.SetToolTip(this.editConfigButton, Localizer.vc(StringTable.ra(-1999527014), null));
-        this.regionTreeBox.NullValue = Localizer.vc(StringTable.ra(-1999527562), null);
-        this.calcMethodLabel.Text = Localizer.vc(StringTable.ra(-1999531236), null);
-        this.toolTip.SetToolTip(this.editCalcMethodButton, Localizer.vc(StringTable.ra(-1999508681), null));
-        this.toolTip.SetToolTip(this.reloadButton, Localizer.vc(StringTable.ra(-1999511366), null));
-        this.toolTip.SetToolTip(this.autoFixButton, Localizer.vc(StringTable.ra(-1999511460), null));
-        this.toolTip.SetToolTip(this.manualFixButton, Localizer.vc(StringTable.ra(-1999511540), null));
-        this.toolTip.SetToolTip(this.hiddenButton, Localizer.vc(StringTable.ra(-1999510578), null));
-        this.toolTip.SetToolTip(this.filterErrorsButton, Localizer.vc(StringTable.ra(-1999510655), null));
+        this.productErrorPrefix = Localizer.Translate(StringTable.ra(-1999524452), null) + StringTable.ra(-1999520422);
+        this.statusErrorPrefix = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
+        this.configLabel.Text = Localizer.Translate(this.configLabel.Text, null);
+        this.regionLabel.Text = Localizer.Translate(this.regionLabel.Text, null);
+        this.productLabel.Text = Localizer.Translate(StringTable.ra(-1999527611), null);
+        this.selectAllCheckBox.Text = Localizer.Translate(StringTable.ra(-1999527879), null);
+        this.toolTip.SetToolTip(this.selectAllCheckBox, Localizer.Translate(StringTable.ra(-1999527879), null));
+        this.cancelButton.Text = Localizer.Translate(StringTable.ra(-1999527811), null);
+        this.applyButton.Text = Localizer.Translate(StringTable.ra(-1999527902), null);
+        this.Text = Localizer.Translate(StringTable.ra(-1999527773), null);
+        this.toolTip.SetToolTip(this.editConfigButton, Localizer.Translate(StringTable.ra(-1999527014), null));
+        this.regionTreeBox.NullValue = Localizer.Translate(StringTable.ra(-1999527562), null);
+        this.calcMethodLabel.Text = Localizer.Translate(StringTable.ra(-1999531236), null);
+        this.toolTip.SetToolTip(this.editCalcMethodButton, Localizer.Translate(StringTable.ra(-1999508681), null));
+        this.toolTip.SetToolTip(this.reloadButton, Localizer.Translate(StringTable.ra(-1999511366), null));
+        this.toolTip.SetToolTip(this.autoFixButton, Localizer.Translate(StringTable.ra(-1999511460), null));
+        this.toolTip.SetToolTip(this.manualFixButton, Localizer.Translate(StringTable.ra(-1999511540), null));
+        this.toolTip.SetToolTip(this.hiddenButton, Localizer.Translate(StringTable.ra(-1999510578), null));
+        this.toolTip.SetToolTip(this.filterErrorsButton, Localizer.Translate(StringTable.ra(-1999510655), null));
         this.dataGridView.DataBindingComplete += new System.Windows.Forms.DataGridViewBindingCompleteEventHandler(this.OnDataBindingComplete);
         this.productComboBox.SelectedIndexChanged += new System.EventHandler(this.OnProductSelected);
         this.productComboBox.afn(new CellComboBox.DropDownHandler(this.OnProductItemHover));
@@ -188,8 +188,8 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     private string GetProductToolTip(object item) {
         string text = item.ToString();
         // The fixed second item has no product data, so its tip names the current configuration.
-        if (text.StartsWith(Localizer.vc(StringTable.ra(-1999527690), null))) {
-            return string.Format(Localizer.vc(StringTable.ra(-1999527276), null), this.configComboBox.SelectedItem);
+        if (text.StartsWith(Localizer.Translate(StringTable.ra(-1999527690), null))) {
+            return string.Format(Localizer.Translate(StringTable.ra(-1999527276), null), this.configComboBox.SelectedItem);
         }
         return AppState.GetRegionModel().BuildProductsText(text, System.Drawing.Graphics.FromHwnd(base.Handle));
     }
@@ -217,11 +217,11 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
             return material.GenerateCalcGUI(System.Drawing.Graphics.FromHwnd(base.Handle));
         }
         string text = item.ToString();
-        if (text.StartsWith(Localizer.vc(StringTable.ra(-1999527690), null))) {
-            return Localizer.vc(StringTable.ra(-1999508784), null);
+        if (text.StartsWith(Localizer.Translate(StringTable.ra(-1999527690), null))) {
+            return Localizer.Translate(StringTable.ra(-1999508784), null);
         }
         if (text.StartsWith(StringTable.ra(-1999508846))) {
-            return Localizer.vc(StringTable.ra(-1999508837), null);
+            return Localizer.Translate(StringTable.ra(-1999508837), null);
         }
         return null;
     }
@@ -302,7 +302,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                                 bool isSelected = !(sizeRow[StringTable.ra(-1999510619)] is System.DBNull) && System.Convert.ToBoolean(sizeRow[StringTable.ra(-1999510619)]);
                                 string size = sizeRow[StringTable.ra(-1999505853)].ToString();
                                 string product = sizeRow[StringTable.ra(-1999507344)].ToString();
-                                if (string.IsNullOrEmpty(product) || product.StartsWith(Localizer.vc(StringTable.ra(-1999524452), null))) {
+                                if (string.IsNullOrEmpty(product) || product.StartsWith(Localizer.Translate(StringTable.ra(-1999524452), null))) {
                                     e.CellStyle.ForeColor = this.dataGridView.DefaultCellStyle.ForeColor;
                                     e.CellStyle.Font = this.dataGridView.DefaultCellStyle.Font;
                                     return;
@@ -354,7 +354,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                 // With two or more messages the tooltip numbers them; with one it shows the
                 // message after the prefix.
                 if (list.Count > 1) {
-                    string text = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999510762);
+                    string text = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999510762);
                     for (int i = 0; i < list.Count; i++) {
                         text = text + (i + 1).ToString() + StringTable.ra(-1999534442) + list[i] + StringTable.ra(-1999520103);
                     }
@@ -362,7 +362,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                     return;
                 }
                 if (list.Count == 1) {
-                    string text2 = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999510762);
+                    string text2 = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999510762);
                     text2 += list[0];
                     e.ToolTipText = AppState.GetRegionModel().MeasureText(text2, System.Drawing.Graphics.FromHwnd(base.Handle));
                     return;
@@ -390,7 +390,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                             return;
                         }
                         if (num == 1) {
-                            string str2 = Localizer.vc(StringTable.ra(-1999510756), null);
+                            string str2 = Localizer.Translate(StringTable.ra(-1999510756), null);
                             e.ToolTipText = AppState.GetRegionModel().MeasureText(str2, System.Drawing.Graphics.FromHwnd(base.Handle));
                             return;
                         }
@@ -401,7 +401,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                             System.Data.DataRow dataRow3 = ((System.Data.DataRowView)this.dataGridView.Rows[e.RowIndex].DataBoundItem).Row;
                             string[] array = this.GetErrorFields(dataRow3);
                             if (array != null && System.Linq.Enumerable.Contains<string>(array, dataGridViewColumn.DataPropertyName)) {
-                                string str3 = Localizer.vc(StringTable.ra(-1999510827), null);
+                                string str3 = Localizer.Translate(StringTable.ra(-1999510827), null);
                                 e.ToolTipText = AppState.GetRegionModel().MeasureText(str3, System.Drawing.Graphics.FromHwnd(base.Handle));
                             }
                         }
@@ -429,7 +429,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
             return 0;
         }
         string product = row[StringTable.ra(-1999507344)].ToString();
-        if (string.IsNullOrEmpty(product) || product.StartsWith(Localizer.vc(StringTable.ra(-1999524452), null))) {
+        if (string.IsNullOrEmpty(product) || product.StartsWith(Localizer.Translate(StringTable.ra(-1999524452), null))) {
             return 0;
         }
         string size = row[StringTable.ra(-1999505853)].ToString();
@@ -452,7 +452,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     private void OnCellValidating(object sender, System.Windows.Forms.DataGridViewCellValidatingEventArgs e) {
         string propertyName = this.dataGridView.Columns[e.ColumnIndex].DataPropertyName;
         if (propertyName.Equals(StringTable.ra(-1999528712))) {
-            string text = e.FormattedValue.ToString().Trim().Replace(Localizer.vc(StringTable.ra(-1999523046), null), string.Empty).Trim();
+            string text = e.FormattedValue.ToString().Trim().Replace(Localizer.Translate(StringTable.ra(-1999523046), null), string.Empty).Trim();
             // Thickness and diameter accept only an integer or the special token once the unit
             // text is removed. Cancelling keeps the user in the cell until the value is valid.
             if (!text.Equals(StringTable.ra(-1999531488)) && !this.IsInteger(text)) {
@@ -460,7 +460,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
             }
         }
         if (propertyName.Equals(StringTable.ra(-1999528722))) {
-            string text2 = e.FormattedValue.ToString().Trim().Replace(Localizer.vc(StringTable.ra(-1999523046), null), string.Empty).Trim();
+            string text2 = e.FormattedValue.ToString().Trim().Replace(Localizer.Translate(StringTable.ra(-1999523046), null), string.Empty).Trim();
             if (!text2.Equals(StringTable.ra(-1999531488)) && !this.IsInteger(text2)) {
                 e.Cancel = true;
             }
@@ -641,7 +641,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
             return;
         }
         string unitSuffix = RegionModel.ExtractUnitPrefix(row[StringTable.ra(-1999531517)].ToString());
-        string text = value.Trim().Replace(Localizer.vc(StringTable.ra(-1999523046), null), string.Empty).Trim();
+        string text = value.Trim().Replace(Localizer.Translate(StringTable.ra(-1999523046), null), string.Empty).Trim();
         // A special placeholder token is accepted only for thickness; diameter must be an integer.
         // An invalid value restores the text saved in OnCellBeginEdit and marks the flags against
         // it.
@@ -749,9 +749,9 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         this.filterErrorsButton.Enabled = true;
     }
     private void OnFormLoad(object sender, System.EventArgs e) {
-        string message = Localizer.vc(StringTable.ra(-1999511026), null);
+        string message = Localizer.Translate(StringTable.ra(-1999511026), null);
         message = message.Replace(StringTable.ra(-1999505056), 1.ToString());
-        ProgressDialog progress = new ProgressDialog(Localizer.vc(StringTable.ra(-1999510994), null), message, 1, null);
+        ProgressDialog progress = new ProgressDialog(Localizer.Translate(StringTable.ra(-1999510994), null), message, 1, null);
         try {
             this.LoadData(progress);
         } finally {
@@ -873,7 +873,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         foreach (System.Data.DataRow dataRow in dataTable.Rows) {
             // Only the top level is localized, so FilterByRegion must turn that level back before
             // filtering.
-            string level1 = Localizer.vc(dataRow[0] as string, null);
+            string level1 = Localizer.Translate(dataRow[0] as string, null);
             string level2 = level1 + separator + dataRow[1]?.ToString();
             string level3 = level2 + separator + dataRow[2]?.ToString();
             string level4 = level3 + separator + dataRow[3]?.ToString();
@@ -946,10 +946,10 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     }
     private void FillProductComboBox() {
         string regionPath = this.GetSelectedRegionPath();
-        string item = Localizer.vc(StringTable.ra(-1999527637), null);
+        string item = Localizer.Translate(StringTable.ra(-1999527637), null);
         this.productComboBox.Items.Clear();
-        this.productComboBox.Items.Add(Localizer.vc(StringTable.ra(-1999527637), null));
-        this.productComboBox.Items.Add(Localizer.vc(StringTable.ra(-1999527690), null));
+        this.productComboBox.Items.Add(Localizer.Translate(StringTable.ra(-1999527637), null));
+        this.productComboBox.Items.Add(Localizer.Translate(StringTable.ra(-1999527690), null));
         if (!regionPath.StartsWith(StringTable.ra(-1999528805))) {
             System.Collections.Generic.List<string> list = AppState.GetRegionModel().GetProductNames(regionPath, MelteTia.Data.Product.Shape.Unknown);
             this.productComboBox.Items.AddRange(list.ToArray());
@@ -994,7 +994,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         string[] array2 = null;
         // Only the first level is turned back from its localized text into the stored key;
         // BuildRegionTree localized only that level.
-        string regionKey = Localizer.vd(array[0]);
+        string regionKey = Localizer.FindKey(array[0]);
         if (array.Length == 1) {
             filterExpression = string.Format(StringTable.ra(-1999507980), regionKey);
             array2 = new string[] {
@@ -1153,7 +1153,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
             // Auto-fix needs at least one configured rule; with none the user is told and the rows
             // stay as they are.
             if (manager.Configuration.AutoFixRules.Count == 0) {
-                System.Windows.Forms.MessageBox.Show(Localizer.vc(StringTable.ra(-1999508396), null), StringTable.ra(-1999528940), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                System.Windows.Forms.MessageBox.Show(Localizer.Translate(StringTable.ra(-1999508396), null), StringTable.ra(-1999528940), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                 return;
             }
         }
@@ -1178,7 +1178,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         this.bindingSource.RaiseListChangedEvents = true;
         this.dataGridView.Refresh();
         if (autoFix) {
-            System.Windows.Forms.MessageBox.Show(string.Format(Localizer.vc(StringTable.ra(-1999508356), null) + StringTable.ra(-1999508446) + Localizer.vc(StringTable.ra(-1999508440), null) + StringTable.ra(-1999523322), num), StringTable.ra(-1999528940), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+            System.Windows.Forms.MessageBox.Show(string.Format(Localizer.Translate(StringTable.ra(-1999508356), null) + StringTable.ra(-1999508446) + Localizer.Translate(StringTable.ra(-1999508440), null) + StringTable.ra(-1999523322), num), StringTable.ra(-1999528940), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
         }
     }
     private void ApplyProductToRow(System.Data.DataRow row) {
@@ -1188,7 +1188,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         // The baseline size is taken from the size just computed, but only when the product is not
         // an error. An error row keeps its old baseline, so the size check compares against the
         // last good size.
-        if (!row[StringTable.ra(-1999507344)].ToString().StartsWith(Localizer.vc(StringTable.ra(-1999524452), null))) {
+        if (!row[StringTable.ra(-1999507344)].ToString().StartsWith(Localizer.Translate(StringTable.ra(-1999524452), null))) {
             row[StringTable.ra(-1999510694)] = row[StringTable.ra(-1999505853)];
         }
         this.UpdateStatusText(row);
@@ -1205,17 +1205,17 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         }
         System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
         if (MainForm.GetSizeCheckState(row) == -1) {
-            list.Add(Localizer.vc(StringTable.ra(-1999507512), null));
+            list.Add(Localizer.Translate(StringTable.ra(-1999507512), null));
         }
         // Field errors count toward the status only outside the GUI region mode. In that mode they
         // still show as red strikeout cells but do not block apply.
         if (!isGuiMode && this.GetErrorFields(row) != null) {
-            list.Add(Localizer.vc(StringTable.ra(-1999507486), null));
+            list.Add(Localizer.Translate(StringTable.ra(-1999507486), null));
         }
         if (list.Count > 0) {
             // The status starts with the same localized prefix that HasStatusErrors, CommitRows
             // and the error filter test with StartsWith. Changing this prefix breaks all three.
-            row[StringTable.ra(-1999505131)] = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422) + string.Join(StringTable.ra(-1999507462), list);
+            row[StringTable.ra(-1999505131)] = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422) + string.Join(StringTable.ra(-1999507462), list);
             return;
         }
         row[StringTable.ra(-1999505131)] = string.Empty;
@@ -1253,7 +1253,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         bool flag2 = MainForm.HasStatusErrors(array);
         bool flag3 = false;
         if (flag2) {
-            System.Windows.Forms.DialogResult dialogResult = System.Windows.Forms.MessageBox.Show(Localizer.vc(StringTable.ra(-1999507609), null) + StringTable.ra(-1999507588) + Localizer.vc(StringTable.ra(-1999507707), null), string.Empty, System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Exclamation);
+            System.Windows.Forms.DialogResult dialogResult = System.Windows.Forms.MessageBox.Show(Localizer.Translate(StringTable.ra(-1999507609), null) + StringTable.ra(-1999507588) + Localizer.Translate(StringTable.ra(-1999507707), null), string.Empty, System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Exclamation);
             if (dialogResult == System.Windows.Forms.DialogResult.Cancel) {
                 // Returning with DialogResult.None keeps the form open, so Cancel on this prompt
                 // aborts the whole apply with nothing written.
@@ -1265,17 +1265,17 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
             flag3 = (dialogResult == System.Windows.Forms.DialogResult.No);
         }
         if (flag & flag2 && !flag3) {
-            System.Windows.Forms.MessageBox.Show(Localizer.vc(StringTable.ra(-1999507683), null), string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+            System.Windows.Forms.MessageBox.Show(Localizer.Translate(StringTable.ra(-1999507683), null), string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
         } else {
             if (flag & flag2 & flag3) {
-                System.Windows.Forms.MessageBox.Show(Localizer.vc(StringTable.ra(-1999531037), null) + StringTable.ra(-1999507588) + Localizer.vc(StringTable.ra(-1999507760), null), string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                System.Windows.Forms.MessageBox.Show(Localizer.Translate(StringTable.ra(-1999531037), null) + StringTable.ra(-1999507588) + Localizer.Translate(StringTable.ra(-1999507760), null), string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
             } else if (flag2 & flag3) {
-                System.Windows.Forms.MessageBox.Show(Localizer.vc(StringTable.ra(-1999507760), null), string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                System.Windows.Forms.MessageBox.Show(Localizer.Translate(StringTable.ra(-1999507760), null), string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
             } else if (flag2) {
-                System.Windows.Forms.MessageBox.Show(Localizer.vc(StringTable.ra(-1999507725), null), string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                System.Windows.Forms.MessageBox.Show(Localizer.Translate(StringTable.ra(-1999507725), null), string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
             } else {
                 if (flag) {
-                    System.Windows.Forms.MessageBox.Show(Localizer.vc(StringTable.ra(-1999531037), null), string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                    System.Windows.Forms.MessageBox.Show(Localizer.Translate(StringTable.ra(-1999531037), null), string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                 }
             }
         }
@@ -1297,7 +1297,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         this.dataGridView.Refresh();
     }
     private static bool HasProductErrors(System.Data.DataRow[] rows) {
-        string value = Localizer.vc(StringTable.ra(-1999524452), null) + StringTable.ra(-1999520422);
+        string value = Localizer.Translate(StringTable.ra(-1999524452), null) + StringTable.ra(-1999520422);
         foreach (System.Data.DataRow dataRow in rows) {
             if (dataRow[StringTable.ra(-1999507344)].ToString().StartsWith(value)) {
                 return true;
@@ -1306,7 +1306,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         return false;
     }
     private static bool HasStatusErrors(System.Data.DataRow[] rows) {
-        string value = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
+        string value = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
         foreach (System.Data.DataRow dataRow in rows) {
             if (dataRow[StringTable.ra(-1999505131)].ToString().StartsWith(value)) {
                 return true;
@@ -1316,17 +1316,17 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     }
     private void CommitRows(System.Data.DataTable table, System.Data.DataRow[] rows, bool includeErrorRows, System.Windows.Forms.Form owner) {
         int num = rows.Length;
-        string message = Localizer.vc(StringTable.ra(-1999507796), null);
+        string message = Localizer.Translate(StringTable.ra(-1999507796), null);
         message = message.Replace(StringTable.ra(-1999505056), num.ToString());
-        ProgressDialog progress = new ProgressDialog(Localizer.vc(StringTable.ra(-1999507881), null), message, num, owner);
+        ProgressDialog progress = new ProgressDialog(Localizer.Translate(StringTable.ra(-1999507881), null), message, num, owner);
         try {
             foreach (System.Data.DataRow dataRow in rows) {
                 progress.ava();
-                if (!dataRow[StringTable.ra(-1999507344)].ToString().StartsWith(Localizer.vc(StringTable.ra(-1999524452), null))) {
+                if (!dataRow[StringTable.ra(-1999507344)].ToString().StartsWith(Localizer.Translate(StringTable.ra(-1999524452), null))) {
                     // Rows whose product starts with the error prefix are never committed. Rows
                     // whose status starts with the status prefix are committed only when the user
                     // chose to include them.
-                    if (!dataRow[StringTable.ra(-1999505131)].ToString().StartsWith(Localizer.vc(StringTable.ra(-1999504969), null)) || includeErrorRows) {
+                    if (!dataRow[StringTable.ra(-1999505131)].ToString().StartsWith(Localizer.Translate(StringTable.ra(-1999504969), null)) || includeErrorRows) {
                         string value = dataRow[StringTable.ra(-1999505137)].ToString();
                         string filterExpression = string.Format(StringTable.ra(-1999507816), value);
                         System.Data.DataRow[] array = this.GetMainTable().Select(filterExpression);
@@ -1379,16 +1379,16 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     private void OnProductInfoClick(object sender, System.EventArgs e) {
         string text = null;
         if (this.productComboBox.SelectedItem.ToString().StartsWith(StringTable.ra(-1999528805))) {
-            text = Localizer.vc(StringTable.ra(-1999527050), null);
+            text = Localizer.Translate(StringTable.ra(-1999527050), null);
         } else {
-            if (this.productComboBox.SelectedItem.ToString() == Localizer.vc(StringTable.ra(-1999527690), null)) {
-                text = string.Format(Localizer.vc(StringTable.ra(-1999527276), null), this.configComboBox.SelectedItem);
+            if (this.productComboBox.SelectedItem.ToString() == Localizer.Translate(StringTable.ra(-1999527690), null)) {
+                text = string.Format(Localizer.Translate(StringTable.ra(-1999527276), null), this.configComboBox.SelectedItem);
             } else {
                 string product = this.productComboBox.SelectedItem.ToString();
                 text = AppState.GetRegionModel().BuildProductSummary(product);
             }
         }
-        System.Windows.Forms.MessageBox.Show(text, Localizer.vc(StringTable.ra(-1999524388), null));
+        System.Windows.Forms.MessageBox.Show(text, Localizer.Translate(StringTable.ra(-1999524388), null));
         this.logoPictureBox.Focus();
     }
     private System.Collections.Generic.List<string> GetBaseHiddenColumns() {
@@ -1407,7 +1407,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
             // This checks whether the fixed second item was selected before the method list is
             // rebuilt. LoadCalcMethods resets the selection to 0, and it is restored to 1 below
             // when needed.
-            bool flag = this.calcMethodComboBox.SelectedItem.ToString() == Localizer.vc(StringTable.ra(-1999527690), null);
+            bool flag = this.calcMethodComboBox.SelectedItem.ToString() == Localizer.Translate(StringTable.ra(-1999527690), null);
             this.LoadCalcMethods(this.selectedRegionPath);
             if (flag) {
                 this.calcMethodComboBox.SelectedIndex = 1;
@@ -1429,9 +1429,9 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     private void ResetCalcMethodItems() {
         this.calcMethodComboBox.Items.Clear();
         this.calcMethodComboBox.Items.AddRange(new object[] {
-            Localizer.vc(StringTable.ra(-1999531177), null),
-            Localizer.vc(StringTable.ra(-1999527690), null),
-            StringTable.ra(-1999508926) + Localizer.vc(StringTable.ra(-1999508920), null)
+            Localizer.Translate(StringTable.ra(-1999531177), null),
+            Localizer.Translate(StringTable.ra(-1999527690), null),
+            StringTable.ra(-1999508926) + Localizer.Translate(StringTable.ra(-1999508920), null)
         });
         // Setting the index raises SelectedIndexChanged, so callers mute calculation-method events
         // around this call.
@@ -1513,8 +1513,8 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         // matching fixed entry. Any later index is a material whose own product list is loaded.
         if (this.lastCalcMethodIndex == 1) {
             this.SetProductControlsEnabled(false);
-            if (!this.productComboBox.Items.Contains(Localizer.vc(StringTable.ra(-1999527690), null))) {
-                this.productComboBox.Items.Insert(1, Localizer.vc(StringTable.ra(-1999527690), null));
+            if (!this.productComboBox.Items.Contains(Localizer.Translate(StringTable.ra(-1999527690), null))) {
+                this.productComboBox.Items.Insert(1, Localizer.Translate(StringTable.ra(-1999527690), null));
             }
             this.selectAllCheckBox.Enabled = true;
             this.productComboBox.SelectedIndex = 1;
@@ -1537,9 +1537,9 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         this.editCalcMethodButton.Enabled = (this.calcMethodComboBox.SelectedIndex > 1 && this.calcMethodComboBox.SelectedIndex < this.calcMethodComboBox.Items.Count - 1);
     }
     private void FillProductsForMaterial(ConductivityMaterial material) {
-        string defaultItem = Localizer.vc(StringTable.ra(-1999527637), null);
+        string defaultItem = Localizer.Translate(StringTable.ra(-1999527637), null);
         this.productComboBox.Items.Clear();
-        this.productComboBox.Items.Add(Localizer.vc(StringTable.ra(-1999527637), null));
+        this.productComboBox.Items.Add(Localizer.Translate(StringTable.ra(-1999527637), null));
         this.productComboBox.Items.AddRange(AppState.GetRegionModel().GetCalcMethodNames(material).ToArray());
         this.productComboBox.SelectedItem = defaultItem;
     }
@@ -1621,7 +1621,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     private void OnHiddenButtonClick(object sender, System.EventArgs e) {
     }
     private void OnFilterErrorsClick(object sender, System.EventArgs e) {
-        string text = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
+        string text = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
         this.showOnlyErrors = !this.showOnlyErrors;
         this.bindingSource.RaiseListChangedEvents = false;
         // Rows are shown or hidden one at a time; a row cannot be hidden while it holds the

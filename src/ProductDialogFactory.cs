@@ -42,14 +42,14 @@ internal sealed class CalculationMethodDialog : Form, IToggleable
 
 	internal CalculationMethodDialog(Product.SystemType systemType)
 	{
-		Text = Localizer.vc(StringTable.ra(-1999508920), null);
+		Text = Localizer.Translate(StringTable.ra(-1999508920), null);
 		FormBorderStyle = FormBorderStyle.SizableToolWindow;
 		ShowInTaskbar = false;
 		ClientSize = new Size(790, 480);
 		methodPanel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoScroll = true };
 		Panel buttonPanel = new Panel { Dock = DockStyle.Bottom, Size = new Size(ClientSize.Width, 36) };
-		okButton = new Button { Text = Localizer.vc(StringTable.ra(-1999527902), null), Size = new Size(100, 23), Anchor = AnchorStyles.Top | AnchorStyles.Right, Enabled = false };
-		Button cancelButton = new Button { Text = Localizer.vc(StringTable.ra(-1999527811), null), Size = new Size(100, 23), Anchor = AnchorStyles.Top | AnchorStyles.Right, DialogResult = DialogResult.Cancel };
+		okButton = new Button { Text = Localizer.Translate(StringTable.ra(-1999527902), null), Size = new Size(100, 23), Anchor = AnchorStyles.Top | AnchorStyles.Right, Enabled = false };
+		Button cancelButton = new Button { Text = Localizer.Translate(StringTable.ra(-1999527811), null), Size = new Size(100, 23), Anchor = AnchorStyles.Top | AnchorStyles.Right, DialogResult = DialogResult.Cancel };
 		okButton.Location = new Point(buttonPanel.Width - 216, 7);
 		cancelButton.Location = new Point(buttonPanel.Width - 110, 7);
 		okButton.Click += this.OnOkClick;
@@ -79,7 +79,7 @@ internal sealed class CalculationMethodDialog : Form, IToggleable
 	/// </summary>
 	public void SetEnabled2(bool enabled)
 	{
-		Text = Localizer.vc(StringTable.ra(enabled ? -1999508681 : -1999508920), null);
+		Text = Localizer.Translate(StringTable.ra(enabled ? -1999508681 : -1999508920), null);
 	}
 
 	/// <summary>

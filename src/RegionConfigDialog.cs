@@ -26,9 +26,9 @@ internal sealed class RegionConfigDialog : Form
 	{
 		this.current = current;
 		this.configurations = configurations;
-		Text = Localizer.vc(StringTable.ra(-1999523696), null) + StringTable.ra(-1999528859) + region.VerName;
+		Text = Localizer.Translate(StringTable.ra(-1999523696), null) + StringTable.ra(-1999528859) + region.VerName;
 		nameTextBox = new TextBox();
-		okButton = new Button { Text = Localizer.vc(StringTable.ra(-1999523696), null), DialogResult = DialogResult.OK, Enabled = false };
+		okButton = new Button { Text = Localizer.Translate(StringTable.ra(-1999523696), null), DialogResult = DialogResult.OK, Enabled = false };
 		RegionNameDialogLayout.Build(this, nameTextBox, okButton, null);
 		nameTextBox.TextChanged += this.OnNameChanged;
 	}
@@ -67,10 +67,10 @@ internal static class RegionNameDialogLayout
 		form.ShowInTaskbar = false;
 		form.StartPosition = FormStartPosition.CenterParent;
 		form.ClientSize = new Size(420, 110);
-		Label label = new Label { Text = Localizer.vc(StringTable.ra(-1999509321), null), Location = new Point(12, 15), Size = new Size(120, 20) };
+		Label label = new Label { Text = Localizer.Translate(StringTable.ra(-1999509321), null), Location = new Point(12, 15), Size = new Size(120, 20) };
 		nameTextBox.Location = new Point(138, 12);
 		nameTextBox.Size = new Size(270, 20);
-		Button cancelButton = new Button { Text = Localizer.vc(StringTable.ra(-1999527811), null), DialogResult = DialogResult.Cancel, Location = new Point(318, 78), Size = new Size(90, 23) };
+		Button cancelButton = new Button { Text = Localizer.Translate(StringTable.ra(-1999527811), null), DialogResult = DialogResult.Cancel, Location = new Point(318, 78), Size = new Size(90, 23) };
 		okButton.Location = new Point(222, 78);
 		okButton.Size = new Size(90, 23);
 		form.Controls.Add(label);

@@ -222,25 +222,25 @@ internal sealed class RegionEditorForm : Form
 
 	private void OnFormLoad(object sender, EventArgs e)
 	{
-		base.Text = Localizer.vc(StringTable.ra(-1999525287));
-		labelRegionConfig.Text = Localizer.vc(StringTable.ra(-1999509321));
-		labelRegion.Text = Localizer.vc(StringTable.ra(-1999525379));
-		labelModelInfo.Text = Localizer.vc(StringTable.ra(-1999511619));
-		labelThicknessInfo.Text = Localizer.vc(StringTable.ra(-1999524948));
-		productInfoDefaultText = Localizer.vc(StringTable.ra(-1999525117));
-		productInfoFormat = Localizer.vc(StringTable.ra(-1999525155));
+		base.Text = Localizer.Translate(StringTable.ra(-1999525287));
+		labelRegionConfig.Text = Localizer.Translate(StringTable.ra(-1999509321));
+		labelRegion.Text = Localizer.Translate(StringTable.ra(-1999525379));
+		labelModelInfo.Text = Localizer.Translate(StringTable.ra(-1999511619));
+		labelThicknessInfo.Text = Localizer.Translate(StringTable.ra(-1999524948));
+		productInfoDefaultText = Localizer.Translate(StringTable.ra(-1999525117));
+		productInfoFormat = Localizer.Translate(StringTable.ra(-1999525155));
 		labelProductInfo.Text = productInfoDefaultText;
-		buttonAdd.Text = Localizer.vc(StringTable.ra(-1999523696));
-		buttonDelete.Text = Localizer.vc(StringTable.ra(-1999522281));
-		buttonCancel.Text = Localizer.vc(StringTable.ra(-1999527811));
-		buttonSave.Text = Localizer.vc(StringTable.ra(-1999531550));
+		buttonAdd.Text = Localizer.Translate(StringTable.ra(-1999523696));
+		buttonDelete.Text = Localizer.Translate(StringTable.ra(-1999522281));
+		buttonCancel.Text = Localizer.Translate(StringTable.ra(-1999527811));
+		buttonSave.Text = Localizer.Translate(StringTable.ra(-1999531550));
 		dataGridViewModel.AllowUserToResizeRows = false;
-		dataGridViewProducts.Columns[StringTable.ra(-1999515370)].HeaderText = Localizer.vc(StringTable.ra(-1999527611));
-		dataGridViewProducts.Columns[StringTable.ra(-1999515349)].HeaderText = Localizer.vc(StringTable.ra(-1999530131));
-		dataGridViewProducts.Columns[StringTable.ra(-1999515330)].HeaderText = Localizer.vc(StringTable.ra(-1999530219));
-		dataGridViewThickness.Columns[StringTable.ra(-1999532450)].HeaderText = Localizer.vc(StringTable.ra(-1999530255));
-		dataGridViewThickness.Columns[StringTable.ra(-1999532462)].HeaderText = Localizer.vc(StringTable.ra(-1999530354));
-		dataGridViewThickness.Columns[StringTable.ra(-1999532438)].HeaderText = Localizer.vc(StringTable.ra(-1999530329));
+		dataGridViewProducts.Columns[StringTable.ra(-1999515370)].HeaderText = Localizer.Translate(StringTable.ra(-1999527611));
+		dataGridViewProducts.Columns[StringTable.ra(-1999515349)].HeaderText = Localizer.Translate(StringTable.ra(-1999530131));
+		dataGridViewProducts.Columns[StringTable.ra(-1999515330)].HeaderText = Localizer.Translate(StringTable.ra(-1999530219));
+		dataGridViewThickness.Columns[StringTable.ra(-1999532450)].HeaderText = Localizer.Translate(StringTable.ra(-1999530255));
+		dataGridViewThickness.Columns[StringTable.ra(-1999532462)].HeaderText = Localizer.Translate(StringTable.ra(-1999530354));
+		dataGridViewThickness.Columns[StringTable.ra(-1999532438)].HeaderText = Localizer.Translate(StringTable.ra(-1999530329));
 		dataGridViewThickness.KeyDown += new KeyEventHandler(this.OnThicknessKeyDown);
 		// All three panes start disabled and are enabled by UpdateButtonStates once a
 		// configuration is selected.
@@ -267,7 +267,7 @@ internal sealed class RegionEditorForm : Form
 	{
 		if (currentConfig != null && currentConfig.isLoaded)
 		{
-			DialogResult dialogResult = MessageBox.Show(string.Format(Localizer.vc(StringTable.ra(-1999515434)).Replace(StringTable.ra(-1999515515), StringTable.ra(-1999520103)), currentConfig.Name), Localizer.vc(StringTable.ra(-1999530441)), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
+			DialogResult dialogResult = MessageBox.Show(string.Format(Localizer.Translate(StringTable.ra(-1999515434)).Replace(StringTable.ra(-1999515515), StringTable.ra(-1999520103)), currentConfig.Name), Localizer.Translate(StringTable.ra(-1999530441)), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
 			switch (dialogResult)
 			{
 			case DialogResult.Yes:
@@ -451,7 +451,7 @@ internal sealed class RegionEditorForm : Form
 	private void OnDeleteClick(object sender, EventArgs e)
 	{
 		string name = currentConfig.Name;
-		if (MessageBox.Show(string.Format(Localizer.vc(StringTable.ra(-1999530406)), name), Localizer.vc(StringTable.ra(-1999530441)), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) != DialogResult.Yes)
+		if (MessageBox.Show(string.Format(Localizer.Translate(StringTable.ra(-1999530406)), name), Localizer.Translate(StringTable.ra(-1999530441)), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) != DialogResult.Yes)
 		{
 			return;
 		}
@@ -490,11 +490,11 @@ internal sealed class RegionEditorForm : Form
 			},
 			{
 				StringTable.ra(-1999536055),
-				Localizer.vc(StringTable.ra(-1999530099))
+				Localizer.Translate(StringTable.ra(-1999530099))
 			},
 			{
 				StringTable.ra(-1999532702),
-				Localizer.vc(StringTable.ra(-1999531236))
+				Localizer.Translate(StringTable.ra(-1999531236))
 			},
 			{
 				StringTable.ra(-1999536033),
@@ -730,7 +730,7 @@ internal sealed class RegionEditorForm : Form
 		ComboBox.ObjectCollection items = cellComboBox.Items;
 		object[] items2 = list.ToArray();
 		items.AddRange(items2);
-		cellComboBox.Items.Add(StringTable.ra(-1999508926) + Localizer.vc(StringTable.ra(-1999508920)));
+		cellComboBox.Items.Add(StringTable.ra(-1999508926) + Localizer.Translate(StringTable.ra(-1999508920)));
 		cellComboBox.SelectedIndex = IndexOfItem(currentValue);
 		// This handler and the hover handler are removed again in OnModelCellEndEdit; without
 		// that, each edit would add another subscription.
@@ -777,13 +777,13 @@ internal sealed class RegionEditorForm : Form
 		string text = item.ToString();
 		// The two prefix tests pick out the fixed entries of the list, which have no material of
 		// their own.
-		if (text.StartsWith(Localizer.vc(StringTable.ra(-1999527690))))
+		if (text.StartsWith(Localizer.Translate(StringTable.ra(-1999527690))))
 		{
-			return Localizer.vc(StringTable.ra(-1999508784));
+			return Localizer.Translate(StringTable.ra(-1999508784));
 		}
 		if (text.StartsWith(StringTable.ra(-1999508846)))
 		{
-			return Localizer.vc(StringTable.ra(-1999508837));
+			return Localizer.Translate(StringTable.ra(-1999508837));
 		}
 		return null;
 	}
@@ -791,9 +791,9 @@ internal sealed class RegionEditorForm : Form
 	private string GetSizeToolTip(object item)
 	{
 		string text = item.ToString();
-		if (text.StartsWith(Localizer.vc(StringTable.ra(-1999527690))))
+		if (text.StartsWith(Localizer.Translate(StringTable.ra(-1999527690))))
 		{
-			return string.Format(Localizer.vc(StringTable.ra(-1999527276)), comboBoxRegionConfig.SelectedItem);
+			return string.Format(Localizer.Translate(StringTable.ra(-1999527276)), comboBoxRegionConfig.SelectedItem);
 		}
 		return AppState.GetRegionModel().BuildProductsText(text, Graphics.FromHwnd(Handle));
 	}
@@ -1300,16 +1300,16 @@ internal sealed class RegionEditorForm : Form
 			switch (num)
 			{
 			case 1:
-				text3 = Localizer.vc(StringTable.ra(-1999511772));
+				text3 = Localizer.Translate(StringTable.ra(-1999511772));
 				break;
 			case 2:
-				text3 = Localizer.vc(StringTable.ra(-1999511850));
+				text3 = Localizer.Translate(StringTable.ra(-1999511850));
 				break;
 			case 3:
-				text3 = Localizer.vc(StringTable.ra(-1999511936));
+				text3 = Localizer.Translate(StringTable.ra(-1999511936));
 				break;
 			default:
-				text3 = Localizer.vc(StringTable.ra(-1999511883));
+				text3 = Localizer.Translate(StringTable.ra(-1999511883));
 				break;
 			}
 			if (value.System == Data.Product.SystemType.Ducts && AppState.GetRegion().RegionGUIMode == StringTable.ra(-1999532033))
@@ -1481,7 +1481,7 @@ internal sealed class RegionEditorForm : Form
 	private ContextMenuStrip BuildThicknessMenu()
 	{
 		ContextMenuStrip contextMenuStrip = new ContextMenuStrip();
-		ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(Localizer.vc(StringTable.ra(-1999531657)));
+		ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(Localizer.Translate(StringTable.ra(-1999531657)));
 		toolStripMenuItem.Click += this.OnEditStepClick;
 		// Edit needs at least one row, delete needs at least two so the last step cannot be
 		// removed, and undo needs at least two stack entries so the base entry is never popped.
@@ -1489,13 +1489,13 @@ internal sealed class RegionEditorForm : Form
 		toolStripMenuItem.ShortcutKeyDisplayString = StringTable.ra(-1999515538);
 		contextMenuStrip.Items.Add(toolStripMenuItem);
 		editStepMenuItem = toolStripMenuItem;
-		ToolStripMenuItem toolStripMenuItem2 = new ToolStripMenuItem(Localizer.vc(StringTable.ra(-1999530021)));
+		ToolStripMenuItem toolStripMenuItem2 = new ToolStripMenuItem(Localizer.Translate(StringTable.ra(-1999530021)));
 		toolStripMenuItem2.Click += this.OnDeleteStepClick;
 		toolStripMenuItem2.Enabled = (dataGridViewThickness.Rows.Count > 1);
 		toolStripMenuItem2.ShortcutKeyDisplayString = StringTable.ra(-1999522281);
 		contextMenuStrip.Items.Add(toolStripMenuItem2);
 		deleteStepMenuItem = toolStripMenuItem2;
-		ToolStripMenuItem toolStripMenuItem3 = new ToolStripMenuItem(Localizer.vc(StringTable.ra(-1999531526)));
+		ToolStripMenuItem toolStripMenuItem3 = new ToolStripMenuItem(Localizer.Translate(StringTable.ra(-1999531526)));
 		toolStripMenuItem3.Click += this.OnUndoStepClick;
 		toolStripMenuItem3.Enabled = (rowStack.Count > 1);
 		toolStripMenuItem3.ShortcutKeyDisplayString = StringTable.ra(-1999515526);
@@ -1537,7 +1537,7 @@ internal sealed class RegionEditorForm : Form
 		DataGridViewRow dataGridViewRow = dataGridViewThickness.Rows[dataGridViewCell.RowIndex];
 		// The dialog works on the top of the undo stack; its result is pushed as a new entry, so
 		// undo returns to the earlier rows.
-		StepEditDialog dialog = new StepEditDialog(QueryHelpers.TopLevelMap(rowStack), dataGridViewRow, Localizer.vc(StringTable.ra(-1999531657)));
+		StepEditDialog dialog = new StepEditDialog(QueryHelpers.TopLevelMap(rowStack), dataGridViewRow, Localizer.Translate(StringTable.ra(-1999531657)));
 		if (dialog.ShowDialog() == DialogResult.OK)
 		{
 			rowStack.Push(dialog.blv);
@@ -1579,7 +1579,7 @@ internal sealed class RegionEditorForm : Form
 		int num = Convert.ToInt32(dataGridViewRow.Cells[StringTable.ra(-1999532462)].Value);
 		int num2 = Convert.ToInt32(dataGridViewRow.Cells[StringTable.ra(-1999532450)].Value);
 		// Delete from the keyboard asks first; the menu item deletes without asking.
-		if (!skipConfirm && MessageBox.Show(string.Format(Localizer.vc(StringTable.ra(-1999531790)), StringTable.ra(-1999515641) + num2 + StringTable.ra(-1999533004) + num + StringTable.ra(-1999503695)), Localizer.vc(StringTable.ra(-1999530441)), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+		if (!skipConfirm && MessageBox.Show(string.Format(Localizer.Translate(StringTable.ra(-1999531790)), StringTable.ra(-1999515641) + num2 + StringTable.ra(-1999533004) + num + StringTable.ra(-1999503695)), Localizer.Translate(StringTable.ra(-1999530441)), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
 		{
 			return;
 		}
@@ -1644,15 +1644,15 @@ internal sealed class RegionEditorForm : Form
 	private ContextMenuStrip BuildModelMenu()
 	{
 		ContextMenuStrip contextMenuStrip = new ContextMenuStrip();
-		ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(Localizer.vc(StringTable.ra(-1999530524)));
+		ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(Localizer.Translate(StringTable.ra(-1999530524)));
 		toolStripMenuItem.Click += OnAddModelRowClick;
 		contextMenuStrip.Items.Add(toolStripMenuItem);
-		ToolStripMenuItem toolStripMenuItem2 = new ToolStripMenuItem(Localizer.vc(StringTable.ra(-1999530642)));
+		ToolStripMenuItem toolStripMenuItem2 = new ToolStripMenuItem(Localizer.Translate(StringTable.ra(-1999530642)));
 		toolStripMenuItem2.Click += OnDeleteModelRowClick;
 		toolStripMenuItem2.Enabled = CanDeleteModelRow();
 		contextMenuStrip.Items.Add(toolStripMenuItem2);
 		contextMenuStrip.Items.Add(new ToolStripSeparator());
-		ToolStripMenuItem toolStripMenuItem3 = new ToolStripMenuItem(Localizer.vc(StringTable.ra(-1999515609)));
+		ToolStripMenuItem toolStripMenuItem3 = new ToolStripMenuItem(Localizer.Translate(StringTable.ra(-1999515609)));
 		toolStripMenuItem3.Click += OnAddMissingRowsClick;
 		contextMenuStrip.Items.Add(toolStripMenuItem3);
 		return contextMenuStrip;
@@ -1690,7 +1690,7 @@ internal sealed class RegionEditorForm : Form
 		int rowIndex = dataGridViewModel.CurrentCell.RowIndex;
 		DataRow row = ((DataRowView)dataGridViewModel.Rows[rowIndex].DataBoundItem).Row;
 		string value = row[StringTable.ra(-1999536055)].ToString();
-		if (MessageBox.Show(string.Format(Localizer.vc(StringTable.ra(-1999514665)).Replace(StringTable.ra(-1999514738), StringTable.ra(-1999514726)) + StringTable.ra(-1999504977), value), string.Empty, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
+		if (MessageBox.Show(string.Format(Localizer.Translate(StringTable.ra(-1999514665)).Replace(StringTable.ra(-1999514738), StringTable.ra(-1999514726)) + StringTable.ra(-1999504977), value), string.Empty, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
 		{
 			// The row is deleted from modelTable, and ApplyModelTable later rebuilds the stored
 			// paths from that table.
@@ -1728,8 +1728,8 @@ internal sealed class RegionEditorForm : Form
 			{
 				StringTable.ra(-1999535166)
 			}, StringSplitOptions.RemoveEmptyEntries)[1];
-			string text4 = Localizer.vc(row[StringTable.ra(-1999535290)].ToString()) + StringTable.ra(-1999535166) + text3 + StringTable.ra(-1999514716);
-			MessageBox.Show(Localizer.vc(StringTable.ra(-1999514704)) + StringTable.ra(-1999514757) + text4);
+			string text4 = Localizer.Translate(row[StringTable.ra(-1999535290)].ToString()) + StringTable.ra(-1999535166) + text3 + StringTable.ra(-1999514716);
+			MessageBox.Show(Localizer.Translate(StringTable.ra(-1999514704)) + StringTable.ra(-1999514757) + text4);
 			return;
 		}
 		CategoryPathDialog dialog = new CategoryPathDialog();
@@ -1769,7 +1769,7 @@ internal sealed class RegionEditorForm : Form
 		}
 		// The flag is false here, so generated paths stop after the third part.
 		bool flag = false;
-		if (MessageBox.Show(Localizer.vc(StringTable.ra(-1999514850)), string.Empty, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
+		if (MessageBox.Show(Localizer.Translate(StringTable.ra(-1999514850)), string.Empty, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
 		{
 			foreach (DataRow row2 in ProductTable().Rows)
 			{
@@ -1836,7 +1836,7 @@ internal sealed class RegionEditorForm : Form
 	private ContextMenuStrip BuildProductMenu()
 	{
 		ContextMenuStrip contextMenuStrip = new ContextMenuStrip();
-		ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(Localizer.vc(StringTable.ra(-1999530767)));
+		ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(Localizer.Translate(StringTable.ra(-1999530767)));
 		toolStripMenuItem.Click += OnResetProductClick;
 		toolStripMenuItem.Enabled = (dataGridViewProducts.Rows.Count > 0);
 		contextMenuStrip.Items.Add(toolStripMenuItem);
@@ -2060,10 +2060,10 @@ internal sealed class RegionEditorForm : Form
 		// the user agrees.
 		if (regionConfiguration.RegionName != currentConfig.RegionName)
 		{
-			MessageBox.Show(Localizer.vc(StringTable.ra(-1999511981)) + StringTable.ra(-1999520103) + regionConfiguration.RegionName, StringTable.ra(-1999520142), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			MessageBox.Show(Localizer.Translate(StringTable.ra(-1999511981)) + StringTable.ra(-1999520103) + regionConfiguration.RegionName, StringTable.ra(-1999520142), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			return;
 		}
-		if (regionConfiguration.RegionVerName != currentConfig.RegionVerName && MessageBox.Show(Localizer.vc(StringTable.ra(-1999511958)) + StringTable.ra(-1999534442) + regionConfiguration.RegionVerName + StringTable.ra(-1999508446) + Localizer.vc(StringTable.ra(-1999512059)) + StringTable.ra(-1999508446) + Localizer.vc(StringTable.ra(-1999512033)), StringTable.ra(-1999520142), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) != DialogResult.Yes)
+		if (regionConfiguration.RegionVerName != currentConfig.RegionVerName && MessageBox.Show(Localizer.Translate(StringTable.ra(-1999511958)) + StringTable.ra(-1999534442) + regionConfiguration.RegionVerName + StringTable.ra(-1999508446) + Localizer.Translate(StringTable.ra(-1999512059)) + StringTable.ra(-1999508446) + Localizer.Translate(StringTable.ra(-1999512033)), StringTable.ra(-1999520142), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) != DialogResult.Yes)
 		{
 			return;
 		}

@@ -26,10 +26,10 @@ internal sealed class RegionImportDialog : Form
 	{
 		this.imported = imported;
 		this.configurations = configurations;
-		Text = Localizer.vc(StringTable.ra(-1999515101), null) + StringTable.ra(-1999528859) + region.VerName;
+		Text = Localizer.Translate(StringTable.ra(-1999515101), null) + StringTable.ra(-1999528859) + region.VerName;
 		nameTextBox = new TextBox();
-		okButton = new Button { Text = Localizer.vc(StringTable.ra(-1999515101), null), DialogResult = DialogResult.OK };
-		overwriteLabel = new Label { Text = Localizer.vc("A configuration with this name exists and will be overwritten.", null), ForeColor = System.Drawing.Color.Red };
+		okButton = new Button { Text = Localizer.Translate(StringTable.ra(-1999515101), null), DialogResult = DialogResult.OK };
+		overwriteLabel = new Label { Text = Localizer.Translate("A configuration with this name exists and will be overwritten.", null), ForeColor = System.Drawing.Color.Red };
 		RegionNameDialogLayout.Build(this, nameTextBox, okButton, overwriteLabel);
 		nameTextBox.TextChanged += this.OnNameChanged;
 		nameTextBox.Text = imported.Name;

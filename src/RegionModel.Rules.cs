@@ -52,7 +52,7 @@ internal sealed partial class RegionModel
 
     private static Product.SystemType GetSystemTypeOfKind(string kind)
     {
-        kind = Localizer.vd(kind);
+        kind = Localizer.FindKey(kind);
         return kind == StringTable.ra(-1999527546) ? Product.SystemType.Pipes
             : kind == StringTable.ra(-1999527449) ? Product.SystemType.Ducts : Product.SystemType.None;
     }

@@ -39,7 +39,7 @@ internal sealed partial class RegionModel
     string errorPrefix = StringTable.ra(-1999511400);
     internal RegionModel()
     {
-        errorPrefix = Localizer.vc(StringTable.ra(-1999524452), null) + StringTable.ra(-1999520422);
+        errorPrefix = Localizer.Translate(StringTable.ra(-1999524452), null) + StringTable.ra(-1999520422);
     }
 
     #region STATIC
@@ -365,15 +365,15 @@ internal sealed partial class RegionModel
         // AppState.IncompleteData, -2 and -1 in turn. Only a positive value counts as success and returns false.
         if (value < 0 && !xmlConfigMode)
         {
-            humanReadableErrorMessage = Localizer.vc(StringTable.ra(-1999533920), null);
+            humanReadableErrorMessage = Localizer.Translate(StringTable.ra(-1999533920), null);
             code = 102;
-            Localizer.vc(StringTable.ra(-1999534005), null);
+            Localizer.Translate(StringTable.ra(-1999534005), null);
 
             error = new ErrorMessageBuilder(code);
         }
         else if (value <= AppState.NoValue)
         {
-            humanReadableErrorMessage = Localizer.vc(StringTable.ra(-1999506257), null);
+            humanReadableErrorMessage = Localizer.Translate(StringTable.ra(-1999506257), null);
             code = 199;
 
             error = new ErrorMessageBuilder(code);
@@ -384,7 +384,7 @@ internal sealed partial class RegionModel
             {
                 var msg = (method as ConductivityMaterial).bgd();
 
-                humanReadableErrorMessage = !string.IsNullOrWhiteSpace(msg) ? Localizer.vc(msg, null) : Localizer.vc(StringTable.ra(-1999534472), null);
+                humanReadableErrorMessage = !string.IsNullOrWhiteSpace(msg) ? Localizer.Translate(msg, null) : Localizer.Translate(StringTable.ra(-1999534472), null);
 
                 code = 116;
 
@@ -402,12 +402,12 @@ internal sealed partial class RegionModel
                 }
                 else
                 {
-                    humanReadableErrorMessage = Localizer.vc(StringTable.ra(-1999534472), null);
+                    humanReadableErrorMessage = Localizer.Translate(StringTable.ra(-1999534472), null);
 
                     var msg = (method as ConductivityMaterial).bgd();
                     if (!string.IsNullOrWhiteSpace(msg))
                     {
-                        humanReadableErrorMessage = Localizer.vc(msg, null);
+                        humanReadableErrorMessage = Localizer.Translate(msg, null);
                     }
 
                     code = 198;
@@ -418,14 +418,14 @@ internal sealed partial class RegionModel
         }
         else if (value < -2)
         {
-            humanReadableErrorMessage = Localizer.vc(StringTable.ra(-1999506257), null);
+            humanReadableErrorMessage = Localizer.Translate(StringTable.ra(-1999506257), null);
             code = 199;
 
             error = new ErrorMessageBuilder(code);
         }
         else if (value < -1)
         {
-            humanReadableErrorMessage = Localizer.vc(StringTable.ra(-1999534472), null);
+            humanReadableErrorMessage = Localizer.Translate(StringTable.ra(-1999534472), null);
             code = 196;
 
             error = new ErrorMessageBuilder(code);
@@ -433,7 +433,7 @@ internal sealed partial class RegionModel
             var msg = (method as ConductivityMaterial).bgd();
             if (!string.IsNullOrWhiteSpace(msg))
             {
-                humanReadableErrorMessage = Localizer.vc(msg, null);
+                humanReadableErrorMessage = Localizer.Translate(msg, null);
                 code = 116;
 
                 error = new ErrorMessageBuilder(code, humanReadableErrorMessage);
@@ -441,7 +441,7 @@ internal sealed partial class RegionModel
         }
         else if (value <= 0)
         {
-            humanReadableErrorMessage = Localizer.vc(StringTable.ra(-1999534031), null);
+            humanReadableErrorMessage = Localizer.Translate(StringTable.ra(-1999534031), null);
             code = 104;
 
             error = new ErrorMessageBuilder(code);
@@ -491,7 +491,7 @@ internal sealed partial class RegionModel
 
             var prefix = StringTable.ra(-1999510862) + string.Join(StringTable.ra(-1999560507), mappedNames) + StringTable.ra(-1999510862);
 
-            var formatString = Localizer.vc(StringTable.ra(-1999560496), null);
+            var formatString = Localizer.Translate(StringTable.ra(-1999560496), null);
 
             formatString = string.Format(formatString, prefix);
 
@@ -664,7 +664,7 @@ internal sealed partial class RegionModel
                         .ToDictionary(y => y.Lang));
                 }
 
-                var text2 = Localizer.uz.jm();
+                var text2 = Localizer.Language;
                 // For each method, the fallback order is the UI language, then two fixed
                 // languages, then any language present.
                 foreach (var key in dictionary2.Keys)
@@ -909,7 +909,7 @@ internal sealed partial class RegionModel
                 var text = string.Empty;
                 if (systemPath != null)
                 {
-                    text = string.Format(Localizer.vc(StringTable.ra(-1999560455), null) + StringTable.ra(-1999560531),
+                    text = string.Format(Localizer.Translate(StringTable.ra(-1999560455), null) + StringTable.ra(-1999560531),
                         StringTable.ra(-1999560638) +
                         string.Join(StringTable.ra(-1999560632), list2.Select(y => y.Name)
                             .ToList()) + StringTable.ra(-1999520103), systemPath);
@@ -917,7 +917,7 @@ internal sealed partial class RegionModel
                 else
                 {
                     text = string.Format(
-                        Localizer.vc(StringTable.ra(-1999560617), null) +
+                        Localizer.Translate(StringTable.ra(-1999560617), null) +
                         StringTable.ra(-1999514757),
                         StringTable.ra(-1999560638) +
                         string.Join(StringTable.ra(-1999560632), list2.Select(y => y.Name)
@@ -927,14 +927,14 @@ internal sealed partial class RegionModel
                 if (productList.Count > 0)
                 {
                     text += string.Format(
-                        Localizer.vc(StringTable.ra(-1999560697), null) +
+                        Localizer.Translate(StringTable.ra(-1999560697), null) +
                         StringTable.ra(-1999560648),
                         string.Join(StringTable.ra(-1999560632), productList.Select(y => y.Name)
                             .ToList()));
 
-                    text = string.Concat(text, StringTable.ra(-1999514757), Localizer.vc(StringTable.ra(-1999512033), null));
+                    text = string.Concat(text, StringTable.ra(-1999514757), Localizer.Translate(StringTable.ra(-1999512033), null));
 
-                    if (MessageBox.Show(text, Localizer.vc(StringTable.ra(-1999520142), null), MessageBoxButtons.YesNo,
+                    if (MessageBox.Show(text, Localizer.Translate(StringTable.ra(-1999520142), null), MessageBoxButtons.YesNo,
                             MessageBoxIcon.Exclamation) != DialogResult.Yes)
                     {
                         flag = false;
@@ -944,15 +944,15 @@ internal sealed partial class RegionModel
                 {
                     if (systemPath != null)
                     {
-                        text += Localizer.vc(StringTable.ra(-1999559733), null);
-                        MessageBox.Show(text, Localizer.vc(StringTable.ra(-1999520142), null), MessageBoxButtons.OK,
+                        text += Localizer.Translate(StringTable.ra(-1999559733), null);
+                        MessageBox.Show(text, Localizer.Translate(StringTable.ra(-1999520142), null), MessageBoxButtons.OK,
                             MessageBoxIcon.Hand);
                         flag = false;
                     }
                     else
                     {
-                        text += Localizer.vc(StringTable.ra(-1999559688), null);
-                        MessageBox.Show(text, Localizer.vc(StringTable.ra(-1999520142), null), MessageBoxButtons.OK,
+                        text += Localizer.Translate(StringTable.ra(-1999559688), null);
+                        MessageBox.Show(text, Localizer.Translate(StringTable.ra(-1999520142), null), MessageBoxButtons.OK,
                             MessageBoxIcon.Hand);
                         flag = false;
                     }
@@ -975,7 +975,7 @@ internal sealed partial class RegionModel
             return null;
         }
 
-        s = Localizer.vc(StringTable.ra(-1999527611), null) + StringTable.ra(-1999534442) + family + StringTable.ra(-1999514757);
+        s = Localizer.Translate(StringTable.ra(-1999527611), null) + StringTable.ra(-1999534442) + family + StringTable.ra(-1999514757);
 
         if (pipes.Count() > 0)
         {
@@ -1012,7 +1012,7 @@ internal sealed partial class RegionModel
             return null;
         }
 
-        s = Localizer.vc(StringTable.ra(-1999527611), null) + StringTable.ra(-1999534442) + family + StringTable.ra(-1999514757);
+        s = Localizer.Translate(StringTable.ra(-1999527611), null) + StringTable.ra(-1999534442) + family + StringTable.ra(-1999514757);
 
         if (pp.Count() > 0)
         {
@@ -1055,7 +1055,7 @@ internal sealed partial class RegionModel
         text = text + StringTable.ra(-1999507986) + pC.ProductName + StringTable.ra(-1999559779);
         try
         {
-            var descDict = pC.Descriptions.Where(y => y.Language == Localizer.uz.jm()).ToDictionary(y => y.FieldName);
+            var descDict = pC.Descriptions.Where(y => y.Language == Localizer.Language).ToDictionary(y => y.FieldName);
             if (descDict.Count == 0)
             {
                 descDict = pC.Descriptions.Where(y => y.Language == StringTable.ra(-1999506439)).ToDictionary(y => y.FieldName);
@@ -1178,7 +1178,7 @@ internal sealed partial class RegionModel
         bool xml = AppState.GetRegion().RegionGUIMode != StringTable.ra(-1999532033);
         ITextRenderer defaultMethod = (xml) ? GetCalcMethod(row, configKey) : null;
 
-        var useDefault = family == Localizer.vc(StringTable.ra(-1999527690), null);
+        var useDefault = family == Localizer.Translate(StringTable.ra(-1999527690), null);
         if (useDefault)
         {
             family = defaultFamily;
@@ -1239,7 +1239,7 @@ internal sealed partial class RegionModel
             if (operandOnCanvas == StringTable.ra(-1999531488))
             {
                 errorCode = 100;
-                fString = Localizer.vc(StringTable.ra(-1999533735), null);
+                fString = Localizer.Translate(StringTable.ra(-1999533735), null);
 
                 row[StringTable.ra(-1999507344)] = errorPrefix + fString;
                 row[StringTable.ra(-1999504297)] = errorCode;
@@ -1319,7 +1319,7 @@ internal sealed partial class RegionModel
                 // real size.
                 if (minPosSize <= 0)
                 {
-                    fString = Localizer.vc(StringTable.ra(-1999524418), null);
+                    fString = Localizer.Translate(StringTable.ra(-1999524418), null);
                     errorCode = 101;
                     error = new ErrorMessageBuilder(errorCode, -minPosSize);
 
@@ -1328,7 +1328,7 @@ internal sealed partial class RegionModel
                 else
                 {
                     row[StringTable.ra(-1999507440)] = minPosSize.ToString();
-                    row[StringTable.ra(-1999507344)] = string.Format(StringTable.ra(-1999559992), productName, Localizer.vc(StringTable.ra(-1999527519), null), minPosSize.ToString());
+                    row[StringTable.ra(-1999507344)] = string.Format(StringTable.ra(-1999559992), productName, Localizer.Translate(StringTable.ra(-1999527519), null), minPosSize.ToString());
 
                     var systemThicknesses = GetSizeList(row);
 
@@ -1367,7 +1367,7 @@ internal sealed partial class RegionModel
                         else
                         {
                             errorCode = 110;
-                            var eNmessage = Localizer.vc(StringTable.ra(-1999559970), null);
+                            var eNmessage = Localizer.Translate(StringTable.ra(-1999559970), null);
                             error = new ErrorMessageBuilder(errorCode, eNmessage);
                             fString = error.GetTitle();
                         }
@@ -1569,7 +1569,7 @@ internal sealed partial class RegionModel
                 else
                 {
                     errorCode = 110;
-                    var message = Localizer.vc(StringTable.ra(-1999559970), null);
+                    var message = Localizer.Translate(StringTable.ra(-1999559970), null);
                     ductError = new ErrorMessageBuilder(errorCode, message);
                     fallMessage = ductError.GetTitle();
                 }
@@ -1783,7 +1783,7 @@ internal sealed partial class RegionModel
     /// </summary>
     internal string ResolveThicknessKey(DataRow rpL, ref string configKey, ref Product.Shape shape)
     {
-        var text = errorPrefix + Localizer.vc(StringTable.ra(-1999524734), null);
+        var text = errorPrefix + Localizer.Translate(StringTable.ra(-1999524734), null);
 
         var columnValue = rpL[StringTable.ra(-1999535274)].ToString();
         var text2 = rpL[StringTable.ra(-1999535666)].ToString() + StringTable.ra(-1999535166) + rpL[StringTable.ra(-1999536117)].ToString() +
@@ -1890,7 +1890,7 @@ internal sealed partial class RegionModel
 
         if (text.Length != 0)
         {
-            text[0] = Localizer.vd(text[0]);
+            text[0] = Localizer.FindKey(text[0]);
         }
 
         if (text.Length > 1)
@@ -1915,7 +1915,7 @@ internal sealed partial class RegionModel
 
         if (text.Length != 0)
         {
-            text[0] = Localizer.vc(text[0], null);
+            text[0] = Localizer.Translate(text[0], null);
         }
 
         if (text.Length > 1)
@@ -2107,7 +2107,7 @@ internal sealed partial class RegionModel
     /// </summary>
     internal static string ExtractUnitPrefix(string s)
     {
-        var s2 = s.Trim().Replace(Localizer.vc(StringTable.ra(-1999523046), null), string.Empty).Trim();
+        var s2 = s.Trim().Replace(Localizer.Translate(StringTable.ra(-1999523046), null), string.Empty).Trim();
         return s.Trim()
             .Substring(s2.Length);
     }
@@ -2117,7 +2117,7 @@ internal sealed partial class RegionModel
     /// </summary>
     internal static double ParseSizeNumber(string s)
     {
-        var s2 = s.Trim().Replace(Localizer.vc(StringTable.ra(-1999523046), null), string.Empty).Trim();
+        var s2 = s.Trim().Replace(Localizer.Translate(StringTable.ra(-1999523046), null), string.Empty).Trim();
 
         return Convert.ToDouble(s2);
     }
@@ -2203,7 +2203,7 @@ internal sealed partial class RegionModel
             if (products.Count == 0)
             {
                 errorCode = 108;
-                fL = new ErrorMessageBuilder(errorCode, Localizer.vc(StringTable.ra(-1999528628), null), partType.ToString());
+                fL = new ErrorMessageBuilder(errorCode, Localizer.Translate(StringTable.ra(-1999528628), null), partType.ToString());
                 errorSink = new ErrorSink(fL);
                 fString = fL.GetTitle();
                 return errorPrefix + fString;
@@ -2221,7 +2221,7 @@ internal sealed partial class RegionModel
                     if (products.Count == 0)
                     {
                         errorCode = 109;
-                        fL = new ErrorMessageBuilder(errorCode, Localizer.vc(StringTable.ra(-1999554107), null), requiredShape.ToString());
+                        fL = new ErrorMessageBuilder(errorCode, Localizer.Translate(StringTable.ra(-1999554107), null), requiredShape.ToString());
                         errorSink = new ErrorSink(fL);
                         fString = fL.GetTitle();
                         return errorPrefix + fString;
@@ -2249,7 +2249,7 @@ internal sealed partial class RegionModel
                 errorCode = 110;
             }
 
-            fString = Localizer.vc(StringTable.ra(-1999524140), null);
+            fString = Localizer.Translate(StringTable.ra(-1999524140), null);
             fL = new ErrorMessageBuilder(errorCode, family, RegionConfig.RegionVerName);
             errorSink = new ErrorSink(fL);
             fString = fL.GetTitle();

@@ -35,12 +35,12 @@ internal sealed class StepEditDialog : Form
 		ShowInTaskbar = false;
 		StartPosition = FormStartPosition.CenterParent;
 		ClientSize = new Size(300, 110);
-		Label upperLabel = new Label { Text = Localizer.vc(StringTable.ra(-1999530354), null), Location = new Point(12, 15), Size = new Size(140, 20) };
+		Label upperLabel = new Label { Text = Localizer.Translate(StringTable.ra(-1999530354), null), Location = new Point(12, 15), Size = new Size(140, 20) };
 		upperTextBox = new TextBox { Text = stepKey.ToString(CultureInfo.InvariantCulture), Location = new Point(158, 12), Size = new Size(130, 20) };
-		Label thicknessLabel = new Label { Text = Localizer.vc(StringTable.ra(-1999530329), null), Location = new Point(12, 43), Size = new Size(140, 20) };
+		Label thicknessLabel = new Label { Text = Localizer.Translate(StringTable.ra(-1999530329), null), Location = new Point(12, 43), Size = new Size(140, 20) };
 		thicknessTextBox = new TextBox { Text = Convert.ToString(row.Cells[StringTable.ra(-1999532438)].Value), Location = new Point(158, 40), Size = new Size(130, 20) };
-		okButton = new Button { Text = Localizer.vc(StringTable.ra(-1999527902), null), DialogResult = DialogResult.OK, Location = new Point(102, 78), Size = new Size(90, 23) };
-		Button cancelButton = new Button { Text = Localizer.vc(StringTable.ra(-1999527811), null), DialogResult = DialogResult.Cancel, Location = new Point(198, 78), Size = new Size(90, 23) };
+		okButton = new Button { Text = Localizer.Translate(StringTable.ra(-1999527902), null), DialogResult = DialogResult.OK, Location = new Point(102, 78), Size = new Size(90, 23) };
+		Button cancelButton = new Button { Text = Localizer.Translate(StringTable.ra(-1999527811), null), DialogResult = DialogResult.Cancel, Location = new Point(198, 78), Size = new Size(90, 23) };
 		Controls.AddRange(new Control[] { upperLabel, upperTextBox, thicknessLabel, thicknessTextBox, okButton, cancelButton });
 		AcceptButton = okButton;
 		CancelButton = cancelButton;

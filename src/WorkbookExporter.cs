@@ -18,7 +18,7 @@ internal sealed class WorkbookExporter
 	public static void ExportWorkbook()
 	{
 		var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), StringTable.ra(-1999560127));
-		var hssfworkbook = new HSSFWorkbook(new FileStream(WorkbookExporter.GetTemplatePath(Localizer.vb), FileMode.Open, FileAccess.Read), true);
+		var hssfworkbook = new HSSFWorkbook(new FileStream(WorkbookExporter.GetTemplatePath(Localizer.Language), FileMode.Open, FileAccess.Read), true);
 		var hssfsheet = (HSSFSheet)hssfworkbook.GetSheetAt(0);
 		var dataTable = new DataTable();
 		WorkbookExporter.FillSheet(hssfsheet, dataTable);
@@ -57,7 +57,7 @@ internal sealed class WorkbookExporter
 	{
 		// Falls back to two fixed names; the last is returned unchecked, so a missing template
 		// fails when opened.
-		var text = Localizer.vc(StringTable.ra(-1999560106), null) + StringTable.ra(-1999521500) + language + StringTable.ra(-1999514393);
+		var text = Localizer.Translate(StringTable.ra(-1999560106), null) + StringTable.ra(-1999521500) + language + StringTable.ra(-1999514393);
 		var text2 = Path.Combine(AppState.ApplicationPath, text);
 		if (!File.Exists(text2))
 		{
@@ -99,7 +99,7 @@ internal sealed class WorkbookExporter
 		{
 			WorkbookExporter.saveDialog = new SaveFileDialog();
 		}
-		WorkbookExporter.saveDialog.Title = Localizer.vc(StringTable.ra(-1999560147), null);
+		WorkbookExporter.saveDialog.Title = Localizer.Translate(StringTable.ra(-1999560147), null);
 		WorkbookExporter.saveDialog.Filter = StringTable.ra(-1999557181);
 		WorkbookExporter.saveDialog.AddExtension = true;
 		WorkbookExporter.saveDialog.DefaultExt = StringTable.ra(-1999557140);

@@ -71,14 +71,14 @@ internal sealed class RegionParameterForm : Form
 
     private void OnFormLoad(object a, EventArgs e)
     {
-        this.regionLabel.Text = (Localizer.vc("Select Region:", null));
-        this.recipeLabel.Text = (Localizer.vc("Select Recipe:", null));
-        this.resortLabel.Text = (Localizer.vc("Select Resort Criteria:", null));
-        this.part3CheckBox.Text = (Localizer.vc("Create Part3 Schedule (.pwv)", null));
-        this.cancelButton.Text = (Localizer.vc("Cancel", null));
-        this.runButton.Text = (Localizer.vc("Run", null));
-        this.Text = (Localizer.vc("Batch Download...", null));
-        this.toolTip.SetToolTip(this.resortEditButton, Localizer.vc("Open Batch Download Folder...", null));
+        this.regionLabel.Text = (Localizer.Translate("Select Region:", null));
+        this.recipeLabel.Text = (Localizer.Translate("Select Recipe:", null));
+        this.resortLabel.Text = (Localizer.Translate("Select Resort Criteria:", null));
+        this.part3CheckBox.Text = (Localizer.Translate("Create Part3 Schedule (.pwv)", null));
+        this.cancelButton.Text = (Localizer.Translate("Cancel", null));
+        this.runButton.Text = (Localizer.Translate("Run", null));
+        this.Text = (Localizer.Translate("Batch Download...", null));
+        this.toolTip.SetToolTip(this.resortEditButton, Localizer.Translate("Open Batch Download Folder...", null));
         this.part3CheckBox.Checked = RegistrySettings.GetShowOption();
         this.LoadRegions();
     }

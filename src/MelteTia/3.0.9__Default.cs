@@ -162,7 +162,7 @@ namespace MelteTia
         {
             RegionConfiguration rc = new RegionConfiguration
             {
-                Name = Localizer.GetString(region.DefaultConfigName, null),
+                Name = Localizer.Translate(region.DefaultConfigName, null),
                 RegionVerName = region.VerName,
                 RegionName = region.Name,
                 RegionFile = System.IO.Path.GetFileNameWithoutExtension(region.Filename)

@@ -113,23 +113,23 @@ namespace MelteTia
 			// Both markers are localized text plus a fixed suffix. Cell colouring, the Apply
 			// checks and the issue filter detect missing products and errors by prefix match
 			// against these exact strings.
-			this.missingMarker = Localizer.vc(StringTable.ra(-1999524452), null) + StringTable.ra(-1999520422);
-			this.errorMarker = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
-			this.regionConfigLabel.Text = Localizer.vc(this.regionConfigLabel.Text, null);
-			this.pathLabel.Text = Localizer.vc(this.pathLabel.Text, null);
-			this.productLabel.Text = Localizer.vc(StringTable.ra(-1999527611), null);
-			this.showAllCheckBox.Text = Localizer.vc(StringTable.ra(-1999527879), null);
-			this.toolTip.SetToolTip(this.showAllCheckBox, Localizer.vc(StringTable.ra(-1999527879), null));
-			this.closeButton.Text = Localizer.vc(StringTable.ra(-1999527811), null);
-			this.applyButton.Text = Localizer.vc(StringTable.ra(-1999527902), null);
-			this.Text = Localizer.vc(StringTable.ra(-1999527773), null);
-			this.toolTip.SetToolTip(this.regionConfigButton, Localizer.vc(StringTable.ra(-1999527014), null));
-			this.pathTree.NullValue = Localizer.vc(StringTable.ra(-1999527562), null);
-			this.toolTip.SetToolTip(this.reloadButton, Localizer.vc(StringTable.ra(-1999511366), null));
-			this.toolTip.SetToolTip(this.autoFixButton, Localizer.vc(StringTable.ra(-1999511460), null));
-			this.toolTip.SetToolTip(this.autoFixCellButton, Localizer.vc(StringTable.ra(-1999511540), null));
-			this.toolTip.SetToolTip(this.hiddenButton, Localizer.vc(StringTable.ra(-1999510578), null));
-			this.toolTip.SetToolTip(this.issuesFilterButton, Localizer.vc(StringTable.ra(-1999510655), null));
+			this.missingMarker = Localizer.Translate(StringTable.ra(-1999524452), null) + StringTable.ra(-1999520422);
+			this.errorMarker = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
+			this.regionConfigLabel.Text = Localizer.Translate(this.regionConfigLabel.Text, null);
+			this.pathLabel.Text = Localizer.Translate(this.pathLabel.Text, null);
+			this.productLabel.Text = Localizer.Translate(StringTable.ra(-1999527611), null);
+			this.showAllCheckBox.Text = Localizer.Translate(StringTable.ra(-1999527879), null);
+			this.toolTip.SetToolTip(this.showAllCheckBox, Localizer.Translate(StringTable.ra(-1999527879), null));
+			this.closeButton.Text = Localizer.Translate(StringTable.ra(-1999527811), null);
+			this.applyButton.Text = Localizer.Translate(StringTable.ra(-1999527902), null);
+			this.Text = Localizer.Translate(StringTable.ra(-1999527773), null);
+			this.toolTip.SetToolTip(this.regionConfigButton, Localizer.Translate(StringTable.ra(-1999527014), null));
+			this.pathTree.NullValue = Localizer.Translate(StringTable.ra(-1999527562), null);
+			this.toolTip.SetToolTip(this.reloadButton, Localizer.Translate(StringTable.ra(-1999511366), null));
+			this.toolTip.SetToolTip(this.autoFixButton, Localizer.Translate(StringTable.ra(-1999511460), null));
+			this.toolTip.SetToolTip(this.autoFixCellButton, Localizer.Translate(StringTable.ra(-1999511540), null));
+			this.toolTip.SetToolTip(this.hiddenButton, Localizer.Translate(StringTable.ra(-1999510578), null));
+			this.toolTip.SetToolTip(this.issuesFilterButton, Localizer.Translate(StringTable.ra(-1999510655), null));
 			this.dataGrid.DataBindingComplete += this.OnDataBindingComplete;
 			this.productCombo.SelectedIndexChanged += this.OnProductChanged;
 			this.productCombo.afn(new CellComboBox.DropDownHandler(this.OnProductHover));
@@ -270,9 +270,9 @@ namespace MelteTia
 		private string GetProductTooltip(object item)
 		{
 			string name = item.ToString();
-			if (name.StartsWith(Localizer.vc(StringTable.ra(-1999527690), null)))
+			if (name.StartsWith(Localizer.Translate(StringTable.ra(-1999527690), null)))
 			{
-				return string.Format(Localizer.vc(StringTable.ra(-1999527276), null), this.regionConfigCombo.SelectedItem);
+				return string.Format(Localizer.Translate(StringTable.ra(-1999527276), null), this.regionConfigCombo.SelectedItem);
 			}
 			return AppState.GetRegionModel().BuildProductsText(name, Graphics.FromHwnd(base.Handle));
 		}
@@ -362,7 +362,7 @@ namespace MelteTia
 				bool selected = !(sizeRow[StringTable.ra(-1999510619)] is DBNull) && Convert.ToBoolean(sizeRow[StringTable.ra(-1999510619)]);
 				string size = sizeRow[StringTable.ra(-1999505853)].ToString();
 				string product = sizeRow[StringTable.ra(-1999507344)].ToString();
-				if (string.IsNullOrEmpty(product) || product.StartsWith(Localizer.vc(StringTable.ra(-1999524452), null)))
+				if (string.IsNullOrEmpty(product) || product.StartsWith(Localizer.Translate(StringTable.ra(-1999524452), null)))
 				{
 					e.CellStyle.ForeColor = this.dataGrid.DefaultCellStyle.ForeColor;
 					e.CellStyle.Font = this.dataGrid.DefaultCellStyle.Font;
@@ -416,7 +416,7 @@ namespace MelteTia
 					{
 						// With several messages each one is numbered; a single message is shown
 						// without a number.
-						string text = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999510762);
+						string text = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999510762);
 						for (int i = 0; i < messages.Count; i++)
 						{
 							text = text + (i + 1).ToString() + StringTable.ra(-1999534442) + messages[i] + StringTable.ra(-1999520103);
@@ -426,7 +426,7 @@ namespace MelteTia
 					}
 					if (messages.Count == 1)
 					{
-						string text = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999510762);
+						string text = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999510762);
 						text += messages[0];
 						e.ToolTipText = AppState.GetRegionModel().MeasureText(text, Graphics.FromHwnd(base.Handle));
 						return;
@@ -459,7 +459,7 @@ namespace MelteTia
 					}
 					if (state == 1)
 					{
-						string text = Localizer.vc(StringTable.ra(-1999510756), null);
+						string text = Localizer.Translate(StringTable.ra(-1999510756), null);
 						e.ToolTipText = AppState.GetRegionModel().MeasureText(text, Graphics.FromHwnd(base.Handle));
 					}
 				}
@@ -469,7 +469,7 @@ namespace MelteTia
 					string[] errorColumns = this.GetErrorColumns(row);
 					if (errorColumns != null && errorColumns.Contains(column.DataPropertyName))
 					{
-						string text = Localizer.vc(StringTable.ra(-1999510827), null);
+						string text = Localizer.Translate(StringTable.ra(-1999510827), null);
 						e.ToolTipText = AppState.GetRegionModel().MeasureText(text, Graphics.FromHwnd(base.Handle));
 					}
 				}
@@ -498,7 +498,7 @@ namespace MelteTia
 				return 0;
 			}
 			string product = row[StringTable.ra(-1999507344)].ToString();
-			if (string.IsNullOrEmpty(product) || product.StartsWith(Localizer.vc(StringTable.ra(-1999524452), null)))
+			if (string.IsNullOrEmpty(product) || product.StartsWith(Localizer.Translate(StringTable.ra(-1999524452), null)))
 			{
 				return 0;
 			}
@@ -528,7 +528,7 @@ namespace MelteTia
 			{
 				// The localized unit text is removed before checking, so entries typed with or
 				// without the unit both validate.
-				string value = e.FormattedValue.ToString().Trim().Replace(Localizer.vc(StringTable.ra(-1999523046), null), string.Empty).Trim();
+				string value = e.FormattedValue.ToString().Trim().Replace(Localizer.Translate(StringTable.ra(-1999523046), null), string.Empty).Trim();
 				if (!value.Equals(StringTable.ra(-1999531488)) && !this.IsInteger(value))
 				{
 					e.Cancel = true;
@@ -536,7 +536,7 @@ namespace MelteTia
 			}
 			if (columnName.Equals(StringTable.ra(-1999528722)))
 			{
-				string value = e.FormattedValue.ToString().Trim().Replace(Localizer.vc(StringTable.ra(-1999523046), null), string.Empty).Trim();
+				string value = e.FormattedValue.ToString().Trim().Replace(Localizer.Translate(StringTable.ra(-1999523046), null), string.Empty).Trim();
 				if (!value.Equals(StringTable.ra(-1999531488)) && !this.IsInteger(value))
 				{
 					e.Cancel = true;
@@ -733,7 +733,7 @@ namespace MelteTia
 				return;
 			}
 			string unit = RegionModel.ExtractUnitPrefix(row[StringTable.ra(-1999531517)].ToString());
-			string trimmed = value.Trim().Replace(Localizer.vc(StringTable.ra(-1999523046), null), string.Empty).Trim();
+			string trimmed = value.Trim().Replace(Localizer.Translate(StringTable.ra(-1999523046), null), string.Empty).Trim();
 			// Only the first dimension column accepts the special token. Everything else must
 			// parse as an integer, otherwise the cell reverts to the value captured at edit start.
 			if (!(trimmed.Equals(StringTable.ra(-1999531488)) && columnName == StringTable.ra(-1999528712)) && !this.IsInteger(trimmed))
@@ -849,10 +849,10 @@ namespace MelteTia
 
 		private void OnLoad(object sender, EventArgs e)
 		{
-			string text = Localizer.vc(StringTable.ra(-1999511026), null);
+			string text = Localizer.Translate(StringTable.ra(-1999511026), null);
 			int total = 1;
 			text = text.Replace(StringTable.ra(-1999505056), total.ToString());
-			ProgressDialog progress = new ProgressDialog(Localizer.vc(StringTable.ra(-1999510994), null), text, total, null);
+			ProgressDialog progress = new ProgressDialog(Localizer.Translate(StringTable.ra(-1999510994), null), text, total, null);
 			// The progress dialog is disposed even if loading throws.
 			try
 			{
@@ -984,8 +984,8 @@ namespace MelteTia
 			foreach (DataRow row in levels.Rows)
 			{
 				// Only the first level is localized for display. `FilterByPath` converts it back
-				// with `Localizer.vd` before filtering.
-				string level1 = Localizer.vc(row[0] as string, null);
+				// with `Localizer.FindKey` before filtering.
+				string level1 = Localizer.Translate(row[0] as string, null);
 				string level2 = level1 + StringTable.ra(-1999535166) + row[1]?.ToString();
 				string level3 = level2 + StringTable.ra(-1999535166) + row[2]?.ToString();
 				string level4 = level3 + StringTable.ra(-1999535166) + row[3]?.ToString();
@@ -1080,10 +1080,10 @@ namespace MelteTia
 		private void FillProductCombo()
 		{
 			string text = this.GetSelectedPath();
-			string @string = Localizer.vc(StringTable.ra(-1999527637), null);
+			string @string = Localizer.Translate(StringTable.ra(-1999527637), null);
 			this.productCombo.Items.Clear();
-			this.productCombo.Items.Add(Localizer.vc(StringTable.ra(-1999527637), null));
-			this.productCombo.Items.Add(Localizer.vc(StringTable.ra(-1999527690), null));
+			this.productCombo.Items.Add(Localizer.Translate(StringTable.ra(-1999527637), null));
+			this.productCombo.Items.Add(Localizer.Translate(StringTable.ra(-1999527690), null));
 			if (!text.StartsWith(StringTable.ra(-1999528805)))
 			{
 				List<string> list = AppState.GetRegionModel().GetProductNames(text, MelteTia.Data.Product.Shape.Unknown);
@@ -1137,7 +1137,7 @@ namespace MelteTia
 			}, StringSplitOptions.RemoveEmptyEntries);
 			string filter = string.Empty;
 			string[] levelColumns = null;
-			string category = Localizer.vd(parts[0]);
+			string category = Localizer.FindKey(parts[0]);
 			if (parts.Length == 1)
 			{
 				filter = string.Format(StringTable.ra(-1999507980), category);
@@ -1329,7 +1329,7 @@ namespace MelteTia
 				// With no rules configured, the user is told so and no row is touched.
 				if (manager.Configuration.AutoFixRules.Count == 0)
 				{
-					MessageBox.Show(Localizer.vc(StringTable.ra(-1999508396), null), StringTable.ra(-1999528940), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+					MessageBox.Show(Localizer.Translate(StringTable.ra(-1999508396), null), StringTable.ra(-1999528940), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					return;
 				}
 			}
@@ -1358,7 +1358,7 @@ namespace MelteTia
 			this.dataGrid.Refresh();
 			if (autoFix)
 			{
-				MessageBox.Show(string.Format(Localizer.vc(StringTable.ra(-1999508356), null) + StringTable.ra(-1999508446) + Localizer.vc(StringTable.ra(-1999508440), null) + StringTable.ra(-1999523322), totalFixed), StringTable.ra(-1999528940), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(string.Format(Localizer.Translate(StringTable.ra(-1999508356), null) + StringTable.ra(-1999508446) + Localizer.Translate(StringTable.ra(-1999508440), null) + StringTable.ra(-1999523322), totalFixed), StringTable.ra(-1999528940), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 		}
 
@@ -1366,7 +1366,7 @@ namespace MelteTia
 		{
 			string name = this.productCombo.SelectedItem.ToString();
 			AppState.GetRegionModel().ApplyProductRow(row, name, null);
-			if (!row[StringTable.ra(-1999507344)].ToString().StartsWith(Localizer.vc(StringTable.ra(-1999524452), null)))
+			if (!row[StringTable.ra(-1999507344)].ToString().StartsWith(Localizer.Translate(StringTable.ra(-1999524452), null)))
 			{
 				// The calculated size is snapshotted right after the product is applied. Later
 				// edits are compared against it to detect user changes, except for missing-product
@@ -1390,13 +1390,13 @@ namespace MelteTia
 			List<string> list = new List<string>();
 			if (DataEditorForm.GetSizeChangeState(row) == -1)
 			{
-				list.Add(Localizer.vc(StringTable.ra(-1999507512), null));
+				list.Add(Localizer.Translate(StringTable.ra(-1999507512), null));
 			}
 			// In the simple GUI mode, per-column errors are not listed in the summary; only size
 			// conflicts are.
 			if (!simpleMode && this.GetErrorColumns(row) != null)
 			{
-				list.Add(Localizer.vc(StringTable.ra(-1999507486), null));
+				list.Add(Localizer.Translate(StringTable.ra(-1999507486), null));
 			}
 			if (list.Count > 0)
 			{
@@ -1404,7 +1404,7 @@ namespace MelteTia
 				// that `errorMarker`, `HasErrors`, `OnIssuesFilterClick` and
 				// `CopyResultsToMainTable` test with `StartsWith`. If either side changes, rows
 				// are no longer recognised as erroneous.
-				row[StringTable.ra(-1999505131)] = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422) + string.Join(StringTable.ra(-1999507462), list);
+				row[StringTable.ra(-1999505131)] = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422) + string.Join(StringTable.ra(-1999507462), list);
 				return;
 			}
 			row[StringTable.ra(-1999505131)] = string.Empty;
@@ -1441,7 +1441,7 @@ namespace MelteTia
 			bool includeErrors = false;
 			if (hasErrors)
 			{
-				DialogResult dialogResult = MessageBox.Show(Localizer.vc(StringTable.ra(-1999507609), null) + StringTable.ra(-1999507588) + Localizer.vc(StringTable.ra(-1999507707), null), string.Empty, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
+				DialogResult dialogResult = MessageBox.Show(Localizer.Translate(StringTable.ra(-1999507609), null) + StringTable.ra(-1999507588) + Localizer.Translate(StringTable.ra(-1999507707), null), string.Empty, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
 				if (dialogResult == DialogResult.Cancel)
 				{
 					// Setting `DialogResult.None` keeps the dialog open when the user cancels.
@@ -1453,23 +1453,23 @@ namespace MelteTia
 			}
 			if (hasMissing && hasErrors && !includeErrors)
 			{
-				MessageBox.Show(Localizer.vc(StringTable.ra(-1999507683), null), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(Localizer.Translate(StringTable.ra(-1999507683), null), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 			else if (hasMissing && hasErrors && includeErrors)
 			{
-				MessageBox.Show(Localizer.vc(StringTable.ra(-1999531037), null) + StringTable.ra(-1999507588) + Localizer.vc(StringTable.ra(-1999507760), null), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(Localizer.Translate(StringTable.ra(-1999531037), null) + StringTable.ra(-1999507588) + Localizer.Translate(StringTable.ra(-1999507760), null), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 			else if (hasErrors && includeErrors)
 			{
-				MessageBox.Show(Localizer.vc(StringTable.ra(-1999507760), null), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				MessageBox.Show(Localizer.Translate(StringTable.ra(-1999507760), null), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 			else if (hasErrors)
 			{
-				MessageBox.Show(Localizer.vc(StringTable.ra(-1999507725), null), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(Localizer.Translate(StringTable.ra(-1999507725), null), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 			else if (hasMissing)
 			{
-				MessageBox.Show(Localizer.vc(StringTable.ra(-1999531037), null), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(Localizer.Translate(StringTable.ra(-1999531037), null), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 			this.bindingSource.RaiseListChangedEvents = false;
 			InsulationCommand.ApplyInsulationUpdates(rows, includeErrors, null, this);
@@ -1486,7 +1486,7 @@ namespace MelteTia
 		private static bool HasMissingProducts(DataRow[] rows)
 		{
 			// Same prefix rule as `missingMarker`: the localized word plus the fixed suffix.
-			string value = Localizer.vc(StringTable.ra(-1999524452), null) + StringTable.ra(-1999520422);
+			string value = Localizer.Translate(StringTable.ra(-1999524452), null) + StringTable.ra(-1999520422);
 			foreach (DataRow dataRow in rows)
 			{
 				if (dataRow[StringTable.ra(-1999507344)].ToString().StartsWith(value))
@@ -1499,7 +1499,7 @@ namespace MelteTia
 
 		private static bool HasErrors(DataRow[] rows)
 		{
-			string value = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
+			string value = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
 			foreach (DataRow dataRow in rows)
 			{
 				if (dataRow[StringTable.ra(-1999505131)].ToString().StartsWith(value))
@@ -1513,10 +1513,10 @@ namespace MelteTia
 		private void CopyResultsToMainTable(DataTable table, DataRow[] rows, bool includeErrors, Form owner)
 		{
 			int num = rows.Length;
-			string text = Localizer.vc(StringTable.ra(-1999507796), null);
+			string text = Localizer.Translate(StringTable.ra(-1999507796), null);
 			text = text.Replace(StringTable.ra(-1999505056), num.ToString());
 			// One progress step per row written. The dialog is disposed even if a row fails.
-			ProgressDialog progress = new ProgressDialog(Localizer.vc(StringTable.ra(-1999507881), null), text, num, owner);
+			ProgressDialog progress = new ProgressDialog(Localizer.Translate(StringTable.ra(-1999507881), null), text, num, owner);
 			try
 			{
 				foreach (DataRow dataRow in rows)
@@ -1524,9 +1524,9 @@ namespace MelteTia
 					progress.ava();
 					// Rows with a missing product are never copied back. Rows with errors are
 					// copied only when `includeErrors` is set.
-					if (!dataRow[StringTable.ra(-1999507344)].ToString().StartsWith(Localizer.vc(StringTable.ra(-1999524452), null)))
+					if (!dataRow[StringTable.ra(-1999507344)].ToString().StartsWith(Localizer.Translate(StringTable.ra(-1999524452), null)))
 					{
-						if (!dataRow[StringTable.ra(-1999505131)].ToString().StartsWith(Localizer.vc(StringTable.ra(-1999504969), null)) || includeErrors)
+						if (!dataRow[StringTable.ra(-1999505131)].ToString().StartsWith(Localizer.Translate(StringTable.ra(-1999504969), null)) || includeErrors)
 						{
 							string id = dataRow[StringTable.ra(-1999505137)].ToString();
 							// The main-table row is found by id and the first match is taken.
@@ -1591,18 +1591,18 @@ namespace MelteTia
 			string text = null;
 			if (this.productCombo.SelectedItem.ToString().StartsWith(StringTable.ra(-1999528805)))
 			{
-				text = Localizer.vc(StringTable.ra(-1999527050), null);
+				text = Localizer.Translate(StringTable.ra(-1999527050), null);
 			}
-			else if (this.productCombo.SelectedItem.ToString() == Localizer.vc(StringTable.ra(-1999527690), null))
+			else if (this.productCombo.SelectedItem.ToString() == Localizer.Translate(StringTable.ra(-1999527690), null))
 			{
-				text = string.Format(Localizer.vc(StringTable.ra(-1999527276), null), this.regionConfigCombo.SelectedItem);
+				text = string.Format(Localizer.Translate(StringTable.ra(-1999527276), null), this.regionConfigCombo.SelectedItem);
 			}
 			else
 			{
 				string input = this.productCombo.SelectedItem.ToString();
 				text = AppState.GetRegionModel().BuildProductSummary(input);
 			}
-			MessageBox.Show(text, Localizer.vc(StringTable.ra(-1999524388), null));
+			MessageBox.Show(text, Localizer.Translate(StringTable.ra(-1999524388), null));
 			this.dataGrid.Focus();
 		}
 
@@ -1620,7 +1620,7 @@ namespace MelteTia
 			AppState.GetRegionModel().RegionConfig = AppState.GetActiveRegionConfig();
 			// Only the entry tied to the regional settings depends on the region, so a
 			// recalculation is needed only when it is selected.
-			if (this.productCombo.SelectedItem.ToString() == Localizer.vc(StringTable.ra(-1999527690), null))
+			if (this.productCombo.SelectedItem.ToString() == Localizer.Translate(StringTable.ra(-1999527690), null))
 			{
 				this.RecalculateRows(false);
 				this.dataGrid.Refresh();
@@ -1693,7 +1693,7 @@ namespace MelteTia
 
 		private void OnIssuesFilterClick(object sender, EventArgs e)
 		{
-			string value = Localizer.vc(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
+			string value = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
 			this.showOnlyIssues = !this.showOnlyIssues;
 			this.bindingSource.RaiseListChangedEvents = false;
 			foreach (DataGridViewRow dataGridViewRow in this.dataGrid.Rows)

@@ -18,7 +18,7 @@ using static MelteTia.Data.Product;
 public class AutoFixTests
 {
 	private static readonly string Field = StringTable.ra(-1999528712);
-	private static readonly string Unit = Localizer.vc(StringTable.ra(-1999523046), null);
+	private static readonly string Unit = Localizer.Translate(StringTable.ra(-1999523046), null);
 
 	private static DataRow EditorRow(string family, string partType, string size)
 	{

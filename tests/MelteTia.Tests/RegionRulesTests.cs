@@ -34,7 +34,7 @@ public class RegionRulesTests
         return row;
     }
 
-    private static string DefaultFamily => Localizer.vc(StringTable.ra(-1999527690), null);
+    private static string DefaultFamily => Localizer.Translate(StringTable.ra(-1999527690), null);
 
     // Family, product, method, inner diameter and thickness as ApplyProductRow writes them.
     private static object[] Result(DataRow row) => new[] { row["S1999554395"], row["S1999554373"], row["S1999507547"], row["S1999507440"], row["S1999505853"] };
@@ -234,7 +234,7 @@ public class RegionRulesTests
         AppState.GetRegionModel().ReloadConfigurations(false);
 
         string path = RegionModel.NormalizeKeyFamily(DomesticHotWater, null);
-        Assert.StartsWith(Localizer.vc(Pipes, null) + "S1999535166Domestic Hot Water", path);
+        Assert.StartsWith(Localizer.Translate(Pipes, null) + "S1999535166Domestic Hot Water", path);
         Assert.Contains(AppState.GetRegionModel().ConfigRegistry.GetItems(path), method => method.GetText() == "PIPE-CLASS;100");
     }
 }
