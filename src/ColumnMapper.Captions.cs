@@ -15,6 +15,7 @@ internal sealed partial class ColumnMapper
     /// <summary>
     /// The report table: the thirteen columns the report groups on, the element id, and the
     /// computed quantities. The key order is the column order of the table and the detail sheet.
+    /// A new dictionary is returned on every call, because the export removes keys from it.
     /// </summary>
     internal Dictionary<string, string> GetReportCaptions()
     {
@@ -42,15 +43,6 @@ internal sealed partial class ColumnMapper
             { StringTable.ra(-1999506471), Localizer.Translate(StringTable.ra(-1999554518), null) },
             { StringTable.ra(-1999506491), Localizer.Translate(StringTable.ra(-1999554497), null) }
         };
-    }
-
-    /// <summary>
-    /// The detail sheet shows the report columns under the report captions. A new dictionary is
-    /// returned on every call, because the export removes keys from it.
-    /// </summary>
-    internal Dictionary<string, string> bkd()
-    {
-        return this.GetReportCaptions();
     }
 
     /// <summary>

@@ -370,7 +370,7 @@ internal sealed partial class ColumnMapper
                 // A false result from Insert usually means the definition was already bound. The
                 // fallback result is logged as well, so both attempts show up per name.
                 bool flag = document.ParameterBindings.Insert(definition, instanceBinding);
-                ErrorLogger.btr("CreateSharedParameters:", new object[]
+                ErrorLogger.WriteLine("CreateSharedParameters:", new object[]
                 {
                     name,
                     flag
@@ -378,7 +378,7 @@ internal sealed partial class ColumnMapper
                 if (!flag)
                 {
                     flag = document.ParameterBindings.ReInsert(definition, instanceBinding);
-                    ErrorLogger.btr("CreateSharedParameters:", new object[]
+                    ErrorLogger.WriteLine("CreateSharedParameters:", new object[]
                     {
                         name,
                         flag

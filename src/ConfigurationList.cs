@@ -26,7 +26,7 @@ internal sealed class ConfigurationList
 	/// <summary>
 	/// Every region file, keyed by the region's label.
 	/// </summary>
-	internal Dictionary<string, Region> aeh()
+	internal Dictionary<string, Region> GetRegions()
 	{
 		return GetConfigurationFiles().Select(Region.Deserialize).ToDictionary(region => region.VerName);
 	}
@@ -38,8 +38,6 @@ internal sealed class ConfigurationList
 	{
 		return Description.DistinctLanguages((region.Products ?? new Product[0]).Where(product => product.Descriptions != null).SelectMany(product => product.Descriptions));
 	}
-
-	internal static List<string> ccs(Region region) { return GetGroupNames(region); }
 
 	/// <summary>
 	/// The saved configurations of the region, and its default configuration unless one of them
@@ -69,13 +67,11 @@ internal sealed class ConfigurationList
 		return configurations;
 	}
 
-	internal List<RegionConfiguration> aeh(Region region) { return GetRegionConfigurations(region); }
-
 	/// <summary>
 	/// Saves the configuration under its name in its region's folder. Without overwrite, the
 	/// file of another configuration of that name is kept and the save fails.
 	/// </summary>
-	internal void aeh(RegionConfiguration configuration, bool overwrite)
+	internal void SaveConfiguration(RegionConfiguration configuration, bool overwrite)
 	{
 		string folder = GetFolder(configuration.RegionFile);
 		Directory.CreateDirectory(folder);

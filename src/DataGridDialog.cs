@@ -312,7 +312,7 @@ internal sealed class DataGridDialog : Form
             ColumnNameHelper.SetColumnNameReplacement(this.GetMainTable(), StringTable.ra(-1999508025));
         }
 
-        dialog.ava();
+        dialog.IncrementProgress();
         // MergeSchedules also sets the detail column labels, so it must run before the labels are
         // applied below. The caller must set the main table before the form loads, because its
         // DefaultView is read below without a null check.
@@ -897,7 +897,7 @@ internal sealed class DataGridDialog : Form
             // exported.
             table = this.GetFilteredTable() != null ? this.GetFilteredTable().Copy() : this.GetMainTable().Copy();
             table.TableName = StringTable.ra(-1999523615);
-            detailLabels = AppState.GetColumnMapper().bkd();
+            detailLabels = AppState.GetColumnMapper().GetReportCaptions();
             detailLabels.Remove(StringTable.ra(-1999535666));
             detailLabels.Remove(StringTable.ra(-1999535274));
             detailLabels.Remove(StringTable.ra(-1999536117));

@@ -10,14 +10,8 @@ internal static class ErrorLogger
 		Trace.WriteLine(message);
 	}
 
-	internal static void Error(string message) { Log(message); }
-
-	internal static void bts(string message) { Log(message); }
-
 	internal static void WriteLine(string format, params object[] args)
 	{
 		Log(string.Format(format, args));
 	}
-
-	internal static void btr(string format, params object[] args) { WriteLine(format, args); }
 }

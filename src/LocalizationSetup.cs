@@ -14,8 +14,6 @@ internal static class LocalizationSetup
 		ResourceText.SetCulture(CultureInfo.GetCultures(CultureTypes.NeutralCultures).FirstOrDefault(c => c.EnglishName == name) ?? CultureInfo.InvariantCulture);
 	}
 
-	internal static void SetCultureInfo(string language) { SetCulture(language); }
-
 	internal static void PrepareHelp(string language)
 	{
 		SetCulture(language);

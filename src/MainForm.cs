@@ -764,7 +764,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         if (this.GetMainTable() != null) {
             ColumnNameHelper.SetColumnNameReplacement(this.GetMainTable(), StringTable.ra(-1999508025));
         }
-        progress.ava();
+        progress.IncrementProgress();
         // GetMainTable must return a table by now. The null check above only guards the rename,
         // and DefaultView throws on null.
         this.bindingSource.DataSource = this.GetMainTable().DefaultView;
@@ -1321,7 +1321,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         ProgressDialog progress = new ProgressDialog(Localizer.Translate(StringTable.ra(-1999507881), null), message, num, owner);
         try {
             foreach (System.Data.DataRow dataRow in rows) {
-                progress.ava();
+                progress.IncrementProgress();
                 if (!dataRow[StringTable.ra(-1999507344)].ToString().StartsWith(Localizer.Translate(StringTable.ra(-1999524452), null))) {
                     // Rows whose product starts with the error prefix are never committed. Rows
                     // whose status starts with the status prefix are committed only when the user
@@ -1398,7 +1398,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         string value = this.configComboBox.SelectedItem.ToString();
         // The chosen name must be a key in the dictionary of sheets, or the indexer throws
         // KeyNotFoundException.
-        AppState.SetRegionConfiguration(QueryHelpers.RegionsByName(AppState.GetRegionRepository().aeh(AppState.GetRegion()))[value]);
+        AppState.SetRegionConfiguration(QueryHelpers.RegionsByName(AppState.GetRegionRepository().GetRegionConfigurations(AppState.GetRegion()))[value]);
         AppState.GetRegionModel().RegionConfig = AppState.GetActiveRegionConfig();
         AppState.GetRegionModel().ReloadConfigurations(false);
         // selectedRegionPath is set only by UpdateSelectedRegionPath, which runs first in
@@ -1441,7 +1441,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     private void LoadCalcMethods(string regionPath) {
         this.suppressCalcMethodEvents = true;
         this.ResetCalcMethodItems();
-        foreach (ITextRenderer current in AppState.GetRegionModel().ConfigRegistry.agt(regionPath)) {
+        foreach (ITextRenderer current in AppState.GetRegionModel().ConfigRegistry.GetItems(regionPath)) {
             // Each registered method goes in just before the last item, so the dialog entry always
             // stays last.
             int index = this.calcMethodComboBox.Items.Count - 1;
@@ -1494,7 +1494,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                     // 2 so recent choices sit at the top.
                     this.calcMethodComboBox.Items.Insert(2, material);
                     this.calcMethodComboBox.SelectedIndex = 2;
-                    AppState.GetRegionModel().ConfigRegistry.agt(this.selectedRegionPath, material);
+                    AppState.GetRegionModel().ConfigRegistry.MoveToFront(this.selectedRegionPath, material);
                 } else {
                     if (num > 2) {
                         this.calcMethodComboBox.Items.RemoveAt(num);
@@ -1646,7 +1646,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
                         }
                     }
                 } catch (System.Exception ex) {
-                    ErrorLogger.bts(ex.Message);
+                    ErrorLogger.Log(ex.Message);
                 }
             }
         }

@@ -30,11 +30,9 @@ internal sealed class ProgressDialog : Form
 		}
 	}
 
-	internal void ava()
+	internal void IncrementProgress()
 	{
 		progressBar.PerformStep();
 		Update();
 	}
-
-	internal void IncrementProgress() { ava(); }
 }

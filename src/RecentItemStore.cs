@@ -21,8 +21,4 @@ internal sealed class RecentItemStore
 		List<ITextRenderer> list;
 		return items.TryGetValue(key, out list) ? list : new List<ITextRenderer>();
 	}
-
-	internal List<ITextRenderer> agt(string key) { return GetItems(key); }
-
-	internal void agt(string key, ConductivityMaterial item) { MoveToFront(key, item); }
 }

@@ -190,13 +190,13 @@ internal sealed class RegionEditorForm : Form
 	{
 		if (message != null)
 		{
-			ErrorLogger.bts(message);
+			ErrorLogger.Log(message);
 		}
-		ErrorLogger.btr(StringTable.ra(-1999515243), currentConfig?.Name);
-		ErrorLogger.btr(StringTable.ra(-1999515219), currentConfig.ProdThicknessConfigs != null);
-		ErrorLogger.btr(StringTable.ra(-1999515316), currentSystemPath);
-		ErrorLogger.btr(StringTable.ra(-1999515290), currentShape);
-		ErrorLogger.btr(StringTable.ra(-1999515271), currentProductName);
+		ErrorLogger.WriteLine(StringTable.ra(-1999515243), currentConfig?.Name);
+		ErrorLogger.WriteLine(StringTable.ra(-1999515219), currentConfig.ProdThicknessConfigs != null);
+		ErrorLogger.WriteLine(StringTable.ra(-1999515316), currentSystemPath);
+		ErrorLogger.WriteLine(StringTable.ra(-1999515290), currentShape);
+		ErrorLogger.WriteLine(StringTable.ra(-1999515271), currentProductName);
 	}
 
 	private void OnModelCellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
@@ -296,7 +296,7 @@ internal sealed class RegionEditorForm : Form
 	{
 		// Items are added in the key order of configsByName; the preferred name is selected
 		// afterwards, and that selection raises OnRegionConfigChanged.
-		List<RegionConfiguration> list = AppState.GetRegionRepository().aeh(region);
+		List<RegionConfiguration> list = AppState.GetRegionRepository().GetRegionConfigurations(region);
 		configsByName = QueryHelpers.RegionsByName(list);
 		foreach (string key in configsByName.Keys)
 		{
@@ -381,7 +381,7 @@ internal sealed class RegionEditorForm : Form
 			// A new configuration is marked dirty straight away, so Save is enabled and Export
 			// disabled for it.
 			regionConfiguration.isLoaded = true;
-			AppState.GetRegionRepository().aeh(regionConfiguration, false);
+			AppState.GetRegionRepository().SaveConfiguration(regionConfiguration, false);
 			configsByName.Add(regionConfiguration.Name, regionConfiguration);
 			currentConfig = regionConfiguration;
 			comboBoxRegionConfig.Items.Add(regionConfiguration.Name);
@@ -1912,7 +1912,7 @@ internal sealed class RegionEditorForm : Form
 		// The table is written into the configuration before saving, so grid edits are part of
 		// what is saved.
 		ApplyModelTable();
-		AppState.GetRegionRepository().aeh(currentConfig, false);
+		AppState.GetRegionRepository().SaveConfiguration(currentConfig, false);
 		buttonSave.Enabled = currentConfig.isLoaded;
 		buttonExport.Enabled = !currentConfig.isLoaded;
 	}
@@ -2079,7 +2079,7 @@ internal sealed class RegionEditorForm : Form
 			regionConfiguration2.RegionVerName = currentConfig.RegionVerName;
 			regionConfiguration2.isLoaded = true;
 			bool exists = configsByName.ContainsKey(regionConfiguration2.Name);
-			AppState.GetRegionRepository().aeh(regionConfiguration2, true);
+			AppState.GetRegionRepository().SaveConfiguration(regionConfiguration2, true);
 			// An existing name is overwritten on disk and then reloaded from its file, so the
 			// in-memory entry matches what was saved.
 			if (exists)

@@ -791,7 +791,7 @@ internal sealed partial class RegionModel
             return;
         }
 
-        var configurations = AppState.GetRegionRepository().aeh(AppState.GetRegion())
+        var configurations = AppState.GetRegionRepository().GetRegionConfigurations(AppState.GetRegion())
                     .ToDictionary(y => y.Name);
 
         foreach (var key in configurations.Keys)
@@ -1116,13 +1116,13 @@ internal sealed partial class RegionModel
 
     private static void LogProductDescriptions(Product product, Dictionary<String, Description> descriptions)
     {
-        ErrorLogger.btr(StringTable.ra(-1999559837), new object[] { AppState.GetGroupName() });
+        ErrorLogger.WriteLine(StringTable.ra(-1999559837), new object[] { AppState.GetGroupName() });
 
-        ErrorLogger.btr(StringTable.ra(-1999559934), new object[] { product.ProductFamily, product.ProductName });
+        ErrorLogger.WriteLine(StringTable.ra(-1999559934), new object[] { product.ProductFamily, product.ProductName });
 
         foreach (var key in descriptions.Keys)
         {
-            ErrorLogger.btr(StringTable.ra(-1999559902), new object[] { key, descriptions[key] });
+            ErrorLogger.WriteLine(StringTable.ra(-1999559902), new object[] { key, descriptions[key] });
         }
     }
 

@@ -88,7 +88,7 @@ internal sealed class RegionParameterForm : Form
         ConfigurationList a = new ConfigurationList();
         // Replaces the region dictionary; the handlers look up the combo text in it, so the combo
         // items must be rebuilt from these keys.
-        this.regions = a.aeh();
+        this.regions = a.GetRegions();
         this.regionComboBox.Items.Clear();
         this.regionComboBox.Items.AddRange(this.regions.Keys.ToArray<string>());
         string e = GetSavedRegionKey();
@@ -118,7 +118,7 @@ internal sealed class RegionParameterForm : Form
     private void FillRecipes(MelteTia.Data.Region a)
     {
         this.recipeComboBox.Items.Clear();
-        List<string> e = ConfigurationList.ccs(a);
+        List<string> e = ConfigurationList.GetGroupNames(a);
         this.recipeComboBox.Items.AddRange(e.ToArray());
     }
 

@@ -226,7 +226,7 @@ namespace MelteTia
             {
                 var doc = commandData.Application.ActiveUIDocument.Document;
                 ValueResolver.SetDocument(doc);
-                LocalizationSetup.SetCultureInfo(commandData.Application.Application.Language.ToString());
+                LocalizationSetup.SetCulture(commandData.Application.Application.Language.ToString());
 
                 // Order matters: the configuration file is loaded, then a region configuration is
                 // selected, then a region is guaranteed before the form reads parameters.
@@ -240,7 +240,7 @@ namespace MelteTia
             }
             catch (Exception e)
             {
-                ErrorLogger.Error("SettingsCmd.Execute() Error: " + e.Message + ". StackTrace: " + e.StackTrace);
+                ErrorLogger.Log("SettingsCmd.Execute() Error: " + e.Message + ". StackTrace: " + e.StackTrace);
             }
             return Result.Succeeded;
         }

@@ -872,7 +872,7 @@ namespace MelteTia
 				// both tables so callers see the original names.
 				ColumnNameHelper.SetColumnNameReplacement(this.GetMainTable(), StringTable.ra(-1999508025));
 			}
-			progress.ava();
+			progress.IncrementProgress();
 			this.bindingSource.DataSource = this.GetMainTable().DefaultView;
 			this.dataGrid.DataSource = this.bindingSource;
 			this.ApplyGridLayout();
@@ -1521,7 +1521,7 @@ namespace MelteTia
 			{
 				foreach (DataRow dataRow in rows)
 				{
-					progress.ava();
+					progress.IncrementProgress();
 					// Rows with a missing product are never copied back. Rows with errors are
 					// copied only when `includeErrors` is set.
 					if (!dataRow[StringTable.ra(-1999507344)].ToString().StartsWith(Localizer.Translate(StringTable.ra(-1999524452), null)))
@@ -1616,7 +1616,7 @@ namespace MelteTia
 			string key = this.regionConfigCombo.SelectedItem.ToString();
 			// Switches the active region config by name, then hands the new config to the
 			// calculator before any recalculation.
-			AppState.SetRegionConfiguration(QueryHelpers.RegionsByName(AppState.GetRegionRepository().aeh(AppState.GetRegion()))[key]);
+			AppState.SetRegionConfiguration(QueryHelpers.RegionsByName(AppState.GetRegionRepository().GetRegionConfigurations(AppState.GetRegion()))[key]);
 			AppState.GetRegionModel().RegionConfig = AppState.GetActiveRegionConfig();
 			// Only the entry tied to the regional settings depends on the region, so a
 			// recalculation is needed only when it is selected.
@@ -1726,7 +1726,7 @@ namespace MelteTia
 					}
 					catch (Exception ex)
 					{
-						ErrorLogger.bts(ex.Message);
+						ErrorLogger.Log(ex.Message);
 					}
 				}
 			}

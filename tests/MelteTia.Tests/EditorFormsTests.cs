@@ -239,7 +239,7 @@ public class EditorFormsTests : IDisposable
         Assert.Equal("Winter/Winter", added);
         Assert.Contains(T(-1999515465), switchStop.Message);
         Assert.Equal("Standard", AppState.GetActiveRegionConfig().Name);
-        RegionConfiguration saved = AppState.GetRegionRepository().aeh(region).Single(configuration => configuration.Name == "Winter");
+        RegionConfiguration saved = AppState.GetRegionRepository().GetRegionConfigurations(region).Single(configuration => configuration.Name == "Winter");
         Assert.Equal(region.Name, saved.RegionName);
         Assert.Equal(region.VerName, saved.RegionVerName);
         Assert.Equal("F1|F2|F3", saved.GetProdFamiliesByPath()["Heating" + Separator + "Supply" + Separator + "Steel"]);
@@ -276,7 +276,7 @@ public class EditorFormsTests : IDisposable
         });
         ShowModal(editor);
         Assert.False(File.Exists(file));
-        Assert.DoesNotContain(AppState.GetRegionRepository().aeh(region), configuration => configuration.Name == "Winter");
+        Assert.DoesNotContain(AppState.GetRegionRepository().GetRegionConfigurations(region), configuration => configuration.Name == "Winter");
     }
 
     [Fact]
@@ -316,9 +316,9 @@ public class EditorFormsTests : IDisposable
         Assert.True(warnedOfStandard);
         Assert.False(warnedOfSpring);
         Assert.Contains(T(-1999515465), stop.InnerException.Message);
-        RegionConfiguration spring = AppState.GetRegionRepository().aeh(region).Single(configuration => configuration.Name == "Spring");
+        RegionConfiguration spring = AppState.GetRegionRepository().GetRegionConfigurations(region).Single(configuration => configuration.Name == "Spring");
         Assert.Equal("F4|F5|F6", spring.GetProdFamiliesByPath()["Heating" + Separator + "Supply" + Separator + "Copper"]);
-        Assert.Contains(AppState.GetRegionRepository().aeh(region), configuration => configuration.Name == "Standard");
+        Assert.Contains(AppState.GetRegionRepository().GetRegionConfigurations(region), configuration => configuration.Name == "Standard");
     }
 
     private static string T(int id)

@@ -150,7 +150,7 @@ public class ReportTests
 				new Dictionary<string, DataTable> { { "S1999514363", bom } }, outputPath, false);
 			DataTable details = report.Copy();
 			details.TableName = "S1999523615";
-			Dictionary<string, string> labels = AppState.GetColumnMapper().bkd();
+			Dictionary<string, string> labels = AppState.GetColumnMapper().GetReportCaptions();
 			foreach (string key in new[] { "S1999535666", "S1999535274", "S1999536117", "S1999536098", "S1999505137", "S1999505853" }) labels.Remove(key);
 			DataTableHelper.KeepOnlyColumns(details, labels.Keys.ToList());
 			Invoke(dialog, "AddRowNumberColumn", details, labels);

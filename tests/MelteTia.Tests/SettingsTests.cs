@@ -120,7 +120,7 @@ public class SettingsTests : IDisposable
         copy.isLoaded = true;
         try
         {
-            AppState.GetRegionRepository().aeh(copy, false);
+            AppState.GetRegionRepository().SaveConfiguration(copy, false);
             Assert.False(copy.isLoaded);
 
             Dictionary<string, RegionConfiguration> byName = QueryHelpers.RegionsByName(AppState.GetRegionRepository().GetRegionConfigurations(region));
@@ -133,8 +133,8 @@ public class SettingsTests : IDisposable
             var other = RegionConfiguration.ckp(copy.GetSavePath());
             other.RegionFile = copy.RegionFile;
             other.SetSavePath(null);
-            Assert.Throws<IOException>(() => AppState.GetRegionRepository().aeh(other, false));
-            AppState.GetRegionRepository().aeh(other, true);
+            Assert.Throws<IOException>(() => AppState.GetRegionRepository().SaveConfiguration(other, false));
+            AppState.GetRegionRepository().SaveConfiguration(other, true);
         }
         finally
         {
