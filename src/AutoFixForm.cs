@@ -424,9 +424,9 @@ internal sealed class AutoFixForm : Form
     }
 
     /// <summary>
-    /// Derived value = Round(ciq(parameter × multiplier) + addition, 0). For example, with
-    /// parameter 50, multiplier 2 and addition 10, if ciq leaves 100 unchanged the result is 110.
-    /// Math.Round uses banker's rounding here, so 2.5 rounds to 2. An empty multiplier or addition
+    /// Derived value = Round(FeetToMillimeters(parameter × multiplier) + addition, 0). For example,
+    /// with parameter 50, multiplier 2 and addition 10, if FeetToMillimeters leaves 100 unchanged
+    /// the result is 110. Math.Round uses banker's rounding here, so 2.5 rounds to 2. An empty multiplier or addition
     /// throws instead of defaulting to zero.
     /// </summary>
     internal static double ComputeRawValue(DataRow row1, string aMultText, string aAddText)
@@ -439,7 +439,7 @@ internal sealed class AutoFixForm : Form
         // it free of separators.
         double num2 = Convert.ToDouble(aMultText, CultureInfo.InvariantCulture);
         double num3 = Convert.ToDouble(aAddText);
-        return Math.Round(RoundingHelper.ciq(num1 * num2) + num3, 0);
+        return Math.Round(RoundingHelper.FeetToMillimeters(num1 * num2) + num3, 0);
     }
 
     private static string CompleteUserProp(DataRow row1, string aMultText, string aAddText, string aUnitString)
@@ -453,7 +453,7 @@ internal sealed class AutoFixForm : Form
                 double num1 = (double)row1[StringTable.ra(-1999528772)];
                 double num2 = Convert.ToDouble(aMultText, CultureInfo.InvariantCulture);
                 double num3 = Convert.ToDouble(aAddText);
-                str = Math.Round(RoundingHelper.ciq(num1 * num2) + num3, 0).ToString(aUnitString + StringTable.ra(-1999520422)) + unit;
+                str = Math.Round(RoundingHelper.FeetToMillimeters(num1 * num2) + num3, 0).ToString(aUnitString + StringTable.ra(-1999520422)) + unit;
             }
             catch (Exception)
             {

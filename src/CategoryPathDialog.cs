@@ -91,7 +91,7 @@ sealed class CategoryPathDialog : Form
         List<string> paths = new List<string>();
         foreach (DataRow dr in tmpDT.Rows)
         {
-            // Only the first level is passed through Localizer.vc, so the tree shows a localized
+            // Only the first level is passed through Localizer.Translate, so the tree shows a localized
             // top level while the lower levels keep the raw column text.
             string level1 = Localizer.Translate(dr[0] as string, null);
             // A null cell becomes an empty segment because of ?.ToString(). RemoveEmptyEntries

@@ -21,12 +21,12 @@ internal class CellComboBox : ComboBox
 		DrawMode = DrawMode.OwnerDrawFixed;
 	}
 
-	internal void afn(DropDownHandler handler)
+	internal void AddHoverHandler(DropDownHandler handler)
 	{
 		hoverHandlers += handler;
 	}
 
-	internal void afo(DropDownHandler handler)
+	internal void RemoveHoverHandler(DropDownHandler handler)
 	{
 		hoverHandlers -= handler;
 	}
@@ -88,10 +88,10 @@ internal class CellComboBox : ComboBox
 			this.outside = outside;
 		}
 
-		internal int afs() { return index; }
+		internal int GetIndex() { return index; }
 
-		internal bool ccu() { return outside; }
+		internal bool IsOutside() { return outside; }
 
-		internal Rectangle cct() { return bounds; }
+		internal Rectangle GetBounds() { return bounds; }
 	}
 }

@@ -9,7 +9,7 @@ internal sealed partial class ColumnMapper
     /// </summary>
     internal Dictionary<string, string> GetEditorCaptions()
     {
-        return ColumnMapper.chs();
+        return ColumnMapper.EditorCaptions();
     }
 
     /// <summary>
@@ -48,7 +48,7 @@ internal sealed partial class ColumnMapper
     /// <summary>
     /// The categories shared parameters are bound to: the two insulation categories.
     /// </summary>
-    internal static BuiltInCategory[] chq()
+    internal static BuiltInCategory[] GetInsulationCategories()
     {
         return new BuiltInCategory[]
         {
@@ -60,7 +60,7 @@ internal sealed partial class ColumnMapper
     /// <summary>
     /// Editor column to display name; the error list of a row names its columns by these keys.
     /// </summary>
-    internal static Dictionary<string, string> chs()
+    internal static Dictionary<string, string> EditorCaptions()
     {
         return new Dictionary<string, string>
         {

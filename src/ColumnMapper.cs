@@ -297,7 +297,7 @@ internal sealed partial class ColumnMapper
 
     internal static List<Autodesk.Revit.DB.ElementId> FindElementsWithSharedParameter(Autodesk.Revit.DB.Document document, string value, string parameterName, string key)
     {
-        Autodesk.Revit.DB.ElementMulticategoryFilter filter = new Autodesk.Revit.DB.ElementMulticategoryFilter(ColumnMapper.chq());
+        Autodesk.Revit.DB.ElementMulticategoryFilter filter = new Autodesk.Revit.DB.ElementMulticategoryFilter(ColumnMapper.GetInsulationCategories());
         Autodesk.Revit.DB.ElementParameterFilter filter2 = new Autodesk.Revit.DB.ElementParameterFilter(Autodesk.Revit.DB.ParameterFilterRuleFactory.CreateSharedParameterApplicableRule(parameterName));
         Autodesk.Revit.DB.LogicalAndFilter elementFilter = new Autodesk.Revit.DB.LogicalAndFilter(filter, filter2);
         Autodesk.Revit.DB.FilteredElementCollector filteredElementCollector = new Autodesk.Revit.DB.FilteredElementCollector(document);
@@ -350,7 +350,7 @@ internal sealed partial class ColumnMapper
             document = application.ActiveUIDocument.Document;
         }
         string[] list = this.GetParameterNames();
-        Autodesk.Revit.DB.BuiltInCategory[] list2 = ColumnMapper.chq();
+        Autodesk.Revit.DB.BuiltInCategory[] list2 = ColumnMapper.GetInsulationCategories();
         Autodesk.Revit.DB.DefinitionGroup group = application.Application.OpenSharedParameterFile().Groups.get_Item("Others");
         using (Autodesk.Revit.DB.Transaction transaction = new Transaction(document, "Createing shared paramater"))
         {
@@ -428,7 +428,7 @@ internal sealed partial class ColumnMapper
     {
         if (categories == null)
         {
-            categories = ColumnMapper.chq();
+            categories = ColumnMapper.GetInsulationCategories();
         }
         Autodesk.Revit.DB.CategorySet categorySet = uiapplication.Application.Create.NewCategorySet();
         BuiltInCategory[] array = categories;

@@ -30,7 +30,7 @@ internal sealed class ConductivityMaterial : ITextRenderer
 	/// A blank text or the empty-entry marker means no method and gives null. A lookup whose id
 	/// the region does not know is left out.
 	/// </summary>
-	internal static ConductivityMaterial che(string text)
+	internal static ConductivityMaterial Parse(string text)
 	{
 		if (string.IsNullOrWhiteSpace(text) || text == StringTable.ra(-1999531488))
 		{
@@ -108,7 +108,7 @@ internal sealed class ConductivityMaterial : ITextRenderer
 	/// <summary>
 	/// The message key for the last result that has no value, or null.
 	/// </summary>
-	internal string bgd()
+	internal string GetNoResultMessage()
 	{
 		return noResultMessage;
 	}
@@ -117,7 +117,7 @@ internal sealed class ConductivityMaterial : ITextRenderer
 	/// args holds the product name and the unit text. Only lookups of extended tables read their
 	/// parameters from the row; the others need the sizes of GetCalcResult and are left out.
 	/// </summary>
-	internal int bgd(DataRow row, object[] args, ref object[] errorArgs)
+	internal int GetCalcResult(DataRow row, object[] args, ref object[] errorArgs)
 	{
 		return Calculate(args, row, ref errorArgs);
 	}

@@ -51,7 +51,7 @@ internal sealed class ConfigurationList
 		{
 			foreach (string file in Directory.GetFiles(folder, "*.xml").OrderBy(file => file))
 			{
-				RegionConfiguration configuration = RegionConfiguration.ckp(file);
+				RegionConfiguration configuration = RegionConfiguration.Load(file);
 				configuration.RegionFile = Path.GetFileNameWithoutExtension(region.Filename);
 				configurations.Add(configuration);
 			}

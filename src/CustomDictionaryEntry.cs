@@ -1,6 +1,6 @@
 /// <summary>
 /// One shared-parameter table: in the update manifest FileName is the address it is downloaded
-/// from, and cfc the name it is kept under locally.
+/// from, and LocalFileName the name it is kept under locally.
 /// </summary>
 internal sealed class CustomDictionaryEntry
 {
@@ -8,7 +8,7 @@ internal sealed class CustomDictionaryEntry
 
     internal string Url { get { return FileName; } }
 
-    internal string cfc { get { return Name + "~" + Version + ".pcotool"; } }
+    internal string LocalFileName { get { return Name + "~" + Version + ".pcotool"; } }
 
     internal string GetKey()
     {

@@ -650,7 +650,7 @@ internal sealed class DataGridDialog : Form
         else
         {
             // Only the first part goes through Localizer.FindKey. The first level is also the only one
-            // BuildCategoryTree passes through Localizer.vc, so the deeper levels are compared
+            // BuildCategoryTree passes through Localizer.Translate, so the deeper levels are compared
             // with the raw column values.
             category = EscapeFilterValue(Localizer.FindKey(queryParts[0]));
             if (queryParts.Length == 1)

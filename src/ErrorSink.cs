@@ -10,12 +10,12 @@ internal sealed class ErrorSink
 		this.message = message;
 	}
 
-	internal string qf()
+	internal string GetDetail()
 	{
 		return message.GetDetail();
 	}
 
-	internal string qg()
+	internal string GetHint()
 	{
 		return message.GetHint();
 	}

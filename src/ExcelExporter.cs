@@ -182,7 +182,7 @@ internal sealed class ExcelExporter
 
         // The workbook is read from a copy of the template, and that copy is deleted once it has
         // been loaded.
-        string copyPath = WorkbookHelper.bph(templatePath);
+        string copyPath = WorkbookHelper.CopyTemplate(templatePath);
         HSSFWorkbook wb;
         FileStream file;
         using (file = new FileStream(copyPath, Open, FileAccess.Read))
@@ -200,7 +200,7 @@ internal sealed class ExcelExporter
             FillTable(wb, key, dataTable);
         }
 
-        WorkbookHelper.bph(wb);
+        WorkbookHelper.ForceFormulaRecalculation(wb);
         if (!SaveWorkbook(wb, savePath) & askToOpen &&
             MessageBox.Show(Localizer.Translate(StringTable.ra(-1999541915), null), Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question) ==
             DialogResult.Yes)
@@ -213,17 +213,17 @@ internal sealed class ExcelExporter
     {
         foreach (string key in values.Keys)
         {
-            WorkbookHelper.bph(workbook, key, values[key]);
+            WorkbookHelper.SetTagValue(workbook, key, values[key]);
         }
     }
 
     /// <summary>
-    /// The table goes below the cell that WorkbookHelper.bph resolves for the name, one DataTable
-    /// row per sheet row, with columns starting at that cell's column.
+    /// The table goes below the cell that WorkbookHelper.FindTagCell resolves for the name, one
+    /// DataTable row per sheet row, with columns starting at that cell's column.
     /// </summary>
     private void FillTable(IWorkbook workbook, string name, DataTable table)
     {
-        ICell    q            = WorkbookHelper.bph(workbook, name);
+        ICell    q            = WorkbookHelper.FindTagCell(workbook, name);
         ISheet   sheet        = q.Sheet;
         int      columnIndex  = q.ColumnIndex;
         int      num2         = q.RowIndex;
@@ -231,11 +231,11 @@ internal sealed class ExcelExporter
         int      i;
         for (i = 0; i < table.Rows.Count; i++)
         {
-            // Every row after the first calls WorkbookHelper.bph with the first data row and the
+            // Every row after the first calls WorkbookHelper.CopyRow with the first data row and the
             // target row before the row is fetched and written.
             if (i > 0)
             {
-                WorkbookHelper.bph(sheet, num2, num2 + i);
+                WorkbookHelper.CopyRow(sheet, num2, num2 + i);
             }
 
             IRow    row     = sheet.GetRow(num2 + i);

@@ -78,7 +78,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         this.toolTip.SetToolTip(this.filterErrorsButton, Localizer.Translate(StringTable.ra(-1999510655), null));
         this.dataGridView.DataBindingComplete += new System.Windows.Forms.DataGridViewBindingCompleteEventHandler(this.OnDataBindingComplete);
         this.productComboBox.SelectedIndexChanged += new System.EventHandler(this.OnProductSelected);
-        this.productComboBox.afn(new CellComboBox.DropDownHandler(this.OnProductItemHover));
+        this.productComboBox.AddHoverHandler(new CellComboBox.DropDownHandler(this.OnProductItemHover));
         this.SetMainTable(null);
         this.SetFilteredTable(null);
         this.SetHiddenColumns(this.GetBaseHiddenColumns().ToArray());
@@ -107,7 +107,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         this.dataGridView.AllowUserToResizeRows = false;
         this.dataGridView.SelectionChanged += new System.EventHandler(this.OnGridSelectionChanged);
         this.calcMethodComboBox.SelectedIndexChanged += new System.EventHandler(this.OnCalcMethodChanged);
-        this.calcMethodComboBox.afn(new CellComboBox.DropDownHandler(this.OnCalcMethodItemHover));
+        this.calcMethodComboBox.AddHoverHandler(new CellComboBox.DropDownHandler(this.OnCalcMethodItemHover));
         this.editCalcMethodButton.Click += new System.EventHandler(this.OnEditCalcMethodClick);
         this.reloadButton.Enabled = false;
     }
@@ -165,12 +165,12 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     }
     private void OnProductItemHover(object sender, CellComboBox.DropDownEventArgs e) {
         System.Windows.Forms.ComboBox comboBox = sender as System.Windows.Forms.ComboBox;
-        if (e.afs() < 0 || e.ccu()) {
+        if (e.GetIndex() < 0 || e.IsOutside()) {
             this.dropDownToolTip.SetToolTip(comboBox, string.Empty);
             this.dropDownToolTip.Hide(comboBox);
             return;
         }
-        string tipText = this.GetProductToolTip(comboBox.Items[e.afs()]);
+        string tipText = this.GetProductToolTip(comboBox.Items[e.GetIndex()]);
         if (tipText == null) {
             this.dropDownToolTip.SetToolTip(comboBox, string.Empty);
             this.dropDownToolTip.Hide(comboBox);
@@ -180,7 +180,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         // The tip shows only while the list is open and the mouse is below the box, offset down by
         // one item height.
         if (comboBox.DroppedDown && mousePoint.Y > comboBox.Height) {
-            this.dropDownToolTip.Show(tipText, comboBox, mousePoint.X, mousePoint.Y + e.cct().Height);
+            this.dropDownToolTip.Show(tipText, comboBox, mousePoint.X, mousePoint.Y + e.GetBounds().Height);
             return;
         }
         this.dropDownToolTip.Hide(comboBox);
@@ -195,18 +195,18 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
     }
     private void OnCalcMethodItemHover(object sender, CellComboBox.DropDownEventArgs e) {
         System.Windows.Forms.ComboBox comboBox = sender as System.Windows.Forms.ComboBox;
-        if (e.afs() < 0 || e.ccu()) {
+        if (e.GetIndex() < 0 || e.IsOutside()) {
             this.dropDownToolTip.Hide(comboBox);
             return;
         }
-        string tipText = this.GetCalcMethodToolTip(comboBox.Items[e.afs()]);
+        string tipText = this.GetCalcMethodToolTip(comboBox.Items[e.GetIndex()]);
         if (tipText == null) {
             this.dropDownToolTip.Hide(comboBox);
             return;
         }
         System.Drawing.Point mousePoint = comboBox.PointToClient(System.Windows.Forms.Control.MousePosition);
         if (comboBox.DroppedDown && mousePoint.Y > comboBox.Height) {
-            this.dropDownToolTip.Show(tipText, comboBox, mousePoint.X, mousePoint.Y + e.cct().Height);
+            this.dropDownToolTip.Show(tipText, comboBox, mousePoint.X, mousePoint.Y + e.GetBounds().Height);
             return;
         }
         this.dropDownToolTip.Hide(comboBox);
@@ -625,7 +625,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         }
         // The work is deferred with BeginInvoke so it runs after the grid has left edit mode.
         // Changing rows or refreshing inside CellEndEdit can throw or re-enter the edit.
-        this.BeginInvoke(new System.Windows.Forms.MethodInvoker(context.pt));
+        this.BeginInvoke(new System.Windows.Forms.MethodInvoker(context.Commit));
     }
     private void ApplyCellEdit(System.Windows.Forms.DataGridViewCell cell, System.Data.DataRow row, string value, string columnName) {
         // Size edits come from the drop-down list, so they skip the numeric checks and the
@@ -777,7 +777,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         this.SelectRegion(regionPath);
         MelteTia.Data.Region region = AppState.GetRegion();
         string name = AppState.GetActiveRegionConfig().Name;
-        ComboBoxFiller.ms(this.configComboBox, region, name);
+        ComboBoxFiller.FillConfigurations(this.configComboBox, region, name);
         base.Text = base.Text + StringTable.ra(-1999528859) + region.VerName;
     }
     internal void RefreshColumnCaptions() {
@@ -854,7 +854,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         // Apply needs a filtered table and a real product; auto-fix also needs the region's system
         // type to be pipes.
         this.applyButton.Enabled = (this.GetFilteredTable() != null && !this.productComboBox.SelectedItem.ToString().StartsWith(StringTable.ra(-1999528805)));
-        this.autoFixButton.Enabled = (this.applyButton.Enabled && RegionModel.cbx(this.GetSelectedRegionPath()) == MelteTia.Data.Product.SystemType.Pipes);
+        this.autoFixButton.Enabled = (this.applyButton.Enabled && RegionModel.GetSystemTypeOfPath(this.GetSelectedRegionPath()) == MelteTia.Data.Product.SystemType.Pipes);
     }
     /// <summary>
     /// Builds the four-level region tree from the distinct combinations of the four region columns.
@@ -1373,7 +1373,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         editor.Width = 1120;
         editor.Height = 700;
         editor.ShowDialog();
-        ComboBoxFiller.ms(this.configComboBox, AppState.GetRegion(), text);
+        ComboBoxFiller.FillConfigurations(this.configComboBox, AppState.GetRegion(), text);
         this.logoPictureBox.Focus();
     }
     private void OnProductInfoClick(object sender, System.EventArgs e) {
@@ -1398,7 +1398,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         string value = this.configComboBox.SelectedItem.ToString();
         // The chosen name must be a key in the dictionary of sheets, or the indexer throws
         // KeyNotFoundException.
-        AppState.SetRegionConfiguration(QueryHelpers.RegionsByName(AppState.GetRegionRepository().GetRegionConfigurations(AppState.GetRegion()))[value]);
+        AppState.SetRegionConfiguration(QueryHelpers.ConfigurationsByName(AppState.GetRegionRepository().GetRegionConfigurations(AppState.GetRegion()))[value]);
         AppState.GetRegionModel().RegionConfig = AppState.GetActiveRegionConfig();
         AppState.GetRegionModel().ReloadConfigurations(false);
         // selectedRegionPath is set only by UpdateSelectedRegionPath, which runs first in
@@ -1450,13 +1450,13 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         this.suppressCalcMethodEvents = false;
     }
     private void OnEditCalcMethodClick(object sender, System.EventArgs e) {
-        IToggleable dialog = ProductDialogFactory.bpd(RegionModel.cbx(this.selectedRegionPath));
+        IToggleable dialog = ProductDialogFactory.Create(RegionModel.GetSystemTypeOfPath(this.selectedRegionPath));
         System.Windows.Forms.Form dialogForm = (System.Windows.Forms.Form)dialog;
-        dialog.SetEnabled2(true);
+        dialog.SetEditing(true);
         this.PositionDialog(dialogForm, this.calcMethodComboBox);
         object selectedItem = this.calcMethodComboBox.SelectedItem;
         this.lastCalcMethodIndex = this.calcMethodComboBox.SelectedIndex;
-        dialog.SetEnabled(selectedItem as ConductivityMaterial);
+        dialog.SelectMethods(selectedItem as ConductivityMaterial);
         if (dialogForm.ShowDialog(this) == System.Windows.Forms.DialogResult.OK && dialog.GetResult() != null) {
             ConductivityMaterial overrideFixture = dialog.GetResult();
             int index = this.FindItemIndex(overrideFixture, this.calcMethodComboBox);
@@ -1479,7 +1479,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form {
         // The last item opens the dialog for a new method and is never kept selected: a confirmed
         // result goes in at index 2, and a cancel returns to the previous index.
         if (this.calcMethodComboBox.SelectedIndex == this.calcMethodComboBox.Items.Count - 1) {
-            IToggleable dialog = ProductDialogFactory.bpd(RegionModel.cbx(this.selectedRegionPath));
+            IToggleable dialog = ProductDialogFactory.Create(RegionModel.GetSystemTypeOfPath(this.selectedRegionPath));
             System.Windows.Forms.Form dialogForm = (System.Windows.Forms.Form)dialog;
             this.PositionDialog(dialogForm, this.calcMethodComboBox);
             if (dialogForm.ShowDialog(this) == System.Windows.Forms.DialogResult.OK && dialog.GetResult() != null) {

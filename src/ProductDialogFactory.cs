@@ -10,14 +10,14 @@ using MelteTia.Data;
 /// </summary>
 internal interface IToggleable
 {
-	void SetEnabled2(bool enabled);
-	void SetEnabled(ConductivityMaterial material);
+	void SetEditing(bool enabled);
+	void SelectMethods(ConductivityMaterial material);
 	ConductivityMaterial GetResult();
 }
 
 internal static class ProductDialogFactory
 {
-	internal static IToggleable bpd(Product.SystemType systemType)
+	internal static IToggleable Create(Product.SystemType systemType)
 	{
 		return new CalculationMethodDialog(systemType);
 	}
@@ -77,7 +77,7 @@ internal sealed class CalculationMethodDialog : Form, IToggleable
 	/// <summary>
 	/// Editing an existing method, as opposed to making a new one, shows in the title.
 	/// </summary>
-	public void SetEnabled2(bool enabled)
+	public void SetEditing(bool enabled)
 	{
 		Text = Localizer.Translate(StringTable.ra(enabled ? -1999508681 : -1999508920), null);
 	}
@@ -85,7 +85,7 @@ internal sealed class CalculationMethodDialog : Form, IToggleable
 	/// <summary>
 	/// Checks the material's methods and selects their parameter values.
 	/// </summary>
-	public void SetEnabled(ConductivityMaterial material)
+	public void SelectMethods(ConductivityMaterial material)
 	{
 		if (material == null)
 		{
@@ -155,7 +155,7 @@ internal sealed class CalculationMethodDialog : Form, IToggleable
 			}
 			texts.Add(method.ToSpecification());
 		}
-		result = ConductivityMaterial.che(string.Join("|", texts));
+		result = ConductivityMaterial.Parse(string.Join("|", texts));
 		DialogResult = DialogResult.OK;
 	}
 }

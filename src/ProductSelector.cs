@@ -338,16 +338,16 @@ internal sealed partial class ProductSelector
 				productParametersDict.Add(arrayOfParameters[i], productParameters[i]);
 			}
 		}
-		sourceBIP = TextTemplate.pu(sourceBIP, frontendElementId, StringTable.ra(-1999535089));
-		sourceBIP = TextTemplate.pu(sourceBIP, frontendElementId, StringTable.ra(-1999535083));
+		sourceBIP = TextTemplate.Fill(sourceBIP, frontendElementId, StringTable.ra(-1999535089));
+		sourceBIP = TextTemplate.Fill(sourceBIP, frontendElementId, StringTable.ra(-1999535083));
 
-		sourceBIP = TextTemplate.pu(sourceBIP, productParametersDict, StringTable.ra(-1999534962), StringTable.ra(-1999513330));
-		sourceBIP = TextTemplate.pu(sourceBIP, productParametersDict, StringTable.ra(-1999534974), StringTable.ra(-1999513319));
+		sourceBIP = TextTemplate.Fill(sourceBIP, productParametersDict, StringTable.ra(-1999534962), StringTable.ra(-1999513330));
+		sourceBIP = TextTemplate.Fill(sourceBIP, productParametersDict, StringTable.ra(-1999534974), StringTable.ra(-1999513319));
 
 		if (productParametersDict.ContainsKey(StringTable.ra(-1999513303)) && sourceBIP.Contains(StringTable.ra(-1999534992)))
 		{
-			sourceBIP = TextTemplate.pu(sourceBIP, productParametersDict, StringTable.ra(-1999534992), new string[] { StringTable.ra(-1999513303), StringTable.ra(-1999513285) });
-			sourceBIP = TextTemplate.pu(sourceBIP, productParametersDict, StringTable.ra(-1999534992), new string[] { StringTable.ra(-1999513303), StringTable.ra(-1999513398) });
+			sourceBIP = TextTemplate.Fill(sourceBIP, productParametersDict, StringTable.ra(-1999534992), new string[] { StringTable.ra(-1999513303), StringTable.ra(-1999513285) });
+			sourceBIP = TextTemplate.Fill(sourceBIP, productParametersDict, StringTable.ra(-1999534992), new string[] { StringTable.ra(-1999513303), StringTable.ra(-1999513398) });
 		}
 		else if (productParametersDict.ContainsKey(StringTable.ra(-1999513384)) && sourceBIP.Contains(StringTable.ra(-1999534992)))
 		{
@@ -373,7 +373,7 @@ internal sealed partial class ProductSelector
 				productParametersDict.Add(StringTable.ra(-1999513303), bipVariables[0]);
 				productParametersDict.Add(StringTable.ra(-1999513285), bipVariables[1]);
 				productParametersDict.Remove(StringTable.ra(-1999513384));
-				sourceBIP = TextTemplate.pu(sourceBIP, productParametersDict, StringTable.ra(-1999534992), new string[] { StringTable.ra(-1999513303), StringTable.ra(-1999513285) });
+				sourceBIP = TextTemplate.Fill(sourceBIP, productParametersDict, StringTable.ra(-1999534992), new string[] { StringTable.ra(-1999513303), StringTable.ra(-1999513285) });
 			}
 		}
 

@@ -41,7 +41,7 @@ internal sealed partial class QueryHelpers
     /// Throws if two configurations have the same Name. The same rule holds for the other
     /// ByName lookups that follow.
     /// </summary>
-    internal static Dictionary<string, RegionConfiguration> RegionsByName(List<RegionConfiguration> configurations)
+    internal static Dictionary<string, RegionConfiguration> ConfigurationsByName(List<RegionConfiguration> configurations)
     {
         return configurations.ToDictionary(configuration => configuration.Name);
     }
@@ -61,7 +61,7 @@ internal sealed partial class QueryHelpers
 
     internal static List<string> LabelEntries(Dictionary<string, RegionEntry> entries)
     {
-        return (from entry in entries.Values select entry.cex).ToList();
+        return (from entry in entries.Values select entry.LocalFileName).ToList();
     }
 
     /// <summary>
@@ -79,7 +79,7 @@ internal sealed partial class QueryHelpers
 
     internal static List<string> LabelEntries(Dictionary<string, CustomDictionaryEntry> entries)
     {
-        return (from entry in entries.Values select entry.cfc).ToList();
+        return (from entry in entries.Values select entry.LocalFileName).ToList();
     }
 
     internal static Dictionary<string, Product> ProductsByName(string name)

@@ -43,7 +43,7 @@ internal sealed class RegionConfigDialog : Form
 	/// The copy is taken through the configuration's XML, so it shares nothing with the current
 	/// one; the region file, which the XML does not hold, is carried over.
 	/// </summary>
-	internal RegionConfiguration aix()
+	internal RegionConfiguration GetConfiguration()
 	{
 		XmlSerializer serializer = new XmlSerializer(typeof(RegionConfiguration));
 		RegionConfiguration configuration = (RegionConfiguration)serializer.Deserialize(new StringReader(Xml.Serialize(current)));

@@ -297,7 +297,7 @@ internal sealed class RegionEditorForm : Form
 		// Items are added in the key order of configsByName; the preferred name is selected
 		// afterwards, and that selection raises OnRegionConfigChanged.
 		List<RegionConfiguration> list = AppState.GetRegionRepository().GetRegionConfigurations(region);
-		configsByName = QueryHelpers.RegionsByName(list);
+		configsByName = QueryHelpers.ConfigurationsByName(list);
 		foreach (string key in configsByName.Keys)
 		{
 			comboBoxRegionConfig.Items.Add(key);
@@ -377,7 +377,7 @@ internal sealed class RegionEditorForm : Form
 		DialogResult dialogResult = dialog.ShowDialog();
 		if (DialogResult.OK == dialogResult)
 		{
-			RegionConfiguration regionConfiguration = dialog.aix();
+			RegionConfiguration regionConfiguration = dialog.GetConfiguration();
 			// A new configuration is marked dirty straight away, so Save is enabled and Export
 			// disabled for it.
 			regionConfiguration.isLoaded = true;
@@ -397,7 +397,7 @@ internal sealed class RegionEditorForm : Form
 		// Reads the configuration back from its own save path. If it has none, this method cannot
 		// be used for it.
 		string fileName = (configsByName[name]).GetSavePath();
-		configsByName[name] = RegionConfiguration.ckp(fileName);
+		configsByName[name] = RegionConfiguration.Load(fileName);
 		return configsByName[name];
 	}
 
@@ -566,7 +566,7 @@ internal sealed class RegionEditorForm : Form
 			string item2 = StringTable.ra(-1999531488);
 			if (text10 != StringTable.ra(-1999531488))
 			{
-				ITextRenderer material = ConductivityMaterial.che(text10);
+				ITextRenderer material = ConductivityMaterial.Parse(text10);
 				item2 = material.ToString();
 				AppState.GetRegionModel().ConfigRegistry.MoveToFront(text4, material);
 			}
@@ -633,7 +633,7 @@ internal sealed class RegionEditorForm : Form
 				dataGridViewCell.ToolTipText = null;
 				continue;
 			}
-			ITextRenderer material2 = ConductivityMaterial.che(materialKey);
+			ITextRenderer material2 = ConductivityMaterial.Parse(materialKey);
 			dataGridViewCell.ToolTipText = material2.GenerateCalcGUI((Graphics)null);
 		}
 		foreach (DataGridViewRow row2 in dataGridViewModel.Rows)
@@ -735,7 +735,7 @@ internal sealed class RegionEditorForm : Form
 		// This handler and the hover handler are removed again in OnModelCellEndEdit; without
 		// that, each edit would add another subscription.
 		cellComboBox.SelectedIndexChanged += this.OnMaterialSelectionChanged;
-		cellComboBox.afn(OnMaterialItemHover);
+		cellComboBox.AddHoverHandler(OnMaterialItemHover);
 		UpdateComboToolTip(cellComboBox);
 	}
 
@@ -746,12 +746,12 @@ internal sealed class RegionEditorForm : Form
 			return;
 		}
 		// Tooltips show only for a real item under the mouse while the list is open below the box.
-		if (e.afs() < 0 || e.ccu())
+		if (e.GetIndex() < 0 || e.IsOutside())
 		{
 			dropDownToolTip.Hide(comboBox);
 			return;
 		}
-		string text = GetMaterialToolTip(comboBox.Items[e.afs()]);
+		string text = GetMaterialToolTip(comboBox.Items[e.GetIndex()]);
 		if (text == null)
 		{
 			dropDownToolTip.Hide(comboBox);
@@ -760,7 +760,7 @@ internal sealed class RegionEditorForm : Form
 		Point point = comboBox.PointToClient(Control.MousePosition);
 		if (comboBox.DroppedDown && point.Y > comboBox.Height)
 		{
-			dropDownToolTip.Show(text, comboBox, point.X, point.Y + e.cct().Height);
+			dropDownToolTip.Show(text, comboBox, point.X, point.Y + e.GetBounds().Height);
 		}
 		else
 		{
@@ -818,7 +818,7 @@ internal sealed class RegionEditorForm : Form
 		List<ITextRenderer> list = new List<ITextRenderer>();
 		foreach (string item in recentMaterials)
 		{
-			list.Add((ITextRenderer)ConductivityMaterial.che(item));
+			list.Add((ITextRenderer)ConductivityMaterial.Parse(item));
 		}
 		return list;
 	}
@@ -841,12 +841,12 @@ internal sealed class RegionEditorForm : Form
 	{
 		ComboBox comboBox = cellComboBox;
 		DataRow row = ((DataRowView)dataGridViewModel.CurrentCell.OwningRow.DataBoundItem).Row;
-		IToggleable dialog = ProductDialogFactory.bpd(RegionModel.cbx(row[StringTable.ra(-1999536055)].ToString()));
-		dialog.SetEnabled2(true);
+		IToggleable dialog = ProductDialogFactory.Create(RegionModel.GetSystemTypeOfPath(row[StringTable.ra(-1999536055)].ToString()));
+		dialog.SetEditing(true);
 		PositionDropDownForm((Form)dialog, comboBox);
 		object selectedItem = comboBox.SelectedItem;
 		lastSelectedIndex = comboBox.SelectedIndex;
-		dialog.SetEnabled(selectedItem as ConductivityMaterial);
+		dialog.SelectMethods(selectedItem as ConductivityMaterial);
 		if (((Form)dialog).ShowDialog(this) == DialogResult.OK && dialog.GetResult() != null)
 		{
 			ConductivityMaterial material = dialog.GetResult();
@@ -883,7 +883,7 @@ internal sealed class RegionEditorForm : Form
 		if (comboBox.SelectedIndex == comboBox.Items.Count - 1)
 		{
 			string value = ((DataRowView)dataGridViewModel.CurrentCell.OwningRow.DataBoundItem).Row[StringTable.ra(-1999536055)].ToString();
-			IToggleable dialog = ProductDialogFactory.bpd(RegionModel.cbx(value));
+			IToggleable dialog = ProductDialogFactory.Create(RegionModel.GetSystemTypeOfPath(value));
 			PositionDropDownForm((Form)dialog, comboBox);
 			if (((Form)dialog).ShowDialog(this) == DialogResult.OK && dialog.GetResult() != null)
 			{
@@ -986,7 +986,7 @@ internal sealed class RegionEditorForm : Form
 		// the material's order.
 		if ((text2 = dataRow[StringTable.ra(-1999532688)].ToString()) != StringTable.ra(-1999531488))
 		{
-			ITextRenderer material = ConductivityMaterial.che(text2);
+			ITextRenderer material = ConductivityMaterial.Parse(text2);
 			List<string> list = AppState.GetRegionModel().GetProductNames(text, shape);
 			List<string> list2 = AppState.GetRegionModel().GetCalcMethodNames(material);
 			List<string> list3 = new List<string>();
@@ -1003,7 +1003,7 @@ internal sealed class RegionEditorForm : Form
 		}
 		ComboBoxHelper.SelectComboItem(cellComboBox, currentValue, null);
 		cellComboBox.SelectedIndexChanged += this.OnSizeSelectionChanged;
-		cellComboBox.afn(OnSizeItemHover);
+		cellComboBox.AddHoverHandler(OnSizeItemHover);
 		UpdateComboToolTip(cellComboBox);
 	}
 
@@ -1018,12 +1018,12 @@ internal sealed class RegionEditorForm : Form
 		{
 			return;
 		}
-		if (e.afs() < 0 || e.ccu())
+		if (e.GetIndex() < 0 || e.IsOutside())
 		{
 			dropDownToolTip.Hide(comboBox);
 			return;
 		}
-		string text = GetSizeToolTip(comboBox.Items[e.afs()]);
+		string text = GetSizeToolTip(comboBox.Items[e.GetIndex()]);
 		if (text == null)
 		{
 			dropDownToolTip.Hide(comboBox);
@@ -1032,7 +1032,7 @@ internal sealed class RegionEditorForm : Form
 		Point point = comboBox.PointToClient(Control.MousePosition);
 		if (comboBox.DroppedDown && point.Y > comboBox.Height)
 		{
-			dropDownToolTip.Show(text, comboBox, point.X, point.Y + e.cct().Height);
+			dropDownToolTip.Show(text, comboBox, point.X, point.Y + e.GetBounds().Height);
 		}
 		else
 		{
@@ -1103,7 +1103,7 @@ internal sealed class RegionEditorForm : Form
 				string value = dataGridViewCell.Value.ToString();
 				// A rejected shape change puts the old text back, but the tooltip is still built
 				// from the value that was picked.
-				if (RegionModel.ConfirmProductChange((ITextRenderer)ConductivityMaterial.che(row[StringTable.ra(-1999532688)].ToString()), value))
+				if (RegionModel.ConfirmProductChange((ITextRenderer)ConductivityMaterial.Parse(row[StringTable.ra(-1999532688)].ToString()), value))
 				{
 					dataGridViewCell.Value = previousCellValue;
 				}
@@ -1119,7 +1119,7 @@ internal sealed class RegionEditorForm : Form
 		if (dataGridViewCell != null && dataGridViewCell.OwningColumn.DataPropertyName == StringTable.ra(-1999532702))
 		{
 			cellComboBox.SelectedIndexChanged -= this.OnMaterialSelectionChanged;
-			cellComboBox.afo(OnMaterialItemHover);
+			cellComboBox.RemoveHoverHandler(OnMaterialItemHover);
 			string value = ((DataRowView)dataGridViewModel.Rows[dataGridViewCell.RowIndex].DataBoundItem).Row[StringTable.ra(-1999536055)].ToString();
 			if (dataGridViewCell.Value.ToString() != StringTable.ra(-1999531488))
 			{
@@ -1133,7 +1133,7 @@ internal sealed class RegionEditorForm : Form
 			if (dataPropertyName == StringTable.ra(-1999536033) || dataPropertyName == StringTable.ra(-1999536024) || dataPropertyName == StringTable.ra(-1999536001))
 			{
 				cellComboBox.SelectedIndexChanged -= this.OnSizeSelectionChanged;
-				cellComboBox.afo(OnSizeItemHover);
+				cellComboBox.RemoveHoverHandler(OnSizeItemHover);
 			}
 		}
 		buttonSave.Enabled = currentConfig.isLoaded;
@@ -1280,7 +1280,7 @@ internal sealed class RegionEditorForm : Form
 		if (AppState.GetRegion().RegionGUIMode != StringTable.ra(-1999532033))
 		{
 			num = 0;
-			ITextRenderer material = ConductivityMaterial.che(dataRow[StringTable.ra(-1999532688)].ToString());
+			ITextRenderer material = ConductivityMaterial.Parse(dataRow[StringTable.ra(-1999532688)].ToString());
 			if (material != null)
 			{
 				foreach (ProductSelector selector in material.GetMethodItems())
@@ -1540,9 +1540,9 @@ internal sealed class RegionEditorForm : Form
 		StepEditDialog dialog = new StepEditDialog(QueryHelpers.TopLevelMap(rowStack), dataGridViewRow, Localizer.Translate(StringTable.ra(-1999531657)));
 		if (dialog.ShowDialog() == DialogResult.OK)
 		{
-			rowStack.Push(dialog.blv);
-			ShowThicknessRows(dialog.blv);
-			ApplyThicknessRows(dialog.blv);
+			rowStack.Push(dialog.EditedRows);
+			ShowThicknessRows(dialog.EditedRows);
+			ApplyThicknessRows(dialog.EditedRows);
 		}
 	}
 
@@ -2055,7 +2055,7 @@ internal sealed class RegionEditorForm : Form
 
 	private void ImportConfiguration(string fileName)
 	{
-		RegionConfiguration regionConfiguration = RegionConfiguration.ckp(fileName);
+		RegionConfiguration regionConfiguration = RegionConfiguration.Load(fileName);
 		// A file for another region is refused; a different region version is imported only after
 		// the user agrees.
 		if (regionConfiguration.RegionName != currentConfig.RegionName)
@@ -2071,7 +2071,7 @@ internal sealed class RegionEditorForm : Form
 		DialogResult dialogResult = dialog.ShowDialog();
 		if (DialogResult.OK == dialogResult)
 		{
-			RegionConfiguration regionConfiguration2 = dialog.blr();
+			RegionConfiguration regionConfiguration2 = dialog.GetConfiguration();
 			// Region fields are taken from the current configuration, so the imported one belongs
 			// to this region file.
 			regionConfiguration2.RegionFile = currentConfig.RegionFile;

@@ -1,5 +1,5 @@
 /// <summary>
-/// One family file: in the update manifest FileName is the address it is downloaded from, and cex
+/// One family file: in the update manifest FileName is the address it is downloaded from, and LocalFileName
 /// the name it is kept under locally.
 /// </summary>
 internal sealed class RegionEntry
@@ -8,7 +8,7 @@ internal sealed class RegionEntry
 
     internal string Url { get { return FileName; } }
 
-    internal string cex { get { return Name + "~" + Version + ".pcotool"; } }
+    internal string LocalFileName { get { return Name + "~" + Version + ".pcotool"; } }
 
     internal string GetKey()
     {

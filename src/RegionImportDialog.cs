@@ -43,7 +43,7 @@ internal sealed class RegionImportDialog : Form
 		overwriteLabel.Visible = configurations.ContainsKey(name);
 	}
 
-	internal RegionConfiguration blr()
+	internal RegionConfiguration GetConfiguration()
 	{
 		imported.Name = nameTextBox.Text.Trim();
 		return imported;

@@ -9,7 +9,7 @@ internal sealed partial class RegionModel
     /// The part type column holds a fitting's part type, the fixed text of straight pipes and ducts,
     /// or nothing. A part type the products do not know is Unknown.
     /// </summary>
-    internal static Product.PartType cbs(DataRow row)
+    internal static Product.PartType GetPartType(DataRow row)
     {
         string text = row[StringTable.ra(-1999531333)].ToString();
         return text == StringTable.ra(-1999515172) ? Product.PartType.Section : ParseEnum(text, Product.PartType.None, Product.PartType.Unknown);
@@ -18,7 +18,7 @@ internal sealed partial class RegionModel
     /// <summary>
     /// The shape column holds the connector shapes joined by the shape separator.
     /// </summary>
-    internal static Product.Shape[] cbt(DataRow row)
+    internal static Product.Shape[] GetShapes(DataRow row)
     {
         return row[StringTable.ra(-1999507353)].ToString()
             .Split(new string[] { StringTable.ra(-1999515144) }, StringSplitOptions.RemoveEmptyEntries)
@@ -33,7 +33,7 @@ internal sealed partial class RegionModel
     /// <summary>
     /// The first level of a system path is the category kind, shown translated.
     /// </summary>
-    internal static Product.SystemType cbx(string systemPath)
+    internal static Product.SystemType GetSystemTypeOfPath(string systemPath)
     {
         return GetSystemTypeOfKind(systemPath.Split(new string[] { StringTable.ra(-1999535166) }, StringSplitOptions.RemoveEmptyEntries)[0]);
     }

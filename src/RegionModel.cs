@@ -46,8 +46,8 @@ internal sealed partial class RegionModel
     internal static Object FormatSizeLabel(DataRow row)
     {
         var sizeText = row[StringTable.ra(-1999531435)].ToString();
-        cbs(row);
-        var shapes = cbt(row);
+        GetPartType(row);
+        var shapes = GetShapes(row);
 
         // A single round shape keeps only the text before the first 'X' or 'Ø'.
         if (shapes.Length == 1 && shapes[0] == Product.Shape.Round)
@@ -140,7 +140,7 @@ internal sealed partial class RegionModel
     internal static Object FormatSizeText(DataRow row)
     {
         var sizeText = row[StringTable.ra(-1999531435)].ToString();
-        var shapes = cbt(row);
+        var shapes = GetShapes(row);
         return BuildSizeString(sizeText, shapes);
     }
 
@@ -293,8 +293,8 @@ internal sealed partial class RegionModel
 
         var maxSum = 2250;
 
-        var partType = cbs(row);
-        var shapes = cbt(row);
+        var partType = GetPartType(row);
+        var shapes = GetShapes(row);
 
         if (partType == Product.PartType.Section && shapes.Contains(Product.Shape.Rectangular))
         {
@@ -382,7 +382,7 @@ internal sealed partial class RegionModel
         {
             if (AppState.GetRegion().NoValueMsgsByMsgId.ContainsKey(value))
             {
-                var msg = (method as ConductivityMaterial).bgd();
+                var msg = (method as ConductivityMaterial).GetNoResultMessage();
 
                 humanReadableErrorMessage = !string.IsNullOrWhiteSpace(msg) ? Localizer.Translate(msg, null) : Localizer.Translate(StringTable.ra(-1999534472), null);
 
@@ -404,7 +404,7 @@ internal sealed partial class RegionModel
                 {
                     humanReadableErrorMessage = Localizer.Translate(StringTable.ra(-1999534472), null);
 
-                    var msg = (method as ConductivityMaterial).bgd();
+                    var msg = (method as ConductivityMaterial).GetNoResultMessage();
                     if (!string.IsNullOrWhiteSpace(msg))
                     {
                         humanReadableErrorMessage = Localizer.Translate(msg, null);
@@ -430,7 +430,7 @@ internal sealed partial class RegionModel
 
             error = new ErrorMessageBuilder(code);
 
-            var msg = (method as ConductivityMaterial).bgd();
+            var msg = (method as ConductivityMaterial).GetNoResultMessage();
             if (!string.IsNullOrWhiteSpace(msg))
             {
                 humanReadableErrorMessage = Localizer.Translate(msg, null);
@@ -484,7 +484,7 @@ internal sealed partial class RegionModel
         {
             var columns = row[StringTable.ra(-1999535678)].ToString().Split(new char[] { '|' });
 
-            var nameMap = ColumnMapper.chs();
+            var nameMap = ColumnMapper.EditorCaptions();
 
             // Every listed column name must be a key in the name map, or the indexer throws.
             var mappedNames = columns.Select(y => nameMap[y]).ToArray();
@@ -697,15 +697,15 @@ internal sealed partial class RegionModel
                     CalcMethodDescriptions.Add(key, methodItemDescription);
                 }
 
-                GeneralSizes = SizeRegistry.bsx(null);
-                PipeSizes = SizeRegistry.bsx(Product.SystemType.Pipes);
-                DuctSizes = SizeRegistry.bsx(Product.SystemType.Ducts);
+                GeneralSizes = SizeRegistry.GetDescribedLookups(null);
+                PipeSizes = SizeRegistry.GetDescribedLookups(Product.SystemType.Pipes);
+                DuctSizes = SizeRegistry.GetDescribedLookups(Product.SystemType.Ducts);
             }
             else
             {
-                GeneralSizes = region.RegionGUIMode == StringTable.ra(-1999534109) ? SizeRegistry.bsv(null) : SizeRegistry.bsw(null);
-                PipeSizes = (region.RegionGUIMode == StringTable.ra(-1999534109) ? SizeRegistry.bsv(Product.SystemType.Pipes) : SizeRegistry.bsw(Product.SystemType.Pipes));
-                DuctSizes = (region.RegionGUIMode == StringTable.ra(-1999534109) ? SizeRegistry.bsv(Product.SystemType.Ducts) : SizeRegistry.bsw(Product.SystemType.Ducts));
+                GeneralSizes = region.RegionGUIMode == StringTable.ra(-1999534109) ? SizeRegistry.GetCatalogueLookups(null) : SizeRegistry.GetMixedLookups(null);
+                PipeSizes = (region.RegionGUIMode == StringTable.ra(-1999534109) ? SizeRegistry.GetCatalogueLookups(Product.SystemType.Pipes) : SizeRegistry.GetMixedLookups(Product.SystemType.Pipes));
+                DuctSizes = (region.RegionGUIMode == StringTable.ra(-1999534109) ? SizeRegistry.GetCatalogueLookups(Product.SystemType.Ducts) : SizeRegistry.GetMixedLookups(Product.SystemType.Ducts));
             }
 
             ThicknessTablesByBase = new Dictionary<string, List<string>>();
@@ -806,7 +806,7 @@ internal sealed partial class RegionModel
     {
         foreach (var key in configuration.GetCalculationMethods().Keys)
         {
-            var method = ConductivityMaterial.che(configuration.GetCalculationMethods()[key]);
+            var method = ConductivityMaterial.Parse(configuration.GetCalculationMethods()[key]);
 
             if (method != null)
             {
@@ -829,7 +829,7 @@ internal sealed partial class RegionModel
 
     internal List<string> GetProductNames(string systemPath, Product.Shape shape)
     {
-        var systemType = cbx(systemPath);
+        var systemType = GetSystemTypeOfPath(systemPath);
         if (systemType == Product.SystemType.None) return new List<string>();
 
         var dict = systemType == Product.SystemType.Pipes ? this.pipeProducts : this.ductProducts;
@@ -1212,9 +1212,9 @@ internal sealed partial class RegionModel
             row[StringTable.ra(-1999505853)] = StringTable.ra(-1999529070) + unitPrefix;
             row[StringTable.ra(-1999504297)] = errorCode;
 
-            row[StringTable.ra(-1999510779)] = errorSink.qf();
+            row[StringTable.ra(-1999510779)] = errorSink.GetDetail();
             row[StringTable.ra(-1999510972)] = string.Empty;
-            row[StringTable.ra(-1999510674)] = errorSink.qg();
+            row[StringTable.ra(-1999510674)] = errorSink.GetHint();
             return;
         }
 
@@ -1663,7 +1663,7 @@ internal sealed partial class RegionModel
 
     private int CalculateByRow(DataRow row, string unitPrefix, bool useDefault, ProductConfiguration pC, Product product, ITextRenderer method, ref object[] args)
     {
-        return (method as ConductivityMaterial).bgd(row, new object[] { product.ProductName, unitPrefix }, ref args);
+        return (method as ConductivityMaterial).GetCalcResult(row, new object[] { product.ProductName, unitPrefix }, ref args);
     }
 
     /// <summary>
@@ -1697,7 +1697,7 @@ internal sealed partial class RegionModel
     {
         try
         {
-            return ConductivityMaterial.che(RegionConfig.GetCalculationMethods()[configKey]);
+            return ConductivityMaterial.Parse(RegionConfig.GetCalculationMethods()[configKey]);
         }
         catch (Exception)
         {
@@ -1793,7 +1793,7 @@ internal sealed partial class RegionModel
         configKey = FindConfigKey(text2, columnValue);
         var array = RegionConfig.GetProdFamiliesByPath()[configKey].Split(new char[] { '|' });
 
-        var array2 = cbt(rpL);
+        var array2 = GetShapes(rpL);
 
         var rowShape = (Product.Shape)(array2.Length == 1 ? (int)array2[0] :
             array2.Length > 1 ? (int)Product.Shape.Mix : (int)Product.Shape.None);
@@ -2160,8 +2160,8 @@ internal sealed partial class RegionModel
     internal string ResolveProductName(DataRow row, string family, ref int errorCode, ref ErrorSink errorSink)
     {
         var systemType = GetSystemType(row);
-        var shapes = cbt(row);
-        var partType = cbs(row);
+        var shapes = GetShapes(row);
+        var partType = GetPartType(row);
         string fString = string.Empty;
         ErrorMessageBuilder fL = null;
 

@@ -8,7 +8,7 @@ internal static class RoundingHelper
 		return millimeters / 304.8;
 	}
 
-	internal static double ciq(double feet)
+	internal static double FeetToMillimeters(double feet)
 	{
 		return feet * 304.8;
 	}

@@ -13,7 +13,7 @@ internal static class SizeRegistry
 	/// The lookups the region describes in CalcMethodsDescriptions, each with the table whose id is
 	/// the description's id or that id with a variant suffix; its texts name the lookup.
 	/// </summary>
-	internal static List<ProductSelector> bsx(Product.SystemType? systemType)
+	internal static List<ProductSelector> GetDescribedLookups(Product.SystemType? systemType)
 	{
 		Region region = AppState.GetRegion();
 		List<ProductSelector> list = new List<ProductSelector>();
@@ -42,7 +42,7 @@ internal static class SizeRegistry
 	/// <summary>
 	/// Catalogue lookups: the simple tables the system's products list.
 	/// </summary>
-	internal static List<ProductSelector> bsv(Product.SystemType? systemType)
+	internal static List<ProductSelector> GetCatalogueLookups(Product.SystemType? systemType)
 	{
 		List<string> ids = GetTableIds(systemType);
 		return AppState.GetRegion().ThicknessSelectionTables.Where(t => ids.Contains(t.Id)).Select(FromTable).ToList();
@@ -51,10 +51,10 @@ internal static class SizeRegistry
 	/// <summary>
 	/// Mixed lookups: the simple and the extended tables the system's products list.
 	/// </summary>
-	internal static List<ProductSelector> bsw(Product.SystemType? systemType)
+	internal static List<ProductSelector> GetMixedLookups(Product.SystemType? systemType)
 	{
 		List<string> ids = GetTableIds(systemType);
-		List<ProductSelector> list = bsv(systemType);
+		List<ProductSelector> list = GetCatalogueLookups(systemType);
 		list.AddRange(AppState.GetRegion().ThicknessSelectionTablesEx.Where(t => ids.Contains(t.Id)).Select(FromTable));
 		return list;
 	}

@@ -8,11 +8,11 @@ using System.Windows.Forms;
 /// <summary>
 /// Edits one step of a thickness table: the upper bound the step runs to and its thickness, an
 /// integer or the no-insulation marker. The edited rows, in ascending order of their upper
-/// bounds, are left in blv when OK is pressed.
+/// bounds, are left in EditedRows when OK is pressed.
 /// </summary>
 internal sealed class StepEditDialog : Form
 {
-	internal Dictionary<int, string> blv;
+	internal Dictionary<int, string> EditedRows;
 
 	private readonly Dictionary<int, string> rows;
 
@@ -67,6 +67,6 @@ internal sealed class StepEditDialog : Form
 	{
 		Dictionary<int, string> edited = rows.Where(pair => pair.Key != stepKey).ToDictionary(pair => pair.Key, pair => pair.Value);
 		edited[int.Parse(upperTextBox.Text.Trim(), CultureInfo.InvariantCulture)] = thicknessTextBox.Text.Trim();
-		blv = edited.OrderBy(pair => pair.Key).ToDictionary(pair => pair.Key, pair => pair.Value);
+		EditedRows = edited.OrderBy(pair => pair.Key).ToDictionary(pair => pair.Key, pair => pair.Value);
 	}
 }

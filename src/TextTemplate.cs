@@ -7,21 +7,21 @@ using System.Linq;
 /// </summary>
 internal static class TextTemplate
 {
-	internal static string pu(string text, int value, string token)
+	internal static string Fill(string text, int value, string token)
 	{
 		return text.Replace(token, value.ToString());
 	}
 
-	internal static string pu(string text, Dictionary<string, object> values, string token, string key)
+	internal static string Fill(string text, Dictionary<string, object> values, string token, string key)
 	{
-		return pu(text, values, token, new string[] { key });
+		return Fill(text, values, token, new string[] { key });
 	}
 
 	/// <summary>
 	/// Several keys fill one token with their values joined by '/', as in "40/60"; the token is
 	/// replaced only when every key has a value.
 	/// </summary>
-	internal static string pu(string text, Dictionary<string, object> values, string token, string[] keys)
+	internal static string Fill(string text, Dictionary<string, object> values, string token, string[] keys)
 	{
 		if (!keys.All(key => values.ContainsKey(key) && values[key] != null))
 		{

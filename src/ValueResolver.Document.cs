@@ -28,6 +28,6 @@ internal sealed partial class ValueResolver
         {
             return 0;
         }
-        return (int)Math.Round(RoundingHelper.ciq(parameter.AsDouble()));
+        return (int)Math.Round(RoundingHelper.FeetToMillimeters(parameter.AsDouble()));
     }
 }

@@ -9,7 +9,7 @@ internal static class WorkbookHelper
 	/// Copies the template to a new temporary file and returns its path; the caller deletes it.
 	/// The template itself is only read, so it may stay open elsewhere.
 	/// </summary>
-	internal static string bph(string templatePath)
+	internal static string CopyTemplate(string templatePath)
 	{
 		string copyPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + Path.GetExtension(templatePath));
 		File.Copy(templatePath, copyPath);
@@ -19,7 +19,7 @@ internal static class WorkbookHelper
 	/// <summary>
 	/// Rows were copied and filled, so every sheet's formulas are recalculated when the file opens.
 	/// </summary>
-	internal static void bph(HSSFWorkbook workbook)
+	internal static void ForceFormulaRecalculation(HSSFWorkbook workbook)
 	{
 		for (int i = 0; i < workbook.NumberOfSheets; i++)
 		{
@@ -31,9 +31,9 @@ internal static class WorkbookHelper
 	/// Writes the value into the cell holding the tag; numbers stay numbers. A tag the workbook
 	/// lacks is skipped.
 	/// </summary>
-	internal static void bph(IWorkbook workbook, string tag, object value)
+	internal static void SetTagValue(IWorkbook workbook, string tag, object value)
 	{
-		ICell cell = bph(workbook, tag);
+		ICell cell = FindTagCell(workbook, tag);
 		if (cell == null)
 		{
 			return;
@@ -52,7 +52,7 @@ internal static class WorkbookHelper
 	/// The first cell, sheet by sheet and row by row, whose text is the tag. The tag is cleared, so
 	/// it does not show in the result. Null when no cell holds it.
 	/// </summary>
-	internal static ICell bph(IWorkbook workbook, string tag)
+	internal static ICell FindTagCell(IWorkbook workbook, string tag)
 	{
 		for (int i = 0; i < workbook.NumberOfSheets; i++)
 		{
@@ -75,7 +75,7 @@ internal static class WorkbookHelper
 	/// Copies the template row to the target row with its styles; rows from the target down move
 	/// one row lower, so whatever stands below the table stays below it.
 	/// </summary>
-	internal static void bph(ISheet sheet, int sourceRow, int targetRow)
+	internal static void CopyRow(ISheet sheet, int sourceRow, int targetRow)
 	{
 		sheet.CopyRow(sourceRow, targetRow);
 	}

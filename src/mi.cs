@@ -112,7 +112,7 @@ internal sealed class RegionParameterForm : Form
         // "Recipe" is the fallback item when the saved value is not among this region's recipes.
         ComboBoxHelper.SelectComboItem(this.recipeComboBox, m, "Recipe");
         string p = GetSavedCategory(f);
-        ComboBoxFiller.ms(this.resortComboBox, i, p);
+        ComboBoxFiller.FillConfigurations(this.resortComboBox, i, p);
     }
 
     private void FillRecipes(MelteTia.Data.Region a)
@@ -151,7 +151,7 @@ internal sealed class RegionParameterForm : Form
         AppState.SetGroupName(p);
         // The resort list is refilled after editing so it shows criteria added or renamed, and the
         // previous choice is reselected.
-        ComboBoxFiller.ms(this.resortComboBox, m, i);
+        ComboBoxFiller.FillConfigurations(this.resortComboBox, m, i);
     }
 
     private void OnRunButtonClick(object a, EventArgs e)

@@ -203,7 +203,7 @@ namespace MelteTia
         /// <summary>
         /// Reads a configuration written by Save and records path as its save location.
         /// </summary>
-        internal static RegionConfiguration ckp(string path)
+        internal static RegionConfiguration Load(string path)
         {
             RegionConfiguration c;
             using (var sr = new System.IO.StreamReader(path))

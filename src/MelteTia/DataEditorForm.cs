@@ -132,7 +132,7 @@ namespace MelteTia
 			this.toolTip.SetToolTip(this.issuesFilterButton, Localizer.Translate(StringTable.ra(-1999510655), null));
 			this.dataGrid.DataBindingComplete += this.OnDataBindingComplete;
 			this.productCombo.SelectedIndexChanged += this.OnProductChanged;
-			this.productCombo.afn(new CellComboBox.DropDownHandler(this.OnProductHover));
+			this.productCombo.AddHoverHandler(new CellComboBox.DropDownHandler(this.OnProductHover));
 			this.SetMainTable(null);
 			this.SetFilteredTable(null);
 			this.SetHiddenColumns(this.GetBaseHiddenColumns().ToArray());
@@ -247,12 +247,12 @@ namespace MelteTia
 		private void OnProductHover(object sender, CellComboBox.DropDownEventArgs e)
 		{
 			ComboBox combo = sender as ComboBox;
-			if (e.afs() < 0 || e.ccu())
+			if (e.GetIndex() < 0 || e.IsOutside())
 			{
 				this.productToolTip.Hide(combo);
 				return;
 			}
-			string tip = this.GetProductTooltip(combo.Items[e.afs()]);
+			string tip = this.GetProductTooltip(combo.Items[e.GetIndex()]);
 			if (tip == null)
 			{
 				this.productToolTip.Hide(combo);
@@ -261,7 +261,7 @@ namespace MelteTia
 			Point point = combo.PointToClient(Control.MousePosition);
 			if (combo.DroppedDown && point.Y > combo.Height)
 			{
-				this.productToolTip.Show(tip, combo, point.X, point.Y + e.cct().Height);
+				this.productToolTip.Show(tip, combo, point.X, point.Y + e.GetBounds().Height);
 				return;
 			}
 			this.productToolTip.Hide(combo);
@@ -512,8 +512,9 @@ namespace MelteTia
 			{
 				return 0;
 			}
-			// For example, if `agx(calculated, size)` hands back `size`, the edited size stands
-			// (1). If it hands back anything else, the edit is reported as a conflict (-1).
+			// For example, if `ValueResolver.MaxDimensionValue(calculated, size)` hands back `size`,
+			// the edited size stands (1). If it hands back anything else, the edit is reported as a
+			// conflict (-1).
 			if (ValueResolver.MaxDimensionValue(calculated, size) == size)
 			{
 				return 1;
@@ -884,7 +885,7 @@ namespace MelteTia
 			this.ShowPath(path);
 			MelteTia.Data.Region region = AppState.GetRegion();
 			string configName = AppState.GetActiveRegionConfig().Name;
-			ComboBoxFiller.ms(this.regionConfigCombo, region, configName);
+			ComboBoxFiller.FillConfigurations(this.regionConfigCombo, region, configName);
 			this.Text = this.Text + StringTable.ra(-1999528859) + region.VerName;
 		}
 
@@ -967,7 +968,7 @@ namespace MelteTia
 			// Apply needs a filtered table and a real product selection. Auto-fix additionally
 			// needs the selected path to resolve to pipes.
 			this.applyButton.Enabled = this.GetFilteredTable() != null && !this.productCombo.SelectedItem.ToString().StartsWith(StringTable.ra(-1999528805));
-			this.autoFixButton.Enabled = this.applyButton.Enabled && RegionModel.cbx(this.GetSelectedPath()) == MelteTia.Data.Product.SystemType.Pipes;
+			this.autoFixButton.Enabled = this.applyButton.Enabled && RegionModel.GetSystemTypeOfPath(this.GetSelectedPath()) == MelteTia.Data.Product.SystemType.Pipes;
 		}
 
 		internal static void BuildPathTree(DataTable table, ComboTreeBox tree)
@@ -1582,7 +1583,7 @@ namespace MelteTia
 			form.Width = 1120;
 			form.Height = 700;
 			form.ShowDialog();
-			ComboBoxFiller.ms(this.regionConfigCombo, AppState.GetRegion(), value);
+			ComboBoxFiller.FillConfigurations(this.regionConfigCombo, AppState.GetRegion(), value);
 			this.dataGrid.Focus();
 		}
 
@@ -1616,7 +1617,7 @@ namespace MelteTia
 			string key = this.regionConfigCombo.SelectedItem.ToString();
 			// Switches the active region config by name, then hands the new config to the
 			// calculator before any recalculation.
-			AppState.SetRegionConfiguration(QueryHelpers.RegionsByName(AppState.GetRegionRepository().GetRegionConfigurations(AppState.GetRegion()))[key]);
+			AppState.SetRegionConfiguration(QueryHelpers.ConfigurationsByName(AppState.GetRegionRepository().GetRegionConfigurations(AppState.GetRegion()))[key]);
 			AppState.GetRegionModel().RegionConfig = AppState.GetActiveRegionConfig();
 			// Only the entry tied to the regional settings depends on the region, so a
 			// recalculation is needed only when it is selected.

@@ -105,12 +105,12 @@ public class EditorFormsTests : IDisposable
         {
             DataGridView grid = Field<DataGridView>(form, "dataGridView");
             DataRow row = table.Rows[0];
-            EndCellEdit(form, "Owner", "CurrentCell", "CellValue", "ColumnName", "pt", grid.Rows[0].Cells[T(-1999505853)], "30");
+            EndCellEdit(form, "Owner", "CurrentCell", "CellValue", "ColumnName", "Commit", grid.Rows[0].Cells[T(-1999505853)], "30");
             Assert.Equal(ErrorPrefix + T(-1999507512), row[T(-1999505131)]);
             Assert.NotEqual(string.Empty, row[T(-1999510662)]);
             Assert.NotEqual(0, (int)row[T(-1999531499)] & AppState.FieldFlags[T(-1999505853)]);
 
-            EndCellEdit(form, "Owner", "CurrentCell", "CellValue", "ColumnName", "pt", grid.Rows[0].Cells[T(-1999505853)], "50");
+            EndCellEdit(form, "Owner", "CurrentCell", "CellValue", "ColumnName", "Commit", grid.Rows[0].Cells[T(-1999505853)], "50");
             Assert.Equal(string.Empty, row[T(-1999505131)]);
         }
         finally

@@ -77,7 +77,7 @@ public class RegionRulesTests
     public void AChosenFamilyAndMethodReplaceTheDefaultsAndADuctWithoutMethodGetsTheProductDefault()
     {
         DataRow pipe = Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", Straight, "46");
-        AppState.GetRegionModel().ApplyProductRow(pipe, "Wool Shell", ConductivityMaterial.che("PIPE-CLASS;50"));
+        AppState.GetRegionModel().ApplyProductRow(pipe, "Wool Shell", ConductivityMaterial.Parse("PIPE-CLASS;50"));
         Assert.Equal(new object[] { "Wool Shell", "Wool Shell", "PIPE-CLASS;50", "46", "20" }, Result(pipe));
 
         DataRow duct = RoundDuct();
@@ -121,10 +121,10 @@ public class RegionRulesTests
     [Fact]
     public void ADiameterOnARowsBoundTakesThatRow()
     {
-        ConductivityMaterial method = ConductivityMaterial.che(AppState.GetRegionModel().RegionConfig.GetCalculationMethods()[DomesticHotWater]);
+        ConductivityMaterial method = ConductivityMaterial.Parse(AppState.GetRegionModel().RegionConfig.GetCalculationMethods()[DomesticHotWater]);
         object[] errorArgs = null;
         DataRow pipe = Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", Straight, "22");
-        Assert.Equal(20, method.bgd(pipe, new object[] { "Foam Tube Straight", string.Empty }, ref errorArgs));
+        Assert.Equal(20, method.GetCalcResult(pipe, new object[] { "Foam Tube Straight", string.Empty }, ref errorArgs));
     }
 
     [Fact]
@@ -138,7 +138,7 @@ public class RegionRulesTests
         Assert.Equal("S1999506364", row["S1999510779"]);
         Assert.Equal("S1999533068", row["S1999510674"]);
 
-        ConductivityMaterial method = ConductivityMaterial.che("PIPE-CLASS;50");
+        ConductivityMaterial method = ConductivityMaterial.Parse("PIPE-CLASS;50");
         row = Row(Pipes, "DomesticHotWater", "Domestic Hot Water", "15 mmø", "Domestic Hot Water 1", "Round", Straight, "150");
         AppState.GetRegionModel().ApplyProductRow(row, "Foam Tube", method);
         Assert.Equal("111", row["S1999504297"].ToString());
@@ -150,7 +150,7 @@ public class RegionRulesTests
         Assert.Equal("116", row["S1999504297"].ToString());
         Assert.EndsWith("No insulation is needed for this size.", row["S1999507344"].ToString());
 
-        method = ConductivityMaterial.che("PIPE-CLASS;100");
+        method = ConductivityMaterial.Parse("PIPE-CLASS;100");
         Assert.Equal(196, CalcError(AppState.NotFound, method, null).GetCode());
         Assert.Equal(199, CalcError(AppState.NoValue, method, null).GetCode());
         Assert.Equal(104, CalcError(AppState.NoFormula, method, null).GetCode());
@@ -159,11 +159,11 @@ public class RegionRulesTests
     [Fact]
     public void MethodTextReadsBackAsTheSameMethod()
     {
-        ConductivityMaterial method = ConductivityMaterial.che("PIPE-CLASS;50|DUCT-AIR");
-        Assert.Equal("PIPE-CLASS;50|DUCT-AIR", ConductivityMaterial.che(method.GetText()).GetText());
+        ConductivityMaterial method = ConductivityMaterial.Parse("PIPE-CLASS;50|DUCT-AIR");
+        Assert.Equal("PIPE-CLASS;50|DUCT-AIR", ConductivityMaterial.Parse(method.GetText()).GetText());
         Assert.Equal(new[] { "Foam Tube", "Wool Shell", "Duct Wrap", "Duct Board" }, method.GetProductNames());
-        Assert.Null(ConductivityMaterial.che("S1999531488"));
-        Assert.Null(ConductivityMaterial.che(" "));
+        Assert.Null(ConductivityMaterial.Parse("S1999531488"));
+        Assert.Null(ConductivityMaterial.Parse(" "));
     }
 
     // A listed, non-numeric parameter is written as its position among the values the dialog
@@ -172,7 +172,7 @@ public class RegionRulesTests
     public void AListedParameterIsKeptAsItsPositionInTheOfferedValues()
     {
         AppState.GetRegionModel().GeneralSizes.Single(s => s.SelectionId == "PIPE-CLASS").NumericFlags[0] = false;
-        ConductivityMaterial method = ConductivityMaterial.che("PIPE-CLASS;1");
+        ConductivityMaterial method = ConductivityMaterial.Parse("PIPE-CLASS;1");
         Assert.Equal("PIPE-CLASS;1", method.GetText());
         Assert.Contains("S1999513228100", method.ToString());
     }
@@ -182,10 +182,10 @@ public class RegionRulesTests
     [Fact]
     public void TheMethodDialogShowsTheGivenMethodAndReturnsThePickedOne()
     {
-        IToggleable dialog = ProductDialogFactory.bpd(Product.SystemType.Pipes);
+        IToggleable dialog = ProductDialogFactory.Create(Product.SystemType.Pipes);
         var form = (System.Windows.Forms.Form)dialog;
-        dialog.SetEnabled2(true);
-        dialog.SetEnabled(ConductivityMaterial.che("PIPE-CLASS;50"));
+        dialog.SetEditing(true);
+        dialog.SelectMethods(ConductivityMaterial.Parse("PIPE-CLASS;50"));
         form.Show();
         var selector = (ThicknessSelectorControl)form.Controls.OfType<System.Windows.Forms.FlowLayoutPanel>().Single().Controls[0];
         Assert.True(selector.IsSelected());

@@ -111,7 +111,7 @@ public class SettingsTests : IDisposable
         AppState.SetRegionModel(null);
         InsulationCommand.LoadConfigurationFile();
         Region region = AppState.GetRegion();
-        RegionConfiguration copy = QueryHelpers.RegionsByName(AppState.GetRegionRepository().GetRegionConfigurations(region))["Standard"];
+        RegionConfiguration copy = QueryHelpers.ConfigurationsByName(AppState.GetRegionRepository().GetRegionConfigurations(region))["Standard"];
         copy.Name = "Copy";
         var defaults = new ProductConfiguration { SystemPath = "S1999527449S1999535166SupplyAir", ProductName = "Duct Board", DefaultThickness = 50 };
         defaults.SetShape(Product.Shape.Rectangular);
@@ -123,14 +123,14 @@ public class SettingsTests : IDisposable
             AppState.GetRegionRepository().SaveConfiguration(copy, false);
             Assert.False(copy.isLoaded);
 
-            Dictionary<string, RegionConfiguration> byName = QueryHelpers.RegionsByName(AppState.GetRegionRepository().GetRegionConfigurations(region));
+            Dictionary<string, RegionConfiguration> byName = QueryHelpers.ConfigurationsByName(AppState.GetRegionRepository().GetRegionConfigurations(region));
             Assert.Equal(new[] { "Copy", "Economy", "Standard" }, byName.Keys.OrderBy(k => k));
             ProductConfiguration read = QueryHelpers.ProductConfigsFiltered(byName["Copy"], defaults.SystemPath, Product.Shape.Rectangular, "Duct Board").Single();
             Assert.Equal(50, read.DefaultThickness);
             Assert.Equal("50", read.GetThicknessRows()[1]);
             Assert.Equal(copy.GetSavePath(), byName["Copy"].GetSavePath());
 
-            var other = RegionConfiguration.ckp(copy.GetSavePath());
+            var other = RegionConfiguration.Load(copy.GetSavePath());
             other.RegionFile = copy.RegionFile;
             other.SetSavePath(null);
             Assert.Throws<IOException>(() => AppState.GetRegionRepository().SaveConfiguration(other, false));
