@@ -112,22 +112,22 @@ internal sealed class DataGridDialog : Form
             Image image = Image.FromFile(imageFilePath);
             base.Icon = Icon.FromHandle(((Bitmap)image).GetHicon());
         }
-        this.Header_Exportable = Localizer.Translate(StringTable.ra(-1999524452), (string)null) + StringTable.ra(-1999520422);
-        this.Header_ExportableWarning = Localizer.Translate(StringTable.ra(-1999504969), (string)null) + StringTable.ra(-1999520422);
-        this.label_Details.Text = Localizer.Translate(this.label_Details.Text, (string)null);
+        this.Header_Exportable = Localizer.Translate(StringTable.ra(-1999524452), null) + StringTable.ra(-1999520422);
+        this.Header_ExportableWarning = Localizer.Translate(StringTable.ra(-1999504969), null) + StringTable.ra(-1999520422);
+        this.label_Details.Text = Localizer.Translate(this.label_Details.Text, null);
         this.label_Details.Visible = true;
-        this.label_Summary.Text = Localizer.Translate(this.label_Summary.Text, (string)null);
+        this.label_Summary.Text = Localizer.Translate(this.label_Summary.Text, null);
         this.label_Summary.Visible = true;
-        this.label_Filter.Text = Localizer.Translate(this.label_Filter.Text, (string)null);
-        this.checkBox_ShowDetails.Text = Localizer.Translate(StringTable.ra(-1999514129), (string)null);
+        this.label_Filter.Text = Localizer.Translate(this.label_Filter.Text, null);
+        this.checkBox_ShowDetails.Text = Localizer.Translate(StringTable.ra(-1999514129), null);
         this.checkBox_ShowDetails.Visible = true;
         // The details grid lives in Panel2 and stays hidden until Show details is checked.
         this.splitContainer_Grids.Panel2Collapsed = true;
-        this.toolTip_Announcement.SetToolTip(this.checkBox_ShowDetails, Localizer.Translate(StringTable.ra(-1999514233), (string)null));
-        this.button_Abort.Text = Localizer.Translate(StringTable.ra(-1999527811), (string)null);
-        this.button_OK.Text = Localizer.Translate(StringTable.ra(-1999514205), (string)null);
-        this.Text = Localizer.Translate(StringTable.ra(-1999526103), (string)null);
-        this.comboTreeBox_PapersheetFilters.NullValue = Localizer.Translate(StringTable.ra(-1999514192), (string)null);
+        this.toolTip_Announcement.SetToolTip(this.checkBox_ShowDetails, Localizer.Translate(StringTable.ra(-1999514233), null));
+        this.button_Abort.Text = Localizer.Translate(StringTable.ra(-1999527811), null);
+        this.button_OK.Text = Localizer.Translate(StringTable.ra(-1999514205), null);
+        this.Text = Localizer.Translate(StringTable.ra(-1999526103), null);
+        this.comboTreeBox_PapersheetFilters.NullValue = Localizer.Translate(StringTable.ra(-1999514192), null);
         this.dataGridView_PaperSheets.DataBindingComplete += new System.Windows.Forms.DataGridViewBindingCompleteEventHandler(this.dataGridView_DataBindingComplete);
         this.dataGridView_ProjectSettings.DataBindingComplete += new System.Windows.Forms.DataGridViewBindingCompleteEventHandler(this.dataGridView_DataBindingComplete);
         this.SetMainTable(null);
@@ -289,10 +289,10 @@ internal sealed class DataGridDialog : Form
 
     private void DataGridDialog_Load(object sender, System.EventArgs e)
     {
-        string text = Localizer.Translate(StringTable.ra(-1999511026), (string)null);
+        string text = Localizer.Translate(StringTable.ra(-1999511026), null);
         int num = 1;
         text = text.Replace(StringTable.ra(-1999505056), num.ToString());
-        ProgressDialog progressDialog = new ProgressDialog(Localizer.Translate(StringTable.ra(-1999510994), (string)null), text, num, null);
+        ProgressDialog progressDialog = new ProgressDialog(Localizer.Translate(StringTable.ra(-1999510994), null), text, num, null);
         try
         {
             this.LoadGrids(progressDialog);
@@ -467,7 +467,7 @@ internal sealed class DataGridDialog : Form
         List<string> list = new List<string>();
         foreach (DataRow dataRow in dataTable.Rows)
         {
-            string text = Localizer.Translate(dataRow[0] as string, (string)null);
+            string text = Localizer.Translate(dataRow[0] as string, null);
             // ToTable gives DBNull for a missing value, never null, and DBNull.ToString() is
             // empty, so a missing value adds an empty segment. The split below drops empty
             // segments, so a row with an empty second column puts its third value at level two.
@@ -497,7 +497,7 @@ internal sealed class DataGridDialog : Form
 
         list.Sort();
         // Inserted after the sort so the all-rows entry stays first.
-        list.Insert(0, Localizer.Translate(StringTable.ra(-1999514192), (string)null));
+        list.Insert(0, Localizer.Translate(StringTable.ra(-1999514192), null));
         cbTreeBox_Filter.PathSeparator = StringTable.ra(-1999535166);
         cbTreeBox_Filter.ShowPath = true;
         foreach (string objectName in list)
@@ -624,10 +624,10 @@ internal sealed class DataGridDialog : Form
         // The tree's first entry, the box's NullValue and this prefix are the same localized text.
         // On first load nothing is selected, so the query is just that text. Stripping it leaves
         // nothing, and the zero-part branch below applies.
-        bool @bool = query.StartsWith(Localizer.Translate(StringTable.ra(-1999514192), (string)null));
+        bool @bool = query.StartsWith(Localizer.Translate(StringTable.ra(-1999514192), null));
         if (@bool)
         {
-            query = query.Replace(Localizer.Translate(StringTable.ra(-1999514192), (string)null), string.Empty).TrimStart(
+            query = query.Replace(Localizer.Translate(StringTable.ra(-1999514192), null), string.Empty).TrimStart(
                 new char[]
                 {
                     ' ',
@@ -886,7 +886,7 @@ internal sealed class DataGridDialog : Form
         // written.
         if (templatePath == null)
         {
-            throw new Exception(Localizer.Translate(StringTable.ra(-1999514342), (string)null));
+            throw new Exception(Localizer.Translate(StringTable.ra(-1999514342), null));
         }
         // The exporter can change outputPath through ref. The detail sheet is written only when a
         // non-empty path comes back.
@@ -968,7 +968,7 @@ internal sealed class DataGridDialog : Form
         }
         if (!columnLabels.ContainsKey(StringTable.ra(-1999514606)))
         {
-            columnLabels.Add(StringTable.ra(-1999514606), Localizer.Translate(StringTable.ra(-1999514596), (string)null));
+            columnLabels.Add(StringTable.ra(-1999514606), Localizer.Translate(StringTable.ra(-1999514596), null));
         }
         for (int i = 0; i < table.Rows.Count; i++)
         {

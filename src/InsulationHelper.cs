@@ -284,7 +284,7 @@ internal sealed class InsulationHelper
 		PipeInsulation pipeInsulation = FindPipeInsulation(element);
 		if (pipeInsulation != null)
 		{
-			element.Document.Delete(((Element)pipeInsulation).Id);
+			element.Document.Delete(pipeInsulation.Id);
 		}
 	}
 
@@ -293,7 +293,7 @@ internal sealed class InsulationHelper
 		DuctInsulation ductInsulation = FindDuctInsulation(element);
 		if (ductInsulation != null)
 		{
-			element.Document.Delete(((Element)ductInsulation).Id);
+			element.Document.Delete(ductInsulation.Id);
 		}
 	}
 
@@ -384,10 +384,10 @@ internal sealed class InsulationHelper
 			return null;
 		}
 		Material result;
-		using (Transaction transaction = new Transaction(((Element)source).Document))
+		using (Transaction transaction = new Transaction(source.Document))
 		{
 			transaction.Start("Make insulation material");
-			name = name ?? (((Element)source).Name + " (copy)");
+			name = name ?? (source.Name + " (copy)");
 			Material material = source.Duplicate(name);
 			// Copies the appearance asset reference from the source so the copy points to the same
 			// asset.

@@ -110,7 +110,7 @@ internal sealed partial class ProductSelector
 				for (int j = 0; j < productParameters.Length; j++)
 				{
 					mfrParameter.Values[j] = (string)productParameters[j];
-					tmpStr += string.Format(mfrParameter.Formats[j], (object)mfrParameter.Values[j]);
+					tmpStr += string.Format(mfrParameter.Formats[j], mfrParameter.Values[j]);
 					tmpStr += StringTable.ra(-1999520435);
 				}
 				// The trim removes the trailing separator after the last value, and also any
@@ -157,7 +157,7 @@ internal sealed partial class ProductSelector
 						int index = Convert.ToInt16((string)productParameters[j]);
 						mfrParameter.Values[j] = db_par_valuesAsArray[index];
 					}
-					tmpStr += string.Format(mfrParameter.Formats[j], (object)mfrParameter.Values[j]);
+					tmpStr += string.Format(mfrParameter.Formats[j], mfrParameter.Values[j]);
 					tmpStr += StringTable.ra(-1999520435);
 				}
 				tmpStr = tmpStr.TrimEnd(' ', ',');
@@ -183,8 +183,8 @@ internal sealed partial class ProductSelector
 					// A format written as "name=format" uses only the part after '='. A format
 					// with more than one '=' is used whole.
 					string format = formatParts.Length == 2 ? formatParts[1] : formatParts[0];
-					tmpStr += string.Format(StringTable.ra(-1999513219), (object)mfrParameter.ParameterNames[j]);
-					tmpStr += string.Format(format.Trim(), (object)mfrParameter.Values[j]);
+					tmpStr += string.Format(StringTable.ra(-1999513219), mfrParameter.ParameterNames[j]);
+					tmpStr += string.Format(format.Trim(), mfrParameter.Values[j]);
 					tmpStr += StringTable.ra(-1999520435);
 				}
 				tmpStr = tmpStr.TrimEnd(' ', ',');
@@ -225,8 +225,8 @@ internal sealed partial class ProductSelector
 					}
 					string[] formatParts = mfrParameter.Formats[j].Split('=');
 					string format = formatParts.Length == 2 ? formatParts[1] : formatParts[0];
-					tmpStr += string.Format(StringTable.ra(-1999513219), (object)mfrParameter.ParameterNames[j]);
-					tmpStr += string.Format(format.Trim(), (object)mfrParameter.Values[j]);
+					tmpStr += string.Format(StringTable.ra(-1999513219), mfrParameter.ParameterNames[j]);
+					tmpStr += string.Format(format.Trim(), mfrParameter.Values[j]);
 					tmpStr += StringTable.ra(-1999520435);
 				}
 				tmpStr = tmpStr.TrimEnd(' ', ',');

@@ -634,7 +634,7 @@ internal sealed class RegionEditorForm : Form
 				continue;
 			}
 			ITextRenderer material2 = ConductivityMaterial.Parse(materialKey);
-			dataGridViewCell.ToolTipText = material2.GenerateCalcGUI((Graphics)null);
+			dataGridViewCell.ToolTipText = material2.GenerateCalcGUI(null);
 		}
 		foreach (DataGridViewRow row2 in dataGridViewModel.Rows)
 		{
@@ -818,7 +818,7 @@ internal sealed class RegionEditorForm : Form
 		List<ITextRenderer> list = new List<ITextRenderer>();
 		foreach (string item in recentMaterials)
 		{
-			list.Add((ITextRenderer)ConductivityMaterial.Parse(item));
+			list.Add(ConductivityMaterial.Parse(item));
 		}
 		return list;
 	}
@@ -898,7 +898,7 @@ internal sealed class RegionEditorForm : Form
 				{
 					comboBox.Items.Insert(1, material);
 					comboBox.SelectedIndex = 1;
-					AppState.GetRegionModel().ConfigRegistry.MoveToFront(value, (ITextRenderer)material);
+					AppState.GetRegionModel().ConfigRegistry.MoveToFront(value, material);
 				}
 				else if (num > 1)
 				{
@@ -1071,7 +1071,7 @@ internal sealed class RegionEditorForm : Form
 					// Snapshot taken before shapes unsupported by the new material are cleared, so
 					// a rejected change can restore the whole row.
 					object[] itemArray = row.ItemArray;
-					List<string> list = AppState.GetRegionModel().GetCalcMethodNames((ITextRenderer)material);
+					List<string> list = AppState.GetRegionModel().GetCalcMethodNames(material);
 					if (!list.Contains(row[StringTable.ra(-1999536033)].ToString()))
 					{
 						row[StringTable.ra(-1999536033)] = StringTable.ra(-1999531488);
@@ -1086,7 +1086,7 @@ internal sealed class RegionEditorForm : Form
 					}
 					// If any of the three shapes raises a confirmation the user declines, the row
 					// is restored and the cell gets its old text back.
-					if (RegionModel.ConfirmProductChange((ITextRenderer)material, row[StringTable.ra(-1999536033)].ToString()) || RegionModel.ConfirmProductChange((ITextRenderer)material, row[StringTable.ra(-1999536024)].ToString()) || RegionModel.ConfirmProductChange((ITextRenderer)material, row[StringTable.ra(-1999536001)].ToString()))
+					if (RegionModel.ConfirmProductChange(material, row[StringTable.ra(-1999536033)].ToString()) || RegionModel.ConfirmProductChange(material, row[StringTable.ra(-1999536024)].ToString()) || RegionModel.ConfirmProductChange(material, row[StringTable.ra(-1999536001)].ToString()))
 					{
 						row.ItemArray = itemArray;
 						dataGridViewCell.Value = previousCellValue;
@@ -1094,7 +1094,7 @@ internal sealed class RegionEditorForm : Form
 					else
 					{
 						row[8] = material.GetText();
-						dataGridViewCell.ToolTipText = ((ITextRenderer)cellComboBox.SelectedItem).GenerateCalcGUI((Graphics)null);
+						dataGridViewCell.ToolTipText = ((ITextRenderer)cellComboBox.SelectedItem).GenerateCalcGUI(null);
 					}
 				}
 			}
@@ -1103,7 +1103,7 @@ internal sealed class RegionEditorForm : Form
 				string value = dataGridViewCell.Value.ToString();
 				// A rejected shape change puts the old text back, but the tooltip is still built
 				// from the value that was picked.
-				if (RegionModel.ConfirmProductChange((ITextRenderer)ConductivityMaterial.Parse(row[StringTable.ra(-1999532688)].ToString()), value))
+				if (RegionModel.ConfirmProductChange(ConductivityMaterial.Parse(row[StringTable.ra(-1999532688)].ToString()), value))
 				{
 					dataGridViewCell.Value = previousCellValue;
 				}
@@ -1124,7 +1124,7 @@ internal sealed class RegionEditorForm : Form
 			if (dataGridViewCell.Value.ToString() != StringTable.ra(-1999531488))
 			{
 				ConductivityMaterial material = (ConductivityMaterial)cellComboBox.SelectedItem;
-				AppState.GetRegionModel().ConfigRegistry.MoveToFront(value, (ITextRenderer)material);
+				AppState.GetRegionModel().ConfigRegistry.MoveToFront(value, material);
 			}
 		}
 		else if (dataGridViewCell != null)

@@ -817,10 +817,10 @@ internal sealed partial class RegionModel
 
     internal void Reset()
     {
-        SetRegionName((string)null);
-        SetRegionDescription((string)null);
-        SetRegionVersion((string)null);
-        SetRegionTag((string)null);
+        SetRegionName(null);
+        SetRegionDescription(null);
+        SetRegionVersion(null);
+        SetRegionTag(null);
 
         pipeProducts = null;
         ductProducts = null;
