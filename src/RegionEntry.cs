@@ -1,6 +1,6 @@
 /// <summary>
-/// One family file: in the update manifest FileName is the address it is downloaded from, and LocalFileName
-/// the name it is kept under locally.
+/// One family file: in the update manifest FileName is the address it is downloaded from, and
+/// LocalFileName the name it is kept under locally.
 /// </summary>
 internal sealed class RegionEntry
 {
