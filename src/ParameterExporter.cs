@@ -21,82 +21,82 @@ internal sealed partial class ParameterExporter
 	/// Returns a display value: doubles as formatted unit strings, Yes/No for boolean integers, and
 	/// element names for ids.
 	/// </summary>
-	internal static object ReadParameterValue(Parameter a, Document e)
+	internal static object ReadParameterValue(Parameter parameter, Document document)
 	{
-		object f = string.Empty;
-		switch (a.StorageType)
+		object value = string.Empty;
+		switch (parameter.StorageType)
 		{
 			case StorageType.Double:
 				{
-					f = a.AsValueString();
+					value = parameter.AsValueString();
 					break;
 				}
 			case StorageType.ElementId:
 				{
-					ElementId elementId = a.AsElementId();
+					ElementId elementId = parameter.AsElementId();
 					int integerValue = elementId.IntegerValue;
 					// Negative ids, including InvalidElementId (-1) and built-in ids, are shown as
 					// the raw number rather than looked up.
 					if (integerValue < 0)
 					{
-						f = integerValue.ToString();
+						value = integerValue.ToString();
 						break;
 					}
 					else
 					{
 						// Throws when a non-negative id no longer resolves to an element.
-						f = (e.GetElement(elementId)).Name;
+						value = (document.GetElement(elementId)).Name;
 						break;
 					}
 				}
 			case StorageType.Integer:
 				{
-					if (SpecTypeId.Boolean.YesNo == a.Definition.GetDataType())
+					if (SpecTypeId.Boolean.YesNo == parameter.Definition.GetDataType())
 					{
-						bool isTrue = a.AsInteger() != 0;
+						bool isTrue = parameter.AsInteger() != 0;
 						if (isTrue)
 						{
-							f = "Yes";
+							value = "Yes";
 						}
 						else
 						{
-							f = "No";
+							value = "No";
 						}
 					}
 					else
 					{
-						f = a.AsInteger().ToString();
+						value = parameter.AsInteger().ToString();
 					}
 					break;
 				}
 			case StorageType.String:
 				{
-					f = a.AsString();
+					value = parameter.AsString();
 					break;
 				}
 			default:
 				{
-					f = "Undefined Parameter";
+					value = "Undefined Parameter";
 					break;
 				}
 		}
-		return f;
+		return value;
 	}
 
-	internal static string DescribeParameter(Parameter a, Document e)
+	internal static string DescribeParameter(Parameter parameter, Document document)
 	{
-		string name = a.Definition.Name + ": ";
-		object f = ParameterExporter.ReadParameterValue(a, e);
-		// f is never null here, but AsString may return null, so the null check still applies.
-		object numt = (f == null ? string.Empty : f.ToString());
-		string typeId = a.Definition.GetDataType().TypeId;
-		string[] numt1 = new string[] { name, numt.ToString(), " (", a.StorageType.ToString(), ") [", typeId };
+		string name = parameter.Definition.Name + ": ";
+		object value = ParameterExporter.ReadParameterValue(parameter, document);
+		// value is never null here, but AsString may return null, so the null check still applies.
+		object numt = (value == null ? string.Empty : value.ToString());
+		string typeId = parameter.Definition.GetDataType().TypeId;
+		string[] numt1 = new string[] { name, numt.ToString(), " (", parameter.StorageType.ToString(), ") [", typeId };
 		return string.Concat(numt1);
 	}
 
-	internal static string ReadParameterByName(Element a, string e)
+	internal static string ReadParameterByName(Element element, string name)
 	{
-		Parameter parameter = a.GetParameter2(e);
+		Parameter parameter = element.GetParameter2(name);
 		string str;
 		if (parameter == null)
 		{
@@ -104,22 +104,22 @@ internal sealed partial class ParameterExporter
 		}
 		else
 		{
-			object f = ParameterExporter.ReadParameterValue(parameter, a.Document);
-			if (f == null)
+			object value = ParameterExporter.ReadParameterValue(parameter, element.Document);
+			if (value == null)
 			{
 				str = string.Empty;
 			}
 			else
 			{
-				str = f.ToString();
+				str = value.ToString();
 			}
 		}
 		return str;
 	}
 
-	internal static string ReadBuiltInParameter(Element a, BuiltInParameter e)
+	internal static string ReadBuiltInParameter(Element element, BuiltInParameter builtInParameter)
 	{
-		Parameter parameter = a.get_Parameter(e);
+		Parameter parameter = element.get_Parameter(builtInParameter);
 		string str;
 		if (parameter == null)
 		{
@@ -127,14 +127,14 @@ internal sealed partial class ParameterExporter
 		}
 		else
 		{
-			object f = ParameterExporter.ReadParameterValue(parameter, a.Document);
-			if (f == null)
+			object value = ParameterExporter.ReadParameterValue(parameter, element.Document);
+			if (value == null)
 			{
 				str = string.Empty;
 			}
 			else
 			{
-				str = f.ToString();
+				str = value.ToString();
 			}
 		}
 		return str;
@@ -144,28 +144,28 @@ internal sealed partial class ParameterExporter
 	/// Builds one row per parameter that passes the filters. Rows are sorted by Name and then
 	/// renumbered, so Index is the position after sorting, for example 0, 1 and 2 for three rows.
 	/// </summary>
-	internal static DataTable BuildParameterTable(Element a, string e, bool f, List<string> i, List<string> m, string p)
+	internal static DataTable BuildParameterTable(Element element, string tableName, bool sharedOnly, List<string> dataTypes, List<string> groups, string name)
 	{
-		List<string> id = null;
-		DataTable adb = new DataTable();
-		adb.Columns.Add("Index", Type.GetType("System.Int32"));
-		adb.Columns.Add("Name");
-		adb.Columns.Add("GUID");
-		adb.Columns.Add("Value");
-		adb.Columns.Add("Group");
-		adb.Columns.Add("StorageType");
-		adb.Columns.Add("Type");
-		adb.Columns.Add("ValueDouble", Type.GetType("System.Double"));
-		if (e != null)
+		List<string> lines = null;
+		DataTable table = new DataTable();
+		table.Columns.Add("Index", Type.GetType("System.Int32"));
+		table.Columns.Add("Name");
+		table.Columns.Add("GUID");
+		table.Columns.Add("Value");
+		table.Columns.Add("Group");
+		table.Columns.Add("StorageType");
+		table.Columns.Add("Type");
+		table.Columns.Add("ValueDouble", Type.GetType("System.Double"));
+		if (tableName != null)
 		{
-			adb.TableName = e;
+			table.TableName = tableName;
 		}
-		id = ParameterExporter.CollectParameterLines(f, a, i, m, p);
-		for (int j = 0; j < id.Count; j++)
+		lines = ParameterExporter.CollectParameterLines(sharedOnly, element, dataTypes, groups, name);
+		for (int j = 0; j < lines.Count; j++)
 		{
-			DataRow datarow = adb.NewRow();
+			DataRow datarow = table.NewRow();
 			// Each line holds seven tab-separated fields, matching the columns in order.
-			string[] strArrays = id[j].Split(new char[] { '\t' });
+			string[] strArrays = lines[j].Split(new char[] { '\t' });
 			datarow[0] = Convert.ToInt32(j.ToString());
 			datarow[1] = strArrays[0];
 			datarow[2] = strArrays[1];
@@ -175,51 +175,52 @@ internal sealed partial class ParameterExporter
 			datarow[6] = strArrays[5];
 			// ValueDouble holds the raw internal value. It is 0 for string and id parameters.
 			datarow[7] = Convert.ToDouble(strArrays[6]);
-			adb.Rows.Add(datarow);
+			table.Rows.Add(datarow);
 		}
-		adb = DataTableHelper.SortTable(adb, "Name");
-		for (int index = 0; index < adb.Rows.Count; index++)
+		table = DataTableHelper.SortTable(table, "Name");
+		for (int index = 0; index < table.Rows.Count; index++)
 		{
-			adb.Rows[index][0] = index;
+			table.Rows[index][0] = index;
 		}
-		return adb;
+		return table;
 	}
 
 	/// <summary>
-	/// a keeps only shared parameters; f filters by data type id and i by group name. A null filter
-	/// lets every parameter through. m limits the result to the parameter with that exact name.
+	/// sharedOnly keeps only shared parameters; dataTypes filters by data type id and groups by
+	/// group name. A null filter lets every parameter through. name limits the result to the
+	/// parameter with that exact name.
 	/// </summary>
-	private static List<string> CollectParameterLines(bool a, Element e, List<string> f, List<string> i, string m)
+	private static List<string> CollectParameterLines(bool sharedOnly, Element element, List<string> dataTypes, List<string> groups, string name)
 	{
-		StringBuilder as1;
+		StringBuilder line;
 		double asinteger;
 		List<string> strs = new List<string>();
-		foreach (Parameter parameter in e.Parameters)
+		foreach (Parameter parameter in element.Parameters)
 		{
-			if (parameter == null || !parameter.IsShared && a)
+			if (parameter == null || !parameter.IsShared && sharedOnly)
 			{
 				continue;
 			}
-			if (f != null)
+			if (dataTypes != null)
 			{
 				string typeId = parameter.Definition.GetDataType().TypeId;
-				if (!f.Contains(typeId))
+				if (!dataTypes.Contains(typeId))
 				{
 					continue;
 				}
 			}
-			if (i != null)
+			if (groups != null)
 			{
 				string str = parameter.Definition.ParameterGroup.ToString();
-				if (!i.Contains(str))
+				if (!groups.Contains(str))
 				{
 					continue;
 				}
 			}
-			if (m == null || !(parameter.Definition.Name != m))
+			if (name == null || !(parameter.Definition.Name != name))
 			{
-				as1 = new StringBuilder();
-				StringBuilder stringBuilder = as1.AppendFormat("{0}\t", parameter.Definition.Name);
+				line = new StringBuilder();
+				StringBuilder stringBuilder = line.AppendFormat("{0}\t", parameter.Definition.Name);
 				object[] guid = new object[] { (parameter.IsShared ? parameter.GUID.ToString() : string.Empty) };
 				stringBuilder.AppendFormat("{0}\t", guid);
 				asinteger = 0;
@@ -227,7 +228,7 @@ internal sealed partial class ParameterExporter
 				{
 					case StorageType.Double:
 						{
-							as1.AppendFormat("{0}\t", parameter.AsValueString());
+							line.AppendFormat("{0}\t", parameter.AsValueString());
 							asinteger = parameter.AsDouble();
 							break;
 						}
@@ -235,78 +236,78 @@ internal sealed partial class ParameterExporter
 						{
 							// This branch writes two fields without a tab after the name, so
 							// ValueDouble lands in the same field as for the other storage types.
-							as1.Append("Element ID\t");
+							line.Append("Element ID\t");
 							ElementId elementId = new ElementId(parameter.AsElementId().IntegerValue);
-							Element element = e.Document.GetElement(elementId);
-							as1.Append((element != null ? element.Name : "Empty Parameter"));
+							Element referenced = element.Document.GetElement(elementId);
+							line.Append((referenced != null ? referenced.Name : "Empty Parameter"));
 							break;
 						}
 					case StorageType.Integer:
 						{
-							object value = ParameterExporter.ReadParameterValue(parameter, e.Document);
+							object value = ParameterExporter.ReadParameterValue(parameter, element.Document);
 							string str1 = (value == null ? string.Empty : value.ToString());
-							as1.AppendFormat("{0}\t", str1);
+							line.AppendFormat("{0}\t", str1);
 							asinteger = parameter.AsInteger();
 							break;
 						}
 					case StorageType.String:
 						{
-							as1.AppendFormat("{0}\t", parameter.AsString());
+							line.AppendFormat("{0}\t", parameter.AsString());
 							break;
 						}
 					case StorageType.None:
 						{
-							as1.AppendFormat("{0}\t", parameter.AsValueString());
+							line.AppendFormat("{0}\t", parameter.AsValueString());
 							break;
 						}
 				}
-				as1.AppendFormat("{0}\t", parameter.Definition.ParameterGroup);
-				as1.AppendFormat("{0}\t", parameter.StorageType);
-				as1.AppendFormat("{0}\t", parameter.Definition.GetDataType().TypeId);
-				as1.AppendFormat("{0}\t", asinteger);
-				strs.Add(as1.ToString());
+				line.AppendFormat("{0}\t", parameter.Definition.ParameterGroup);
+				line.AppendFormat("{0}\t", parameter.StorageType);
+				line.AppendFormat("{0}\t", parameter.Definition.GetDataType().TypeId);
+				line.AppendFormat("{0}\t", asinteger);
+				strs.Add(line.ToString());
 			}
 		}
 		return strs;
 	}
 
-	internal static void SetParameterMap(Dictionary<string, List<string>> a)
+	internal static void SetParameterMap(Dictionary<string, List<string>> map)
 	{
-		parameterMap = a;
+		parameterMap = map;
 		// Builds keyMap from parameterMap through the cached selector delegates. It must be called
 		// before the lookups below, which assume both maps are set.
 		keyMap = parameterMap.Select(DelegateCache.SelectPairFunc ?? (DelegateCache.SelectPairFunc = new Func<KeyValuePair<string, List<string>>, KeyValuePair<string, string>>(DelegateCache.Instance.SelectPair))).ToDictionary(DelegateCache.KeyFunc ?? (DelegateCache.KeyFunc = new Func<KeyValuePair<string, string>, string>(DelegateCache.Instance.SelectKey)), DelegateCache.ValueFunc ?? (DelegateCache.ValueFunc = new Func<KeyValuePair<string, string>, string>(DelegateCache.Instance.SelectValue))).Select(DelegateCache.PairSelector ?? (DelegateCache.PairSelector = new Func<KeyValuePair<string, string>, KeyValuePair<string, string>>(DelegateCache.Instance.MapPair))).ToDictionary(DelegateCache.MappedKeyFunc ?? (DelegateCache.MappedKeyFunc = new Func<KeyValuePair<string, string>, string>(DelegateCache.Instance.SelectMappedKey)), DelegateCache.ValueCache ?? (DelegateCache.ValueCache = new Func<KeyValuePair<string, string>, string>(DelegateCache.Instance.SelectMappedValue)));
 	}
 
-	internal static string GetMappedParameterValue(Element a, string e)
+	internal static string GetMappedParameterValue(Element element, string key)
 	{
 		string item = string.Empty;
-		if (keyMap.ContainsKey(e))
+		if (keyMap.ContainsKey(key))
 		{
-			item = keyMap[e];
+			item = keyMap[key];
 		}
 		else
 		{
 			return string.Empty;
 		}
-		return ParameterExporter.GetFirstNonEmptyValue(a, item);
+		return ParameterExporter.GetFirstNonEmptyValue(element, item);
 	}
 
 	/// <summary>
-	/// Tries the parameter names listed for key e in order and returns the first value that is not
+	/// Tries the parameter names listed for key in order and returns the first value that is not
 	/// blank, or empty when none is found.
 	/// </summary>
-	internal static string GetFirstNonEmptyValue(Element a, string e)
+	internal static string GetFirstNonEmptyValue(Element element, string key)
 	{
-		if (string.IsNullOrWhiteSpace(e))
+		if (string.IsNullOrWhiteSpace(key))
 		{
 			return string.Empty;
 		}
-		if (parameterMap.ContainsKey(e))
+		if (parameterMap.ContainsKey(key))
 		{
-			foreach (string next in parameterMap[e])
+			foreach (string next in parameterMap[key])
 			{
-				string str = ParameterExporter.ReadParameterByName(a, next);
+				string str = ParameterExporter.ReadParameterByName(element, next);
 				if (!string.IsNullOrWhiteSpace(str))
 				{
 					return str;

@@ -55,21 +55,21 @@ internal sealed class RegionParameterForm : Form
         return this.parameterTable;
     }
 
-    internal void SetParameterTable(DataTable a)
+    internal void SetParameterTable(DataTable table)
     {
-        this.parameterTable = a;
+        this.parameterTable = table;
     }
 
-    private void OnFindButtonClick(object a, EventArgs e)
+    private void OnFindButtonClick(object sender, EventArgs e)
     {
-        UpdateManager c = new UpdateManager();
+        UpdateManager updateManager = new UpdateManager();
         // The update check runs before the region list is rebuilt, so the reload sees whatever it
         // leaves behind.
-        c.CheckForUpdate(AppState.ApplicationPath);
+        updateManager.CheckForUpdate(AppState.ApplicationPath);
         this.LoadRegions();
     }
 
-    private void OnFormLoad(object a, EventArgs e)
+    private void OnFormLoad(object sender, EventArgs e)
     {
         this.regionLabel.Text = (Localizer.Translate("Select Region:", null));
         this.recipeLabel.Text = (Localizer.Translate("Select Recipe:", null));
@@ -85,76 +85,76 @@ internal sealed class RegionParameterForm : Form
 
     private void LoadRegions()
     {
-        ConfigurationList a = new ConfigurationList();
+        ConfigurationList repository = new ConfigurationList();
         // Replaces the region dictionary; the handlers look up the combo text in it, so the combo
         // items must be rebuilt from these keys.
-        this.regions = a.GetRegions();
+        this.regions = repository.GetRegions();
         this.regionComboBox.Items.Clear();
         this.regionComboBox.Items.AddRange(this.regions.Keys.ToArray<string>());
-        string e = GetSavedRegionKey();
+        string savedRegion = GetSavedRegionKey();
         // Setting the selection raises SelectedIndexChanged, which fills the recipe and resort
         // lists for the chosen region.
-        ComboBoxHelper.SelectComboItem(this.regionComboBox, e, null);
+        ComboBoxHelper.SelectComboItem(this.regionComboBox, savedRegion, null);
     }
 
-    private void OnRegionChanged(object a, EventArgs e)
+    private void OnRegionChanged(object sender, EventArgs e)
     {
         // Clearing the items can leave SelectedItem null; there is then nothing to fill.
         if (this.regionComboBox.SelectedItem == null)
         {
             return;
         }
-        string f = this.regionComboBox.SelectedItem.ToString();
-        MelteTia.Data.Region i = this.regions[f];
-        AppState.SetRegion(i);
-        this.FillRecipes(i);
-        string m = GetSavedGroup(f);
+        string regionKey = this.regionComboBox.SelectedItem.ToString();
+        MelteTia.Data.Region region = this.regions[regionKey];
+        AppState.SetRegion(region);
+        this.FillRecipes(region);
+        string savedGroup = GetSavedGroup(regionKey);
         // "Recipe" is the fallback item when the saved value is not among this region's recipes.
-        ComboBoxHelper.SelectComboItem(this.recipeComboBox, m, "Recipe");
-        string p = GetSavedCategory(f);
-        ComboBoxFiller.FillConfigurations(this.resortComboBox, i, p);
+        ComboBoxHelper.SelectComboItem(this.recipeComboBox, savedGroup, "Recipe");
+        string savedCategory = GetSavedCategory(regionKey);
+        ComboBoxFiller.FillConfigurations(this.resortComboBox, region, savedCategory);
     }
 
-    private void FillRecipes(MelteTia.Data.Region a)
+    private void FillRecipes(MelteTia.Data.Region region)
     {
         this.recipeComboBox.Items.Clear();
-        List<string> e = ConfigurationList.GetGroupNames(a);
-        this.recipeComboBox.Items.AddRange(e.ToArray());
+        List<string> groups = ConfigurationList.GetGroupNames(region);
+        this.recipeComboBox.Items.AddRange(groups.ToArray());
     }
 
-    private void OnResortEditButtonClick(object a, EventArgs e)
+    private void OnResortEditButtonClick(object sender, EventArgs e)
     {
-        string f = this.regionComboBox.SelectedItem.ToString();
-        string i = this.resortComboBox.SelectedItem.ToString();
+        string regionKey = this.regionComboBox.SelectedItem.ToString();
+        string category = this.resortComboBox.SelectedItem.ToString();
         // The current shared value is kept so it can be put back after the editor closes,
         // whichever editor was shown.
-        string p = AppState.GetGroupName();
+        string groupName = AppState.GetGroupName();
         AppState.SetGroupName(this.recipeComboBox.SelectedItem.ToString());
-        MelteTia.Data.Region m = this.regions[f];
+        MelteTia.Data.Region region = this.regions[regionKey];
         // Any mode other than exactly "Old", including null, opens the newer editor.
-        if (m.RegionGUIMode != "Old")
+        if (region.RegionGUIMode != "Old")
         {
-            RegionEditorForm @as = new RegionEditorForm(m, i);
-            @as.ProductTable(this.GetParameterTable());
-            @as.Width = 1120;
-            @as.Height = 700;
-            @as.ShowDialog();
+            RegionEditorForm editor = new RegionEditorForm(region, category);
+            editor.ProductTable(this.GetParameterTable());
+            editor.Width = 1120;
+            editor.Height = 700;
+            editor.ShowDialog();
         }
-        else if (m.RegionGUIMode == "Old")
+        else if (region.RegionGUIMode == "Old")
         {
-            RegionEditorForm bb = new RegionEditorForm(m, i);
-            bb.ProductTable(this.GetParameterTable());
-            bb.Width = 1120;
-            bb.Height = 700;
-            bb.ShowDialog();
+            RegionEditorForm editor = new RegionEditorForm(region, category);
+            editor.ProductTable(this.GetParameterTable());
+            editor.Width = 1120;
+            editor.Height = 700;
+            editor.ShowDialog();
         }
-        AppState.SetGroupName(p);
+        AppState.SetGroupName(groupName);
         // The resort list is refilled after editing so it shows criteria added or renamed, and the
         // previous choice is reselected.
-        ComboBoxFiller.FillConfigurations(this.resortComboBox, m, i);
+        ComboBoxFiller.FillConfigurations(this.resortComboBox, region, category);
     }
 
-    private void OnRunButtonClick(object a, EventArgs e)
+    private void OnRunButtonClick(object sender, EventArgs e)
     {
         this.SaveSettings();
     }
@@ -165,28 +165,28 @@ internal sealed class RegionParameterForm : Form
     /// </summary>
     private void SaveSettings()
     {
-        string a = this.regionComboBox.SelectedItem.ToString();
-        string e = System.IO.Path.GetFileName(this.regions[a].Filename);
-        string i = this.recipeComboBox.SelectedItem.ToString();
-        string m = this.resortComboBox.SelectedItem.ToString();
-        bool f = this.part3CheckBox.Checked;
+        string regionKey = this.regionComboBox.SelectedItem.ToString();
+        string regionFile = System.IO.Path.GetFileName(this.regions[regionKey].Filename);
+        string group = this.recipeComboBox.SelectedItem.ToString();
+        string category = this.resortComboBox.SelectedItem.ToString();
+        bool showOption = this.part3CheckBox.Checked;
         // The resort choice goes under the category setter and the recipe under the group setter.
         // RegistrySettings stores these as "BatchRecipe" and "BatchResortCriteria".
-        RegistrySettings.SetCategoryName(m);
-        RegistrySettings.SetRegionName(e);
-        RegistrySettings.SetGroupName(i);
-        RegistrySettings.SetShowOption(f);
+        RegistrySettings.SetCategoryName(category);
+        RegistrySettings.SetRegionName(regionFile);
+        RegistrySettings.SetGroupName(group);
+        RegistrySettings.SetShowOption(showOption);
     }
 
     /// <summary>
     /// The region argument is ignored: one saved value is shared by all regions.
     /// </summary>
-    private string GetSavedCategory(string a)
+    private string GetSavedCategory(string regionKey)
     {
         return RegistrySettings.GetCategoryName();
     }
 
-    private string GetSavedGroup(string a)
+    private string GetSavedGroup(string regionKey)
     {
         return RegistrySettings.GetGroupName();
     }
@@ -197,36 +197,36 @@ internal sealed class RegionParameterForm : Form
     /// </summary>
     private string GetSavedRegionKey()
     {
-        Dictionary<string, string> a = QueryHelpers.LabelEntries(this.regions);
-        string e = RegistrySettings.GetRegionName();
-        if (string.IsNullOrEmpty(e))
+        Dictionary<string, string> keysByLabel = QueryHelpers.LabelEntries(this.regions);
+        string regionName = RegistrySettings.GetRegionName();
+        if (string.IsNullOrEmpty(regionName))
         {
             return null;
         }
-        if (a.ContainsKey(e))
+        if (keysByLabel.ContainsKey(regionName))
         {
-            return a[e];
+            return keysByLabel[regionName];
         }
         return null;
     }
 
-    private void OnPart3CheckedChanged(object a, EventArgs e)
+    private void OnPart3CheckedChanged(object sender, EventArgs e)
     {
     }
 
-    protected override void Dispose(bool a)
+    protected override void Dispose(bool disposing)
     {
-        if (a && this.components != null)
+        if (disposing && this.components != null)
         {
             this.components.Dispose();
         }
-        base.Dispose(a);
+        base.Dispose(disposing);
     }
 
     private void InitializeComponent()
     {
         this.components = new System.ComponentModel.Container();
-        System.ComponentModel.ComponentResourceManager a = new System.ComponentModel.ComponentResourceManager(typeof(RegionParameterForm));
+        System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(RegionParameterForm));
         this.regionLabel = new System.Windows.Forms.Label();
         this.regionComboBox = new System.Windows.Forms.ComboBox();
         this.recipeLabel = new System.Windows.Forms.Label();
@@ -277,14 +277,14 @@ internal sealed class RegionParameterForm : Form
         this.resortLabel.Size = new System.Drawing.Size(106, 13);
         this.resortLabel.TabIndex = 9;
         this.resortLabel.Text = "Select Resort Criteria:";
-        this.resortEditButton.Image = (System.Drawing.Image)a.GetObject("ButtonFindFile.Image");
+        this.resortEditButton.Image = (System.Drawing.Image)resources.GetObject("ButtonFindFile.Image");
         this.resortEditButton.Location = new System.Drawing.Point(449, 86);
         this.resortEditButton.Name = "ButtonFindResortFile";
         this.resortEditButton.Size = new System.Drawing.Size(26, 23);
         this.resortEditButton.TabIndex = 11;
         this.resortEditButton.UseVisualStyleBackColor = true;
         this.resortEditButton.Click += new System.EventHandler(this.OnResortEditButtonClick);
-        this.findButton.Image = (System.Drawing.Image)a.GetObject("buttonFind.Image");
+        this.findButton.Image = (System.Drawing.Image)resources.GetObject("buttonFind.Image");
         this.findButton.Location = new System.Drawing.Point(449, 26);
         this.findButton.Name = "buttonFind";
         this.findButton.Size = new System.Drawing.Size(26, 23);
@@ -349,30 +349,30 @@ internal sealed class ComboBoxHelper
     }
 
     /// <summary>
-    /// Selects e if present, else the fallback f, else the first item. Does nothing when the list
+    /// Selects item if present, else the fallback, else the first item. Does nothing when the list
     /// is empty, so no SelectedIndexChanged is raised.
     /// </summary>
-    internal static void SelectComboItem(ComboBox a, string e, string f)
+    internal static void SelectComboItem(ComboBox comboBox, string item, string fallback)
     {
-        if (a.Items.Count == 0)
+        if (comboBox.Items.Count == 0)
         {
             return;
         }
-        if (string.IsNullOrEmpty(e))
+        if (string.IsNullOrEmpty(item))
         {
-            a.SelectedIndex = 0;
+            comboBox.SelectedIndex = 0;
             return;
         }
-        if (a.Items.Contains(e))
+        if (comboBox.Items.Contains(item))
         {
-            a.SelectedItem = e;
+            comboBox.SelectedItem = item;
             return;
         }
-        if (f != null && a.Items.Contains(f))
+        if (fallback != null && comboBox.Items.Contains(fallback))
         {
-            a.SelectedItem = f;
+            comboBox.SelectedItem = fallback;
             return;
         }
-        a.SelectedIndex = 0;
+        comboBox.SelectedIndex = 0;
     }
 }
