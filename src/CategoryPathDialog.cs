@@ -16,9 +16,9 @@ sealed class CategoryPathDialog : Form
     {
         return sourceTable;
     }
-    public void SetSourceTable(DataTable p)
+    public void SetSourceTable(DataTable table)
     {
-        sourceTable = p;
+        sourceTable = table;
     }
 
     public DataTable GetTargetTable()
@@ -26,26 +26,26 @@ sealed class CategoryPathDialog : Form
         return targetTable;
     }
 
-    public void SetTargetTable(DataTable p)
+    public void SetTargetTable(DataTable table)
     {
-        targetTable = p;
+        targetTable = table;
     }
 
     public DataRow GetCurrentRow()
     {
         return currentRow;
     }
-    internal void SetCurrentRow(DataRow p)
+    internal void SetCurrentRow(DataRow row)
     {
-        currentRow = p;
+        currentRow = row;
     }
     public DataRow GetNewRow()
     {
         return newRow;
     }
-    internal void SetNewRow(DataRow p)
+    internal void SetNewRow(DataRow row)
     {
-        newRow = p;
+        newRow = row;
     }
 
     private System.Data.DataTable sourceTable = null;
@@ -65,7 +65,7 @@ sealed class CategoryPathDialog : Form
     /// <summary>
     /// フォーム初期化
     /// </summary>
-    private void OnFormLoad(object a, EventArgs p)
+    private void OnFormLoad(object sender, EventArgs e)
     {
         PopulateTree(this.GetSourceTable(), this.newPathComboTreeBox);
 

@@ -297,56 +297,56 @@ internal sealed class ExcelExporter
     }
 
     /// <summary>
-    /// Writes c to column b of row a, creating the cell if it is missing. Null becomes an empty
-    /// string, and any type not listed below is written as its ToString(). The date style is
-    /// applied only when d is given.
+    /// Writes value to the column of the row, creating the cell if it is missing. Null becomes an
+    /// empty string, and any type not listed below is written as its ToString(). The date style is
+    /// applied only when styles are given.
     /// </summary>
-    private ICell WriteCell(IRow a, int b, object c,
-                            Dictionary<string,  ICellStyle> d)
+    private ICell WriteCell(IRow row, int column, object value,
+                            Dictionary<string,  ICellStyle> styles)
     {
-        if (c == null)
+        if (value == null)
         {
-            a.GetCell(b, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue(Empty);
+            row.GetCell(column, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue(Empty);
         }
-        else if (c is string)
+        else if (value is string)
         {
-            a.GetCell(b, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue(c as string);
+            row.GetCell(column, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue(value as string);
         }
-        else if (c is short)
+        else if (value is short)
         {
-            a.GetCell(b, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue((short)c);
+            row.GetCell(column, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue((short)value);
         }
-        else if (c is int)
+        else if (value is int)
         {
-            a.GetCell(b, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue((int)c);
+            row.GetCell(column, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue((int)value);
         }
-        else if (c is long)
+        else if (value is long)
         {
-            a.GetCell(b, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue((long)c);
+            row.GetCell(column, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue((long)value);
         }
-        else if (c is DateTime)
+        else if (value is DateTime)
         {
-            a.GetCell(b, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue((DateTime)c);
-            if (d != null)
+            row.GetCell(column, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue((DateTime)value);
+            if (styles != null)
             {
-                a.GetCell(b, MissingCellPolicy.CREATE_NULL_AS_BLANK).CellStyle = d[StringTable.ra(-1999541974)];
+                row.GetCell(column, MissingCellPolicy.CREATE_NULL_AS_BLANK).CellStyle = styles[StringTable.ra(-1999541974)];
             }
         }
-        else if (c is bool)
+        else if (value is bool)
         {
-            a.GetCell(b, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue((bool)c);
+            row.GetCell(column, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue((bool)value);
         }
-        else if (c is double)
+        else if (value is double)
         {
-            a.GetCell(b, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue((double)c);
+            row.GetCell(column, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue((double)value);
         }
         else
         {
-            a.GetCell(b, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue(c.ToString());
+            row.GetCell(column, MissingCellPolicy.CREATE_NULL_AS_BLANK).SetCellValue(value.ToString());
         }
 
-        // Returns the cell so callers can set a style on it.
-        return a.GetCell(b);
+        // Returns the cell so callers can set row style on it.
+        return row.GetCell(column);
     }
 
     private object GetColumnValue(DataRow row, string columnName)

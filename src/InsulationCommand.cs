@@ -752,13 +752,13 @@ internal sealed partial class InsulationCommand {
 		string hint = Localizer.Translate(StringTable.Get(-1999505082), null)
 			.Replace(StringTable.Get(-1999505056), numOfRows.ToString());
 
-		using (ProgressDialog rai = new ProgressDialog(Localizer.Translate(StringTable.Get(-1999505042), null), hint, numOfRows, form)) {
+		using (ProgressDialog progress = new ProgressDialog(Localizer.Translate(StringTable.Get(-1999505042), null), hint, numOfRows, form)) {
 			using (Transaction t = new Transaction(m_Document, StringTable.Get(-1999526214))) {
 				try {
 					t.Start();
 
 					foreach (DataRow dataRow in rows) {
-						rai.IncrementProgress();
+						progress.IncrementProgress();
 
 						var systemType = dataRow[StringTable.Get(-1999535666)].ToString();
 						var pointId = dataRow[StringTable.Get(-1999505137)].ToString();

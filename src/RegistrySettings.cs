@@ -25,9 +25,9 @@ internal sealed class RegistrySettings
 		return value.ToString();
 	}
 
-	internal static void SetBasePath(string a)
+	internal static void SetBasePath(string value)
 	{
-		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "RegionFile")).SetValue("RegionFile", a);
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "RegionFile")).SetValue("RegionFile", value);
 	}
 
 	internal static string GetFallbackPath()
@@ -43,9 +43,9 @@ internal sealed class RegistrySettings
 		return value.ToString();
 	}
 
-	internal static void SetFallbackPath(string a)
+	internal static void SetFallbackPath(string value)
 	{
-		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "RegionFile")).SetValue("OpenLoadFile", a);
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "RegionFile")).SetValue("OpenLoadFile", value);
 	}
 
 	internal static string GetFileName()
@@ -59,9 +59,9 @@ internal sealed class RegistrySettings
 		return value.ToString();
 	}
 
-	internal static void SetFileName(string a)
+	internal static void SetFileName(string value)
 	{
-		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "RegionFile")).SetValue("BatchFilename", a);
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "RegionFile")).SetValue("BatchFilename", value);
 	}
 
 	public static string GetRegionName()
@@ -77,9 +77,9 @@ internal sealed class RegistrySettings
 		return value.ToString();
 	}
 
-	public static void SetRegionName(string a)
+	public static void SetRegionName(string value)
 	{
-		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("BatchRegion", a);
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("BatchRegion", value);
 	}
 
 	public static string GetCategoryName()
@@ -93,9 +93,9 @@ internal sealed class RegistrySettings
 		return value.ToString();
 	}
 
-	public static void SetCategoryName(string a)
+	public static void SetCategoryName(string value)
 	{
-		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("BatchRecipe", a);
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("BatchRecipe", value);
 	}
 
 	public static string GetGroupName()
@@ -109,9 +109,9 @@ internal sealed class RegistrySettings
 		return value.ToString();
 	}
 
-	public static void SetGroupName(string a)
+	public static void SetGroupName(string value)
 	{
-		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("BatchResortCriteria", a);
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("BatchResortCriteria", value);
 	}
 
 	internal static string GetUpdateSource(string name, string defaultValue)
@@ -140,9 +140,9 @@ internal sealed class RegistrySettings
 		return value.ToString().ToLower() == "true";
 	}
 
-	internal static void SetShowOption(bool a)
+	internal static void SetShowOption(bool value)
 	{
 		// CreateSubKey opens the key or creates it, with write access.
-		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("Part3E", a.ToString());
+		Registry.CurrentUser.CreateSubKey(string.Concat(RegistrySettings.GetRootKeyPath(), "Batch Download...")).SetValue("Part3E", value.ToString());
 	}
 }

@@ -8,7 +8,7 @@ internal sealed class WindowHandleWrapper : IWin32Window
 {
     private IntPtr handle;
 
-    public WindowHandleWrapper(IntPtr a) { this.handle = a; }
+    public WindowHandleWrapper(IntPtr handle) { this.handle = handle; }
 
     public IntPtr Handle
     {
