@@ -31,19 +31,19 @@ namespace MelteTia
         /// </summary>
         private string GetHelpFilename(string file_HELP)
         {
-            string filename = Path.Combine(AppState.ApplicationPath, hcmd.File_HelpButton + file_HELP + hcmd.File_ext);
+            string filename = Path.Combine(AppState.ApplicationPath, HelpCmdResources.File_HelpButton + file_HELP + HelpCmdResources.File_ext);
 
             if (!File.Exists(filename))
-                filename = Path.Combine(AppState.ApplicationPath, hcmd.File_HelpButton + hcmd.File_ext);
+                filename = Path.Combine(AppState.ApplicationPath, HelpCmdResources.File_HelpButton + HelpCmdResources.File_ext);
 
             if (!File.Exists(filename))
-                filename = Path.Combine(AppState.ApplicationPath, hcmd.File_HELP + hcmd.File_ext);
+                filename = Path.Combine(AppState.ApplicationPath, HelpCmdResources.File_HELP + HelpCmdResources.File_ext);
 
             if (!File.Exists(filename))
-                filename = Path.Combine(AppState.ApplicationPath, hcmd.File_Help + hcmd.File_ext);
+                filename = Path.Combine(AppState.ApplicationPath, HelpCmdResources.File_Help + HelpCmdResources.File_ext);
 
             if (!File.Exists(filename))
-                throw new Exception(hcmd.Excep_FileNotFound);
+                throw new Exception(HelpCmdResources.Excep_FileNotFound);
 
             return filename;
         }

@@ -66,6 +66,6 @@ public class HelpCmdTests : IDisposable
         Assert.Equal("Help.html", RunHelp(LanguageType.German));
         File.Delete(Path.Combine(Folder, "Help.html"));
         Exception error = Assert.Throws<Exception>(() => RunHelp(LanguageType.German));
-        Assert.Equal(hcmd.Excep_FileNotFound, error.Message);
+        Assert.Equal(HelpCmdResources.Excep_FileNotFound, error.Message);
     }
 }

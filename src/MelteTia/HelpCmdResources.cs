@@ -5,11 +5,11 @@ using System.Resources;
 namespace MelteTia
 {
     /// <summary>
-    /// Names of the help files and the message shown when none is found (hcmd.resx).
+    /// Names of the help files and the message shown when none is found (HelpCmdResources.resx).
     /// </summary>
     [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
     [DebuggerNonUserCode]
-    internal sealed class hcmd
+    internal sealed class HelpCmdResources
     {
         private static ResourceManager resourceMan;
 
@@ -19,7 +19,7 @@ namespace MelteTia
             {
                 if (resourceMan == null)
                 {
-                    resourceMan = new ResourceManager("MelteTia.hcmd", typeof(hcmd).Assembly);
+                    resourceMan = new ResourceManager("MelteTia.HelpCmdResources", typeof(HelpCmdResources).Assembly);
                 }
                 return resourceMan;
             }
