@@ -796,16 +796,15 @@ internal sealed partial class InsulationCommand {
 						}
 					}
 
-					// The type caches are dropped before commit, so the next run reads the types
-					// again from the document.
-					r_pipeInsulationTypes = null;
-					r_ductInsulationTypes = null;
 					t.Commit();
 				} catch (Exception) {
-					r_pipeInsulationTypes = null;
-					r_ductInsulationTypes = null;
 					t.RollBack();
 					throw;
+				} finally {
+					// The type caches are dropped whether the transaction commits or rolls back, so
+					// the next run reads the types again from the document.
+					r_pipeInsulationTypes = null;
+					r_ductInsulationTypes = null;
 				}
 			}
 		}
