@@ -408,9 +408,8 @@ internal sealed partial class InsulationCommand {
 			}
 			int O = Convert.ToInt32(strOutsideWeigth);
 			// Girth of the insulated pipe from inner size N and thickness O, with 20% added: N=50,
-			// O=20 gives (50 + 80) * π ≈ 408.4, and 408.4 * 1.2 ≈ 490.1. The thickness is counted
-			// four times, not twice.
-			elbowQuantity = (N + 2 * O + 2 * O) * 3.141592653589793;
+			// O=20 gives (50 + 40) * π ≈ 282.7, and 282.7 * 1.2 ≈ 339.3.
+			elbowQuantity = (N + 2 * O) * 3.141592653589793;
 			elbowQuantity *= 1.2;
 		}
 		return elbowQuantity;

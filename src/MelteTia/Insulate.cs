@@ -543,12 +543,11 @@ namespace MelteTia
                 if (!string.IsNullOrEmpty(_item)) { thicknessStr = thicknessStr.Replace(_item, string.Empty).Trim(); }
 
                 int _thicknessStr = Convert.ToInt32(thicknessStr);
-                // oD already includes both wall thicknesses, and the next line adds two more. The
-                // result is nominal + 4 × thickness. For example, nominal 50 and thickness 20 give
-                // (90 + 40) × π = 408.4, then × 1.2 = 490.1.
+                // oD includes both wall thicknesses. For example, nominal 50 and thickness 20 give
+                // 90 × π = 282.7, then × 1.2 = 339.3.
                 int oD = nominalPipeStr + (_thicknessStr * 2);
                 double YEARSOF = 1.2;
-                materialLength = (oD + (2 * _thicknessStr)) * Math.PI;
+                materialLength = oD * Math.PI;
                 materialLength = materialLength * YEARSOF;
             }
 

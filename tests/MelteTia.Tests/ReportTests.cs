@@ -163,9 +163,9 @@ public class ReportTests
 			Assert.Equal("S1999514276", sheet.GetRow(0).GetCell(0).StringCellValue);
 			Assert.Equal("Report Model", sheet.GetRow(1).GetCell(0).StringCellValue);
 			Assert.Equal(string.Empty, sheet.GetRow(3).GetCell(0).StringCellValue);
-			// Pipe: two elements of 2500 mm, girth (28 + 80)π·1.2 = 407.2 mm, 3 m each: 2 · 1.22 m².
+			// Pipe: two elements of 2500 mm, girth (28 + 40)π·1.2 = 256.4 mm, 3 m each: 2 · 0.77 m².
 			IRow pipe = sheet.GetRow(4);
-			Assert.Equal(new object[] { 1d, "Pipes", PipeCode, 20d, 28d, 2.44, 5d, 2d, Straight },
+			Assert.Equal(new object[] { 1d, "Pipes", PipeCode, 20d, 28d, 1.54, 5d, 2d, Straight },
 				pipe.Cells.Select(c => c.CellType == CellType.Numeric ? (object)c.NumericCellValue : c.StringCellValue));
 			// Duct: girth (2·600 + 8·50)·1.15 = 1840 mm, 3 m: 5.52 m², one element.
 			IRow duct = sheet.GetRow(5);
@@ -184,16 +184,16 @@ public class ReportTests
 	}
 
 	[Fact]
-	public void PipeGirthCountsTheThicknessFourTimesAndAddsAFifth() {
-		// N=28, O=20: (28 + 4·20)π = 339.3, ·1.2 = 407.2; 2500 mm is 2.5 m² · 0.4072 = 1.018 m²,
-		// bought as 3 whole metres: 1.22 m²; 1.018 · 9 = 9.16 gives 9 bands.
+	public void PipeGirthCountsTheThicknessTwiceAndAddsAFifth() {
+		// N=28, O=20: (28 + 2·20)π = 213.6, ·1.2 = 256.4; 2500 mm is 2.5 m · 0.2564 = 0.6409 m²,
+		// bought as 3 whole metres: 0.77 m²; 0.6409 · 9 = 5.77 gives 6 bands.
 		DataRow row = Report(Pipes, "28 mmø", PipeCode, "20", 2500);
 		Assert.Equal(20, row["S1999507453"]);
 		Assert.Equal(28, row["S1999507440"]);
-		Assert.Equal(407, row["S1999504373"]);
-		Assert.Equal(1.0179, row["S1999507398"]);
-		Assert.Equal(1.22, row["S1999506453"]);
-		Assert.Equal(9, row["S1999506471"]);
+		Assert.Equal(256, row["S1999504373"]);
+		Assert.Equal(0.6409, row["S1999507398"]);
+		Assert.Equal(0.77, row["S1999506453"]);
+		Assert.Equal(6, row["S1999506471"]);
 
 		// Without the band marker there are no pieces; without the size marker no girth at all.
 		Assert.Equal(0, Report(Pipes, "28 mmø", "Foam S1999527519S1999529001=28", "20", 2500)["S1999506471"]);
