@@ -234,12 +234,12 @@ internal sealed partial class ParameterExporter
 						}
 					case StorageType.ElementId:
 						{
-							// This branch writes two fields without a tab after the name, so
-							// ValueDouble lands in the same field as for the other storage types.
-							line.Append("Element ID\t");
+							// The value is one field, "Element ID: " and the name, as for the other
+							// storage types.
+							line.Append("Element ID: ");
 							ElementId elementId = new ElementId(parameter.AsElementId().IntegerValue);
 							Element referenced = element.Document.GetElement(elementId);
-							line.Append((referenced != null ? referenced.Name : "Empty Parameter"));
+							line.Append((referenced != null ? referenced.Name : "Empty Parameter") + "\t");
 							break;
 						}
 					case StorageType.Integer:

@@ -52,6 +52,7 @@ public class ApplyTests
 			Assert.Equal(new byte[] { 10, 20, 30 }, new[] { foam.Color.Red, foam.Color.Green, foam.Color.Blue });
 			Assert.Equal("Maker", Text(foam, BuiltInParameter.ALL_MODEL_MANUFACTURER));
 			Assert.Equal("Foam Mat comments", Text(foam, BuiltInParameter.ALL_MODEL_TYPE_COMMENTS));
+			Assert.Equal("https://maker/Foam Mat", Text(foam, BuiltInParameter.ALL_MODEL_URL));
 
 			var pipeInsulations = new FilteredElementCollector(document).OfClass(typeof(PipeInsulation)).Cast<PipeInsulation>().ToList();
 			Assert.Equal(new long[] { 100, 101 }, pipeInsulations.Select(i => i.HostElementId.Value).OrderBy(v => v));
@@ -108,5 +109,11 @@ public class ApplyTests
 		Assert.Equal("Double", row["StorageType"]);
 		Assert.Equal(SpecTypeId.PipeSize.TypeId, row["Type"]);
 		Assert.Equal(28 / 304.8, (double)row["ValueDouble"], 9);
+
+		// An element-id parameter's value is the element it names, and its group keeps its own column.
+		row = ParameterExporter.BuildParameterTable(pipe, "S1999505265", false, null, null, "System Type").Rows.Cast<DataRow>().Single();
+		Assert.Equal("Element ID: Domestic Hot Water", row["Value"]);
+		Assert.Equal(BuiltInParameterGroup.PG_MECHANICAL.ToString(), row["Group"]);
+		Assert.Equal("ElementId", row["StorageType"]);
 	}
 }
