@@ -67,9 +67,10 @@ internal sealed class ExcelExporter
             return;
         }
 
-        // An unnamed table takes the first numbered sheet name not yet in the workbook. The name
-        // is written back to table.TableName, so the caller's table is changed.
-        if (IsNullOrEmpty(table.TableName))
+        // An unnamed table, or one whose name the workbook already holds, takes the first numbered
+        // sheet name not yet in the workbook. The name is written back to table.TableName, so the
+        // caller's table is changed.
+        if (IsNullOrEmpty(table.TableName) || wb.Workbook.ContainsSheetName(table.TableName, -1))
         {
             int i;
             for (i = 0; wb.Workbook.ContainsSheetName(Format(StringTable.ra(-1999541937), i), -1); i++)

@@ -155,6 +155,10 @@ public class ReportTests
 			DataTableHelper.KeepOnlyColumns(details, labels.Keys.ToList());
 			Invoke(dialog, "AddRowNumberColumn", details, labels);
 			new ExcelExporter().ExportTable(details, outputPath, false, labels);
+			// The same table exported again to that file goes to a sheet of its own.
+			DataTable again = details.Copy();
+			new ExcelExporter().ExportTable(again, outputPath, false, labels);
+			Assert.Equal("S1999541937", again.TableName);
 
 			HSSFWorkbook workbook;
 			using (var file = File.OpenRead(outputPath)) workbook = new HSSFWorkbook(file);
@@ -175,6 +179,7 @@ public class ReportTests
 			Assert.Null(sheet.GetRow(6));
 
 			ISheet detail = workbook.GetSheet("S1999523615");
+			Assert.Equal(2, workbook.GetSheet("S1999541937").LastRowNum);
 			Assert.Equal(labels[details.Columns[1].ColumnName], detail.GetRow(0).GetCell(1).StringCellValue);
 			Assert.Equal(2, detail.LastRowNum);
 			int area = details.Columns.IndexOf("S1999507398");

@@ -63,10 +63,11 @@ namespace MelteTia.XlsUtils
                 return;
 
             HSSFSheet sheet;
-            if (string.IsNullOrEmpty(table.TableName))
+            if (string.IsNullOrEmpty(table.TableName) || workbook.Workbook.ContainsSheetName(table.TableName, -1))
             {
-                // A table without a name gets the first free numbered sheet name. For example, if
-                // numbers 0 and 1 are taken, it gets 2. This renames the caller's DataTable.
+                // A table without a name, or with one the workbook already holds, gets the first
+                // free numbered sheet name. For example, if numbers 0 and 1 are taken, it gets 2.
+                // This renames the caller's DataTable.
                 int tableN = 0;
                 while (workbook.Workbook.ContainsSheetName(string.Format(XlsKeys.NumberedSheet, tableN), -1)) tableN++;
                 table.TableName = string.Format(XlsKeys.NumberedSheet, tableN);
