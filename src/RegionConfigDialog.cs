@@ -10,10 +10,13 @@ using Region = MelteTia.Data.Region;
 /// <summary>
 /// Asks for the name of a new configuration of the region. A name that is empty, already taken
 /// by one of the region's configurations or unusable as a file name is refused. The new
-/// configuration is a copy of the current one under the new name.
+/// configuration is a copy of the current one under the new name, or the region's defaults when
+/// the editor has no configuration left.
 /// </summary>
 internal sealed class RegionConfigDialog : Form
 {
+	private readonly Region region;
+
 	private readonly RegionConfiguration current;
 
 	private readonly Dictionary<string, RegionConfiguration> configurations;
@@ -24,6 +27,7 @@ internal sealed class RegionConfigDialog : Form
 
 	internal RegionConfigDialog(Region region, RegionConfiguration current, Dictionary<string, RegionConfiguration> configurations)
 	{
+		this.region = region;
 		this.current = current;
 		this.configurations = configurations;
 		Text = Localizer.Translate(StringTable.ra(-1999523696), null) + StringTable.ra(-1999528859) + region.VerName;
@@ -45,6 +49,12 @@ internal sealed class RegionConfigDialog : Form
 	/// </summary>
 	internal RegionConfiguration GetConfiguration()
 	{
+		if (current == null)
+		{
+			RegionConfiguration defaults = RegionConfiguration.FromRegion(region);
+			defaults.Name = nameTextBox.Text.Trim();
+			return defaults;
+		}
 		XmlSerializer serializer = new XmlSerializer(typeof(RegionConfiguration));
 		RegionConfiguration configuration = (RegionConfiguration)serializer.Deserialize(new StringReader(Xml.Serialize(current)));
 		configuration.Name = nameTextBox.Text.Trim();

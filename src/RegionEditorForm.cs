@@ -367,7 +367,7 @@ internal sealed class RegionEditorForm : Form
 
 	private void OnAddClick(object sender, EventArgs e)
 	{
-		string name = comboBoxRegionConfig.SelectedItem.ToString();
+		string name = Convert.ToString(comboBoxRegionConfig.SelectedItem);
 		// Cancel on the discard prompt aborts the add before the dialog opens.
 		if (ConfirmDiscardChanges())
 		{
@@ -892,15 +892,15 @@ internal sealed class RegionEditorForm : Form
 				suppressSelectionChange = true;
 				int num = IndexOfMaterial(material, comboBox);
 				// A new material is put at index 1, just after the empty entry, and registered as
-				// most recent. One that is already in the list is moved to index 1; when it is
-				// already at index 1 the list is left as it is.
+				// most recent. One that is already in the list is moved to index 1, where it is
+				// selected.
 				if (num < 0)
 				{
 					comboBox.Items.Insert(1, material);
 					comboBox.SelectedIndex = 1;
 					AppState.GetRegionModel().ConfigRegistry.MoveToFront(value, material);
 				}
-				else if (num > 1)
+				else if (num > 0)
 				{
 					comboBox.Items.RemoveAt(num);
 					comboBox.Items.Insert(1, material);
@@ -1141,9 +1141,8 @@ internal sealed class RegionEditorForm : Form
 		bindingSource.RaiseListChangedEvents = true;
 		dataGridViewModel.Refresh();
 		DataView dataView = (DataView)bindingSource.DataSource;
-		// modelTable is replaced by a copy in display order; later row changes go to this copy,
-		// not to the grid's view.
-		modelTable = dataView.ToTable();
+		// modelTable is the table under the grid's view, so later row changes show in the grid.
+		modelTable = dataView.Table;
 	}
 
 	private void OnModelSelectionChanged(object sender, EventArgs e)
@@ -1752,9 +1751,9 @@ internal sealed class RegionEditorForm : Form
 	private void OnAddMissingRowsClick(object sender, EventArgs e)
 	{
 		// Maps each group (first two path parts) to the first four characters of its sort key;
-		// sort keys shorter than four characters throw.
+		// sort keys shorter than four characters throw. Rows deleted in the grid are left out.
 		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		foreach (DataRow row in modelTable.Rows)
+		foreach (DataRow row in modelTable.Select())
 		{
 			string value = row[StringTable.ra(-1999535253)].ToString().Substring(0, 4);
 			string[] array = row[StringTable.ra(-1999535188)].ToString().Split(new string[1]
@@ -1937,7 +1936,8 @@ internal sealed class RegionEditorForm : Form
 			currentConfig.GetCalculationMethods().Add(text3, item);
 		}
 		currentConfig.SetProdFamiliesByPath(dictionary);
-		modelTable = dataTable;
+		// modelTable stays the table under the grid's view; the sorted copy only fed the maps.
+		modelTable = dataView.Table;
 	}
 
 	/// <summary>

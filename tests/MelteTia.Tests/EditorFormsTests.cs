@@ -279,6 +279,43 @@ public class EditorFormsTests : IDisposable
         Assert.DoesNotContain(AppState.GetRegionRepository().GetRegionConfigurations(region), configuration => configuration.Name == "Winter");
     }
 
+    /// <summary>
+    /// A saved configuration under the default's name takes its place, so deleting it leaves
+    /// the editor with none; Add then starts one from the region's defaults.
+    /// </summary>
+    [Fact]
+    public void RegionEditorAddsAConfigurationAfterTheLastOneIsDeleted()
+    {
+        AppState.GetRegionRepository().SaveConfiguration(RegionConfiguration.FromRegion(region), false);
+        var editor = new RegionEditorForm(region, "Standard");
+        Exception addStop = null;
+        WhenShown<RegionEditorForm>(shown =>
+        {
+            var answer = new Timer { Interval = 50 };
+            answer.Tick += (sender, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(open => open.GetType().DeclaringType == typeof(MessageBox)).ToList())
+                {
+                    box.DialogResult = DialogResult.Yes;
+                }
+            };
+            answer.Start();
+            Record.Exception(() => Field<Button>(shown, "buttonDelete").PerformClick());
+            answer.Dispose();
+            WhenShown<RegionConfigDialog>(dialog =>
+            {
+                dialog.Controls.OfType<TextBox>().Single().Text = "Winter";
+                ((Button)dialog.AcceptButton).PerformClick();
+            });
+            addStop = Record.Exception(() => Field<Button>(shown, "buttonAdd").PerformClick());
+            shown.Close();
+        });
+        ShowModal(editor);
+        Assert.Null(addStop);
+        RegionConfiguration winter = AppState.GetRegionRepository().GetRegionConfigurations(region).Single(configuration => configuration.Name == "Winter");
+        Assert.Equal("F1|F2|F3", winter.GetProdFamiliesByPath()["Heating" + Separator + "Supply" + Separator + "Steel"]);
+    }
+
     [Fact]
     public void RegionEditorImportsAConfigurationUnderTheNameChosen()
     {
