@@ -808,8 +808,8 @@ namespace MelteTia
                 }
                 else
                 {
-                    // The column index is looked up before step 1 reloads the rows, so on the
-                    // first pass it comes from the previous clone; step 1 does not use it.
+                    // On the first pass this comes from the previous clone; step 1 looks it up
+                    // again once it has reloaded the rows.
                     param_index = tableRowsClone[0].vArrayIndexMapByColumnHeader[current_param_name];
                 }
                 string prev_param_value = _getCTRLDispTxt(i)?.ToString();
@@ -821,9 +821,10 @@ namespace MelteTia
                     // Works on clones so that the filtering below never alters the rows held by
                     // the shared size table.
                     tableRowsClone = clone(oldAvailPartTab);
+                    if (tableRowsClone.Count > 0) param_index = tableRowsClone[0].vArrayIndexMapByColumnHeader[current_param_name];
                 }
-                //--------------step2: parameters before the last----------
-                else if (i < _para_count - 1)
+                //--------------step2: parameters before the last, the first included----------
+                if (i < _para_count - 1)
                 {
                     for (int idx_mate = 0 ; idx_mate < tableRowsClone.Count ; idx_mate++)
                     {
@@ -835,7 +836,7 @@ namespace MelteTia
                     }
                 }
                 //-----------step3: last parameter------------------
-                else
+                else if (i > 0)
                 {
                     List<string> enableContentNewList = new List<string>();
                     for (var idx_row = 0 ; idx_row < tableRowsClone.Count ; idx_row++)
