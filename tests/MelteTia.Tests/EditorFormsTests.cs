@@ -259,19 +259,7 @@ public class EditorFormsTests : IDisposable
             });
             Field<Button>(shown, "buttonAdd").PerformClick();
             file = Field<RegionConfiguration>(shown, "currentConfig").GetSavePath();
-            var answer = new Timer { Interval = 50 };
-            answer.Tick += (sender, e) =>
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(open => open.GetType().DeclaringType == typeof(MessageBox)).ToList())
-                {
-                    box.DialogResult = DialogResult.Yes;
-                }
-            };
-            answer.Start();
-            // Mono raises SelectedIndexChanged when the selected item is removed from the list (the
-            // Windows combo box does not), and the editor then reads a null selection.
-            Record.Exception(() => Field<Button>(shown, "buttonDelete").PerformClick());
-            answer.Dispose();
+            DeleteAnsweringYes(shown);
             shown.Close();
         });
         ShowModal(editor);
@@ -291,17 +279,7 @@ public class EditorFormsTests : IDisposable
         Exception addStop = null;
         WhenShown<RegionEditorForm>(shown =>
         {
-            var answer = new Timer { Interval = 50 };
-            answer.Tick += (sender, e) =>
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(open => open.GetType().DeclaringType == typeof(MessageBox)).ToList())
-                {
-                    box.DialogResult = DialogResult.Yes;
-                }
-            };
-            answer.Start();
-            Record.Exception(() => Field<Button>(shown, "buttonDelete").PerformClick());
-            answer.Dispose();
+            DeleteAnsweringYes(shown);
             WhenShown<RegionConfigDialog>(dialog =>
             {
                 dialog.Controls.OfType<TextBox>().Single().Text = "Winter";
@@ -356,6 +334,26 @@ public class EditorFormsTests : IDisposable
         RegionConfiguration spring = AppState.GetRegionRepository().GetRegionConfigurations(region).Single(configuration => configuration.Name == "Spring");
         Assert.Equal("F4|F5|F6", spring.GetProdFamiliesByPath()["Heating" + Separator + "Supply" + Separator + "Copper"]);
         Assert.Contains(AppState.GetRegionRepository().GetRegionConfigurations(region), configuration => configuration.Name == "Standard");
+    }
+
+    /// <summary>
+    /// Clicks the editor's Delete and answers Yes to the question it asks.
+    /// </summary>
+    private static void DeleteAnsweringYes(RegionEditorForm shown)
+    {
+        var answer = new Timer { Interval = 50 };
+        answer.Tick += (sender, e) =>
+        {
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(open => open.GetType().DeclaringType == typeof(MessageBox)).ToList())
+            {
+                box.DialogResult = DialogResult.Yes;
+            }
+        };
+        answer.Start();
+        // Mono raises SelectedIndexChanged when the selected item is removed from the list (the
+        // Windows combo box does not), and the editor then reads a null selection.
+        Record.Exception(() => Field<Button>(shown, "buttonDelete").PerformClick());
+        answer.Dispose();
     }
 
     private static string T(int id)
